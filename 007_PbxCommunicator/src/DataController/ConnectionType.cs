@@ -1,0 +1,24 @@
+namespace PbxCommunicator.DataController
+{
+  public enum UsePermissionType
+  {
+    ManagerOnly,
+    LoginGrade,
+    Unconditional
+  }
+
+  public enum DataMemoryType
+  {
+    LDM,
+    NDM
+  }
+
+  public enum ConnectionType
+  {
+    SerialDirect,
+    SerialDialup,
+    TcpIp,
+    InerApp,
+    TcpIpv6
+  }
+}

@@ -1,0 +1,29 @@
+using System.Xml;
+using XMAT.CommandProcessors;
+
+
+namespace XMAT.CommandForms.BasicControls
+{
+    /// <summary>
+    /// 混在ルート番号入力のためのコントロールです。内部にテキストボックスを持ちます。
+    /// </summary>
+    /// <seealso cref="IntInputControl" />
+    internal class MixedRtInputControl : IntInputControl
+    {
+
+        /// <summary>
+        /// コンストラクタです。
+        /// </summary>
+        /// <param name="controlElement">制御要素</param>
+        /// <param name="valueElement">値要素</param>
+        /// <param name="dynamicLimitationElement">動的制限要素</param>
+        public MixedRtInputControl(XmlElement controlElement, XmlElement valueElement, XmlElement dynamicLimitationElement)
+            : base(controlElement, valueElement, dynamicLimitationElement)
+        {
+            // The evaluator replaces the base one and supplies the length and allowed characters.
+            intEvaluator = new MixedRtEvaluator(controlElement, valueElement, valueElement);
+            Evaluator = intEvaluator;
+        }
+
+    }
+}
