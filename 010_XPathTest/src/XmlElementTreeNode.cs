@@ -53,7 +53,18 @@ namespace XPathTest
 			}
 		}
 
-
+		/// <summary>
+		/// The node's label: the element's start tag with its attributes, as &lt;name a="v"&gt;.
+		/// </summary>
+		private static string toNodeString( XmlElement xmlElement )
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder( "<" + xmlElement.Name );
+			foreach( XmlAttribute attribute in xmlElement.Attributes )
+			{
+				sb.AppendFormat( " {0}=\"{1}\"", attribute.Name, attribute.Value );
+			}
+			return sb.Append( ">" ).ToString();
+		}
 
 		private XmlElement xmlElement_;
 	}
