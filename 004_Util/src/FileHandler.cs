@@ -16,7 +16,7 @@ namespace Util {
         /// <summary>
         /// システムドライブのルートパスを返す
         /// </summary>
-        private static readonly string systemDriveRootPath = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86));
+        private static readonly string systemDriveRootPath = Path.GetPathRoot(Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86) + Path.DirectorySeparatorChar));
 
         /// <summary>
         /// 引数 fileSystemInfo に示すファイルやディレクトリを関連付けされた適切なアプリケーションで開く。

@@ -1,8 +1,0 @@
-using Xunit;
-
-namespace Tests
-{
-    public class MenuNodeTests
-    {
-    }
-}
