@@ -215,7 +215,7 @@ namespace PbxCommunicator
                 // The low 7 bits are the login grade and the top bit picks the data memory. For
                 // example 0x83 gives grade 3 on SDM, and 0x05 gives grade 5 on LDM.
                 grade = b & 0x7f;
-                dataMemoryType = (b >> 7) == 0 ? DataMemoryType.LDM : DataMemoryType.SDM;
+                dataMemoryType = (b >> 7) == 0 ? DataMemoryType.LDM : DataMemoryType.NDM;
             }
 
             // Grade 0 is the only grade accepted when IsLoginAcceptSystemManagerOnly is set.

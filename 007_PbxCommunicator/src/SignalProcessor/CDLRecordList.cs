@@ -19,15 +19,15 @@ namespace PbxCommunicator.SignalProcessor
 					case BaseRecord.RecordTypes.Attribute:
 						this.Add(new AttributeRecord
 							(
-								type: recordType,
-								attr: (AttributeRecord.AttributeTypes)reader.ReadByte(),
-								maxNum: reader.ReadUInt16(),
+								recType: recordType,
+								attrType: (AttributeRecord.AttributeTypes)reader.ReadByte(),
+								size: reader.ReadUInt16(),
 								name: cdlProcessor.GetCDLText(reader.ReadUInt32()),
-								minVal: reader.ReadInt32(),
-								maxVal: reader.ReadInt32(),
-								mask: reader.ReadUInt32(),
-								ext: cdlProcessor.GetCDLText(reader.ReadUInt32()),
-								lang: CDLProcessor.ExtentionLang
+								min: reader.ReadInt32(),
+								max: reader.ReadInt32(),
+								flags: reader.ReadUInt32(),
+								filter: cdlProcessor.GetCDLText(reader.ReadUInt32()),
+								exLang: CDLProcessor.ExtentionLang
 							)
 						);
 						break;
@@ -36,14 +36,14 @@ namespace PbxCommunicator.SignalProcessor
 						reader.ReadByte();	// attr & reserved
 						this.Add(new SelectRecord(
 							type: recordType,
-							text: cdlProcessor.GetCDLText(reader.ReadUInt32())));
+							refAttrName: cdlProcessor.GetCDLText(reader.ReadUInt32())));
 						reader.ReadBytes(18);
 						break;
 					case BaseRecord.RecordTypes.Case:
 						reader.ReadByte();	// attr & reserved
 						this.Add(new CaseRecord(
 							type: recordType,
-							number: reader.ReadUInt32()));
+							value: reader.ReadUInt32()));
 						reader.ReadBytes(18);
 						break;
                     case BaseRecord.RecordTypes.Macro:
@@ -64,7 +64,7 @@ namespace PbxCommunicator.SignalProcessor
 						reader.ReadByte();	// attr & reserved
 						this.Add(new RepeatRecord(
 							type: recordType,
-							name: cdlProcessor.GetCDLText(reader.ReadUInt32())));
+							nameOrCount: cdlProcessor.GetCDLText(reader.ReadUInt32())));
 						reader.ReadBytes(18);
 						break;
 					// These types carry no data; all 23 bytes are skipped.
