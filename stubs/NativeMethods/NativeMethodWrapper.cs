@@ -194,14 +194,14 @@ namespace NativeMethods
         }
 
         // One record: "[MM/dd/yy HH:mm:ss:ffffff]@ Transmitted:" (or Received:/Error:text), the framed bytes in
-        // hex (an empty line for Error), and a blank line, with CRLF.
+        // hex (none for Error), and a blank line, with CRLF.
         private static void AppendCommandLog(string path, string header, byte[] bytes)
         {
             StringBuilder record = new StringBuilder();
             record.AppendFormat("[{0}]@ {1}\r\n", DateTime.Now.ToString("MM/dd/yy HH:mm:ss:ffffff", CultureInfo.InvariantCulture), header);
             if (bytes != null)
-                record.Append(string.Join(" ", bytes.Select(b => b.ToString("X2")).ToArray()));
-            record.Append("\r\n\r\n");
+                record.Append(string.Join(" ", bytes.Select(b => b.ToString("X2")).ToArray())).Append("\r\n");
+            record.Append("\r\n");
             using (FileStream stream = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
             {
                 byte[] text = Encoding.ASCII.GetBytes(record.ToString());
