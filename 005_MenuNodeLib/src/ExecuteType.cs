@@ -29,6 +29,16 @@ namespace MenuNodeLib
         /// <summary>
         /// 実行不可
         /// </summary>
-        None = 4
+        None = 4,
+
+        /// <summary>
+        /// 一括処理（データファイルの設定）
+        /// </summary>
+        Batch = 5,
+
+        /// <summary>
+        /// 一括処理（リストアップ）
+        /// </summary>
+        BatchListup = 6
     }
 }

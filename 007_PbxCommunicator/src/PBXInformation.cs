@@ -15,7 +15,10 @@ namespace PbxCommunicator
             SV7000,
             SV8500,
             SV7000SS,
-            SV9500
+            SV9500,
+            Peldarel900,
+            Peldarel600,
+            Peldarel900PD
         }
 
         public enum PbxSubTypes
@@ -33,7 +36,8 @@ namespace PbxCommunicator
         {
             Unknown,
             Legacy,		// Legacy OS (SV7000 系)
-            SVNext		// SVNext OS (SV8500 系)
+            SVNext,		// SVNext OS (SV8500 系)
+            Concerto
         }
 
 		// ＰＢＸ本体の動作するＯＳの種別定義

@@ -26,6 +26,7 @@ namespace PbxCommunicator
     failed, // 失敗（正常終了以外、または「EN2*,STS2B0」等の定型エラー）
     commandTransmissionWaitingTimeout, // 接続先から送信されたメッセージを待ち受けている中でタイムアウトになった（再送要求より全部送信されないでタイムアウトになった場合も含む）（ NotifyErrorが呼ばれない ）
     other, // その他（例外報告が発生したなど）
+    SuccessOnlyByNotIntensiveMode, // 集中モード以外でのみ成功（警告として表示する）
   }
 
   /// <summary>

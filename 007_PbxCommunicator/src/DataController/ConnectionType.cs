@@ -10,7 +10,8 @@ namespace PbxCommunicator.DataController
   public enum DataMemoryType
   {
     LDM,
-    NDM
+    NDM,
+    Simulator
   }
 
   public enum ConnectionType

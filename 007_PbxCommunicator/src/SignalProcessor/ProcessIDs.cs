@@ -9,6 +9,8 @@ namespace PbxCommunicator.SignalProcessor
 		LIST, //4
 		CHG, //5
 		CHK, //6
+		Rget, //7
+		Set_da, //8
 		SYS_DATA = 17,
 		STATUS, //18
 		FORMAT_ID, //19

@@ -1,4 +1,4 @@
-namespace MELLAVO
+namespace XMAT
 {
     partial class BatchProcessLogViewer
     {
@@ -253,7 +253,7 @@ namespace MELLAVO
             // 
             // toolStripButtonCollectivelyExportListupData
             // 
-            this.toolStripButtonCollectivelyExportListupData.Image = global::MELLAVO.Properties.Resources.SaveAll;
+            this.toolStripButtonCollectivelyExportListupData.Image = global::XMAT.Properties.Resources.SaveAll;
             this.toolStripButtonCollectivelyExportListupData.Name = "toolStripButtonCollectivelyExportListupData";
             this.toolStripButtonCollectivelyExportListupData.Overflow = System.Windows.Forms.ToolStripItemOverflow.Never;
             resources.ApplyResources(this.toolStripButtonCollectivelyExportListupData, "toolStripButtonCollectivelyExportListupData");
@@ -430,7 +430,7 @@ namespace MELLAVO
             // 
             // toolStripMenuItemCollectivelyExportListupData
             // 
-            this.toolStripMenuItemCollectivelyExportListupData.Image = global::MELLAVO.Properties.Resources.SaveAll;
+            this.toolStripMenuItemCollectivelyExportListupData.Image = global::XMAT.Properties.Resources.SaveAll;
             this.toolStripMenuItemCollectivelyExportListupData.Name = "toolStripMenuItemCollectivelyExportListupData";
             resources.ApplyResources(this.toolStripMenuItemCollectivelyExportListupData, "toolStripMenuItemCollectivelyExportListupData");
             this.toolStripMenuItemCollectivelyExportListupData.Click += new System.EventHandler(this.toolStripButtonCollectivelyExportListupData_Click);
@@ -490,7 +490,7 @@ namespace MELLAVO
             // 
             // refreshToolStripMenuItem
             // 
-            this.refreshToolStripMenuItem.Image = global::MELLAVO.Properties.Resources.RefreshArrow_Blue;
+            this.refreshToolStripMenuItem.Image = global::XMAT.Properties.Resources.RefreshArrow_Blue;
             this.refreshToolStripMenuItem.Name = "refreshToolStripMenuItem";
             resources.ApplyResources(this.refreshToolStripMenuItem, "refreshToolStripMenuItem");
             this.refreshToolStripMenuItem.Click += new System.EventHandler(this.refreshToolStripMenuItem_Click);
@@ -505,7 +505,7 @@ namespace MELLAVO
             // 
             // bpHelpToolStripMenuItem
             // 
-            this.bpHelpToolStripMenuItem.Image = global::MELLAVO.Properties.Resources.Help;
+            this.bpHelpToolStripMenuItem.Image = global::XMAT.Properties.Resources.Help;
             this.bpHelpToolStripMenuItem.Name = "bpHelpToolStripMenuItem";
             resources.ApplyResources(this.bpHelpToolStripMenuItem, "bpHelpToolStripMenuItem");
             this.bpHelpToolStripMenuItem.Click += new System.EventHandler(this.bpHelpToolStripMenuItem_Click);
@@ -538,7 +538,7 @@ namespace MELLAVO
             // 
             // toolStripDropDownButtonAbort
             // 
-            this.toolStripDropDownButtonAbort.Image = global::MELLAVO.Properties.Resources.Abort;
+            this.toolStripDropDownButtonAbort.Image = global::XMAT.Properties.Resources.Abort;
             this.toolStripDropDownButtonAbort.Name = "toolStripDropDownButtonAbort";
             this.toolStripDropDownButtonAbort.Overflow = System.Windows.Forms.ToolStripItemOverflow.Never;
             this.toolStripDropDownButtonAbort.ShowDropDownArrow = false;

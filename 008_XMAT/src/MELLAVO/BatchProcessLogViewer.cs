@@ -9,12 +9,12 @@ using System.Windows.Forms;
 
 using NativeMethods;
 
-using MELLAVO.CommandForms;
-using MELLAVO.Properties;
+using XMAT.CommandForms;
+using XMAT.Properties;
 
 using MessageBoxHelper = MessageBoxGenerator.FormMessageBox;
 
-namespace MELLAVO
+namespace XMAT
 {
     public partial class BatchProcessLogViewer : System.Windows.Forms.Form
     {
@@ -2151,7 +2151,7 @@ namespace MELLAVO
                     using (Package package = Package.Open(listupReportDataFilePath, FileMode.Open))
                     {
                         //諸元表レポートフォームを開く
-                        new MELLAVO.CommandForms.ListupReportForm(package).Show();
+                        new XMAT.CommandForms.ListupReportForm(package).Show();
                     }
                 }
                 catch (Exception ex)

@@ -57,11 +57,11 @@ namespace XMAT
         {
             // The radio labels come from the command data so they match the menu text for AACT and
             // AONE.
-            int aactId        = menuDataController.AllCommandDatas.GetIdByName(AACT);
+            string aactId        = menuDataController.AllCommandDatas.GetIdByName(AACT);
             CommandData aactCommandData = menuDataController.AllCommandDatas.Find(aactId);
             radioButtonAACT.Text  = MenuController.GetNodeLabelText(AACT, aactCommandData.Content);
 
-            int aoneId        = menuDataController.AllCommandDatas.GetIdByName(AONE);
+            string aoneId        = menuDataController.AllCommandDatas.GetIdByName(AONE);
             CommandData aoneCommandData = menuDataController.AllCommandDatas.Find(aoneId);
             radioButtonAONE.Text  = MenuController.GetNodeLabelText(AONE, aoneCommandData.Content);
         }
@@ -312,11 +312,11 @@ namespace XMAT
 
             result.value = false;
             result.message = string.Empty;
-            result.sendResult = SendResultType.NONE;
+            result.sendResult = SendResultType.sendNotYet;
 
             // On failure the connection reports its reason through result.message, which
             // bgWorker_RunWorkerCompleted shows.
-            if (!pbxConnection.ConnectWithoutLogin(ref result.message))
+            if (!pbxConnection.ConnectWithoutLogin(out result.message))
                 return result;
 
             if (!NativeMethodWrapper.FilterMenu((int) pbxConnection.ConnectedPbxInformation.SysData.FormatId, (uint) pbxConnection.ConnectedPbxInformation.UsedPbxType, pbxConnection.ConnectedPbxInformation.ImatIssue))
@@ -438,11 +438,11 @@ namespace XMAT
             // by their CommandBitmap.
             if (pbxConnection.loginAccount.IsManager)
             {
-                filterCondition = new FilterCondition(FilterCondition.ApplicationKind.XMAT, pbxInformation.UsedPbxType, (uint)pbxConnection.ConnectedPBX.FormatID);
+                filterCondition = new FilterCondition(FilterCondition.ApplicationKind.Windows, pbxInformation.UsedPbxType, (uint)pbxConnection.ConnectedPBX.FormatID);
             }
             else
             {
-                filterCondition = new FilterCondition(FilterCondition.ApplicationKind.XMAT, pbxConnection.ConnectedPbxInformation.UsedPbxType, (uint)pbxConnection.ConnectedPBX.FormatID, pbxConnection.loginAccount.CommandBitmap);
+                filterCondition = new FilterCondition(FilterCondition.ApplicationKind.Windows, pbxConnection.ConnectedPbxInformation.UsedPbxType, (uint)pbxConnection.ConnectedPBX.FormatID, pbxConnection.loginAccount.CommandBitmap);
             }
 
             MenuController menuController = new MenuController(MainForm.MenuDataController, MainForm.PrereleaseMenuDataController, filterCondition);

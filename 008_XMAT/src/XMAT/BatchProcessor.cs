@@ -12,7 +12,7 @@ using PbxCommunicator.DataController;
 using PbxCommunicator.SignalProcessor;
 
 using XMAT.CommandProcessors;
-using XMAT.CommandProcessors.BatchDataFileFormatter;
+using static XMAT.CommandProcessors.BatchDataFileFormatter;
 using XMAT.Properties;
 
 namespace XMAT
@@ -695,7 +695,7 @@ namespace XMAT
                 {
                     pbxInfo = new PBXInformation(batchProcessFile.DestFpc, true);
                     string readFailedMessage = string.Empty;
-                    if (pbxInfo.Read(PbxConnection, ref readFailedMessage, true) != PbxCommunicator.SendResultType.OK)
+                    if (pbxInfo.Read(PbxConnection, out readFailedMessage, true) != PbxCommunicator.SendResultType.normalEnd)
                     {
                         this.UpdateStatusAndReportProgress(worker, batchProcessFile, BatchProcessFile.BatchProcessStatus.ConditionCheckFailed);
                         batchProcessFile.Message = readFailedMessage;
@@ -1454,19 +1454,19 @@ namespace XMAT
         /// </summary>
         public static MenuNode[] MakeMenuNodes(PBXConnection pbxConnection, PBXInformation pbxInformation, ref MenuNode hiddenMenuNode)
         {
-            ExecuteType[] showExecuteTypes = new MenuNodeLib.ExecuteType[] { MenuNodeLib.ExecuteType.BATCH_NORMAL, MenuNodeLib.ExecuteType.BATCH_OFFLINE };
+            ExecuteType[] showExecuteTypes = new MenuNodeLib.ExecuteType[] { MenuNodeLib.ExecuteType.Batch, MenuNodeLib.ExecuteType.BatchListup };
             FilterConditionContainsExecuteType filterCondition;
 
             if (!pbxConnection.Logined || pbxConnection.loginAccount.IsManager)
             {
                 filterCondition = new FilterConditionContainsExecuteType(
-                    FilterCondition.ApplicationKind.BatchProcess,
+                    FilterCondition.ApplicationKind.BatchProcessor,
                     pbxInformation.UsedPbxType, (uint)pbxInformation.SysData.FormatId, showExecuteTypes);
             }
             else
             {
                 filterCondition = new FilterConditionContainsExecuteType(
-                    FilterCondition.ApplicationKind.BatchProcess,
+                    FilterCondition.ApplicationKind.BatchProcessor,
                     pbxInformation.UsedPbxType, (uint)pbxInformation.SysData.FormatId, pbxConnection.loginAccount.CommandBitmap, showExecuteTypes);
             }
 

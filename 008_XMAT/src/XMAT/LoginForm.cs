@@ -282,10 +282,10 @@ namespace XMAT
             result.message = string.Empty;
 
             string errorMessages = string.Empty;
-            result.sendResult = SendResultType.ECM_OTHERERROR;
+            result.sendResult = SendResultType.other;
 
             /* PbxCommunicator.PBXConnection.Login()・・・プリンタ、PBXの認識を行っているPbxControllerの初期化 */
-            if (!this.PbxConnection.Login(ref errorMessages))
+            if (!this.PbxConnection.Login(out errorMessages))
             {
                 // The login itself failed here, so there is no session to log out of.
                 MainForm.WriteLogForLoginSequence(this.PbxConnection, false, errorMessages);
@@ -293,7 +293,7 @@ namespace XMAT
                 return result;
             }
 
-            if (!this.PbxConnection.ReadPbxInformation(ref errorMessages, true))
+            if (!this.PbxConnection.ReadPbxInformation(out errorMessages, true))
             {
                 MainForm.WriteLogForLoginSequence(this.PbxConnection, false, errorMessages);
 
@@ -355,7 +355,7 @@ namespace XMAT
             }
 
             /* AUROLA BOX設定書込 */
-            if (this.PbxConnection.ConnectedPbxInformation.UsedPbxType == PBXInformation.PBXType.AURORA_BOX &&
+            if (this.PbxConnection.ConnectedPbxInformation.UsedPbxType == PBXInformation.PBXType.AURORA &&
                                     32 <= this.PbxConnection.ConnectedPBX.FormatID &&
                                     Resources.Language.Equals("jp") &&
                                     this.PbxConnection.AuroraLoginControl())
@@ -392,7 +392,7 @@ namespace XMAT
              * とりあえずすべてのブロックからPBXのバージョンを取得できるようになっているので、
              * DMのブロックからのみ取得している */
             byte numberOfNDMBlock = 0;
-            bool bRet = this.PbxConnection.ReadNetworkDataMemorySpec(ref numberOfNDMBlock, ref message);
+            bool bRet = this.PbxConnection.ReadNetworkDataMemorySpec(ref numberOfNDMBlock, out message);
 
             if (bRet)
             {

@@ -61,7 +61,7 @@ namespace XMAT
     public SendResultType ListupLoginGradeData(out string message)
     {
       SendResultType result = this.LoginGradeDataController.ListupData(out message);
-      if(result != SendResultType.SUCCESS)
+      if(result != SendResultType.normalEnd)
       {
         // The failure text is prefixed to the controller's message. On success the message is
         // returned unchanged.
@@ -87,7 +87,7 @@ namespace XMAT
       
       // SD rows are always listed, grades 1 to MaxGrade. NDM rows follow only when the connected
       // exchange reports an NDM block.
-      this.AddListviewItems(DataController.DataMemoryType.SD.ToString());
+      this.AddListviewItems(DataController.DataMemoryType.LDM.ToString());
       if(this.PbxConnection.ConnectedPbxInformation.NDMBlockExists)
       {
         this.AddListviewItems(DataController.DataMemoryType.NDM.ToString());

@@ -55,7 +55,7 @@ namespace XMAT
 
             if (success)
             {
-                isSuccess = pbxConnection.SendCommandInterfaces(xmlDocument, ref message);
+                isSuccess = pbxConnection.SendCommandInterfaces(xmlDocument, out message);
             }
 
             // scntrCd.txtに追記された内容を一時ファイルにコピーする
@@ -329,7 +329,7 @@ namespace XMAT
                 }
             }
             // A label that matches no enum value maps to Default.
-            return Util.ExtensionLangController.Lang.Default;
+            return Util.ExtensionLangController.Lang.None;
         }
 
         protected override void Dispose(bool disposing)

@@ -8,9 +8,7 @@ using System.Media;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using PbxCommunicator;
-using PbxCommunicator.PortCommunication;
 using MenuNodeLib;
-using Xmat3;
 namespace XMAT
 {
     public partial class MainForm : Form

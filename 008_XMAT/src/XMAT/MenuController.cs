@@ -61,7 +61,7 @@ namespace XMAT
             {
                 //メニュー単位のツリーのトップノードを作成
                 MenuNode tmhrpTopNode = new MenuNode(
-                    new MenuNodeTag(NodeType.EmptyNode, ExecuteType.ShowMenu, ""), md.Content, "");
+                    new MenuNodeTag(NodeType.Menu, ExecuteType.None, "", ""), md.Content, "");
 
                 //指定されたIDを親IDに持つ子ノードを作成する
                 AppendChildNode(md.Id, tmhrpTopNode);
@@ -107,7 +107,7 @@ namespace XMAT
             {
                 //子ノードのツリーを作成
                 MenuNode childNode = new MenuNode(
-                    new MenuNodeTag(NodeType.EmptyNode, ExecuteType.ShowMenu, ""), md.Content, "");
+                    new MenuNodeTag(NodeType.Menu, ExecuteType.None, "", ""), md.Content, "");
 
                 //ノードへの作成を再帰的に呼び出し
                 AppendChildNode(md.Id, childNode);
@@ -162,8 +162,8 @@ namespace XMAT
                 if (detailData != null)
                 {
                     //使用している機種、かつ使用している仕向けのみ
-                    MenuNodeTag tag = new MenuNodeTag(NodeType.CommandNode, (detailData.Divided ? ExecuteType.ShowMenu : (ExecuteType)detailData.ExecuteType),
-                        detailData.Folder);
+                    MenuNodeTag tag = new MenuNodeTag(NodeType.Command, (detailData.Divided ? ExecuteType.None : (ExecuteType)detailData.ExecuteType),
+                        detailData.Folder, "");
 
                     string content = cd.Content;
                     //コマンドのラベルを作成する前に、表示値が書き換わるか確認する
@@ -205,7 +205,7 @@ namespace XMAT
             {
                 //分割したファイルのノードを生成
                 MenuNode divNode = new MenuNode(
-                    new MenuNodeTag(NodeType.DividedNode, (divideData.Divided ? ExecuteType.ShowMenu : ExecuteType.Execute), parentNode.Tag.Folder, divideData.File),
+                    new MenuNodeTag(NodeType.Divide, (divideData.Divided ? ExecuteType.None : ExecuteType.MAT), parentNode.Tag.Folder, divideData.File),
                     divideData.Content, divideData.File);
 
                 if (divideData.Divided)
@@ -341,7 +341,7 @@ namespace XMAT
             //親メニューの表示テキスト設定
             //メニュー単位のツリーのトップノードを作成
             MenuNode prereleaseTopNode = new MenuNode(
-                new MenuNodeTag(NodeType.EmptyNode, ExecuteType.ShowMenu, "", "", true), Resources.PrereleaseNodeLabel, "");
+                new MenuNodeTag(NodeType.Menu, ExecuteType.None, "", "", true), Resources.PrereleaseNodeLabel, "");
 
             // The prerelease command filter does not take the menu id, so every prerelease command
             // lands directly under this one node.
@@ -378,7 +378,7 @@ namespace XMAT
                 if (detailData != null)
                 {
                     //使用している機種、かつ使用している仕向けのみ
-                    MenuNodeTag tag = new MenuNodeTag(NodeType.CommandNode, (detailData.Divided ? ExecuteType.ShowMenu : (ExecuteType)detailData.ExecuteType),
+                    MenuNodeTag tag = new MenuNodeTag(NodeType.Command, (detailData.Divided ? ExecuteType.None : (ExecuteType)detailData.ExecuteType),
                         Path.Combine(Path.Combine(MainForm.PrereleaseEnvBaseDirInfo.FullName, "UI"), detailData.Folder), "", true);
 
                     string content = cd.Content;
@@ -444,7 +444,7 @@ namespace XMAT
             {
                 // Menu nodes are searched recursively. Command and divided nodes are only matched
                 // by name, and their children are not searched.
-                if (child.Tag.NodeType.Equals(NodeType.EmptyNode))
+                if (child.Tag.NodeType.Equals(NodeType.Menu))
                 {
                     RemoveChildNode(child, commandList);
                 }

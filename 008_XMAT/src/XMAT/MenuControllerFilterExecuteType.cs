@@ -42,7 +42,7 @@ namespace XMAT
 				if (detailData != null)
 				{
 					// A divided detail is always tagged Divided, whatever its own execute type.
-					MenuNodeTag tp = new MenuNodeTag(NodeType.Item, detailData.Divided ? ExecuteType.Divided : (ExecuteType)detailData.ExecuteType, detailData.Folder, string.Empty);
+					MenuNodeTag tp = new MenuNodeTag(NodeType.Command, detailData.Divided ? ExecuteType.None : (ExecuteType)detailData.ExecuteType, detailData.Folder, string.Empty);
 					string setting = commandData.Content;
 					// A non-empty ChangeContent replaces the command's content in the node text,
 					// shown as "name : setting".

@@ -262,7 +262,7 @@ namespace XMAT
                 String message = String.Format("{0}\n{1}", Properties.Resources.MessageChangePasswordFailed, sendSigRet.Message);
                 // A lost server connection is reported as a warning, and every other failure as an
                 // error.
-                if (sendSigRet.SendResultType == SendResultType.msgSERVER_DISCONNECTED)
+                if (sendSigRet.SendResultType == SendResultType.timeoutOrOtherAbend)
                 {
                     MessageDialog.ShowWarning(this, message);
                 }

@@ -847,7 +847,7 @@ namespace XMAT
             if (this.radioButtonTcpip.Checked)
             {
                 // 通信種別のTCPIP DIRECT
-                result.ConnectType = ((int)ConnectionType.TCPIP_DIRECT).ToString("D");
+                result.ConnectType = ((int)ConnectionType.TcpIp).ToString("D");
 
                 // IpAddress
                 result.IpAddress = this.textBoxIpaddress.Text;
@@ -858,7 +858,7 @@ namespace XMAT
             else if (this.radioButtonSerialDirect.Checked)
             {
                 // 通信種別のSERIAL DIRECT
-                result.ConnectType = ((int)ConnectionType.SERIAL_DIRECT).ToString("D");
+                result.ConnectType = ((int)ConnectionType.SerialDirect).ToString("D");
 
                 // SerialPort
                 if (this.comboBoxSerialPort.SelectedIndex >= 0)
@@ -875,7 +875,7 @@ namespace XMAT
             else if (this.radioButtonSerialDialup.Checked)
             {
                 // 通信種別のSERIAL DIALUP
-                result.ConnectType = ((int)ConnectionType.SERIAL_DIALUP).ToString("D");
+                result.ConnectType = ((int)ConnectionType.SerialDialup).ToString("D");
 
                 // Modem
                 result.Modem = this.comboBoxModem.Text;
@@ -886,7 +886,7 @@ namespace XMAT
             else if (this.radioButtonTcpipv6.Checked)
             {
                 // 通信種別のTCPIPv6 DIRECT
-                result.ConnectType = ((int)ConnectionType.TCPIPv6_DIRECT).ToString("D");
+                result.ConnectType = ((int)ConnectionType.TcpIpv6).ToString("D");
 
                 // Ipv6Address
                 result.Ipv6Address = this.textBoxIpv6address.Text;

@@ -106,9 +106,9 @@ namespace XMAT
 
                     // Only these two connection types are pinged: 上り uses IpAddress and 上り_IPv6
                     // uses Ipv6Address.
-                    if (connectType == ConnectionType.上り || connectType == ConnectionType.上り_IPv6)
+                    if (connectType == ConnectionType.TcpIp || connectType == ConnectionType.TcpIpv6)
                     {
-                        ipAddrSubItem.Text = connectType == ConnectionType.上り
+                        ipAddrSubItem.Text = connectType == ConnectionType.TcpIp
                             ? pbxItem.IpAddress : pbxItem.Ipv6Address;
                         ipAddrSubItem.ForeColor = Color.Black;
 

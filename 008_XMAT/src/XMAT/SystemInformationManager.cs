@@ -1032,7 +1032,7 @@ namespace XMAT
         {
             // Standard, not Unknown, is returned when the name is not found or its enum name
             // cannot be parsed.
-            PBXInformation.SuperMcMgModes superMcMgModeEnum = PBXInformation.SuperMcMgModes.Standard;
+            PBXInformation.SuperMcMgModes superMcMgModeEnum = PBXInformation.SuperMcMgModes.NotUsed;
             foreach (string name in SuperMcMgMode.Keys)
             {
                 if (name == superMcMgMode)

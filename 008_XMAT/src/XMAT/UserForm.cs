@@ -169,12 +169,12 @@ namespace XMAT
 		public SendResultType ListupUserData(out string message)
 		{
 			SendResultType sendResult = this.UserDataController.ListupData(out message);
-			if (sendResult == SendResultType.Successful)
+			if (sendResult == SendResultType.normalEnd)
 			{
 				sendResult = this.LoginGradeDataController.ListupData(out message);
 			}
 
-			if (sendResult == SendResultType.Successful)
+			if (sendResult == SendResultType.normalEnd)
 			{
 				message = string.Format("{0}\n{1}", Properties.Resources.MessageReadUserDataFailed, message);
 			}
@@ -192,7 +192,7 @@ namespace XMAT
 				foreach (UserData data in this.UserDataController.UserArray)
 				{
 					ListViewItem item = new ListViewItem(data.UserId);
-					DataMemoryType noDm = data.IsNDM ? DataMemoryType.NetworkDataMemory : DataMemoryType.LocalDataMemory;
+					DataMemoryType noDm = data.IsNDM ? DataMemoryType.NDM : DataMemoryType.LDM;
 					item.SubItems.Add(noDm.ToString());
 					string loginGrade = data.IsManagerGrade ? Properties.Resources.LoginGradeManager : data.LoginGrade;
 					item.SubItems.Add(loginGrade);
@@ -213,7 +213,7 @@ namespace XMAT
 				{
 					// Grades are split by comparing their DataMemory string with the enum name.
 					// Each combo lists only the grades for its own memory.
-					if (dataGrade.DataMemory.Equals(DataMemoryType.LocalDataMemory.ToString()))
+					if (dataGrade.DataMemory.Equals(DataMemoryType.LDM.ToString()))
 					{
 						ldmTable.Rows.Add(dataGrade.LoginGrade, dataGrade.LoginGrade);
 					}
@@ -231,7 +231,7 @@ namespace XMAT
 			{
 				foreach (LoginGradeData dataGrade in this.LoginGradeDataController.LoginGradeArray)
 				{
-					if (dataGrade.DataMemory.Equals(DataMemoryType.NetworkDataMemory.ToString()))
+					if (dataGrade.DataMemory.Equals(DataMemoryType.NDM.ToString()))
 					{
 						ndmTable.Rows.Add(dataGrade.LoginGrade, dataGrade.LoginGrade);
 					}
@@ -566,7 +566,7 @@ namespace XMAT
 			string loginGrade = string.Empty;
 			if (this.radioButtonLocal.Checked)
 			{
-				dataMemory = DataMemoryType.LocalDataMemory.ToString();
+				dataMemory = DataMemoryType.LDM.ToString();
 				// With no selected item, the login grade stays an empty string.
 				if (this.comboBoxLoginGradeLocal.SelectedIndex >= 0)
 				{
@@ -575,7 +575,7 @@ namespace XMAT
 			}
 			else if (this.radioButtonNetwork.Checked)
 			{
-				dataMemory = DataMemoryType.NetworkDataMemory.ToString();
+				dataMemory = DataMemoryType.NDM.ToString();
 				if (this.comboBoxLoginGradeNetwork.SelectedIndex >= 0)
 				{
 					loginGrade = this.comboBoxLoginGradeNetwork.SelectedValue.ToString();

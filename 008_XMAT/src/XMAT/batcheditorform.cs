@@ -450,7 +450,7 @@ namespace XMAT
                     // normalEnd,information,errorのカウントアップ
                     switch (commandResult.ProcessResultType)
                     {
-                        case ProcessResultType.Normal:
+                        case ProcessResultType.NORMAL_END:
                             switch (commandResult.MessageIcon)
                             {
                                 case BatchCommandProcessor.MessageIcons.none:
@@ -524,7 +524,7 @@ namespace XMAT
                 // information.
                 switch (result.ProcessResultType)
                 {
-                    case ProcessResultType.Normal:
+                    case ProcessResultType.NORMAL_END:
                         switch (result.MessageIcon)
                         {
                             case BatchCommandProcessor.MessageIcons.none:

@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using MELLAVO.CommandProcessors;
+using XMAT.CommandProcessors;
 
-namespace MELLAVO.CommandForms
+namespace XMAT.CommandForms
 {
     internal class CdnDataGridViewCell : DataGridViewTextBoxCell
     {

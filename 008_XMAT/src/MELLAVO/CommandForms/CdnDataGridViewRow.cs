@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
-using MELLAVO.CommandProcessors;
+using XMAT.CommandProcessors;
 
-namespace MELLAVO.CommandForms
+namespace XMAT.CommandForms
 {
     internal class CdnDataGridViewRow : DataGridViewRow, IControl
     {
@@ -21,7 +21,7 @@ namespace MELLAVO.CommandForms
         {
             this.controlElement = controlElement;
             this.valueElement = valueElement;
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyDecGrid : ControlType.NonKeyDecGrid;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
             // The value element is passed twice to the evaluator.
             this.Evaluator = new DecEvaluator(controlElement, valueElement, valueElement);
         }

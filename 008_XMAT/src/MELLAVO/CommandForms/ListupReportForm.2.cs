@@ -27,7 +27,7 @@ using WinSolidColorBrush = global::System.Windows.Media.SolidColorBrush;
 using WinForms = System.Windows.Forms;
 using WPF = System.Windows.Controls;
 
-namespace MELLAVO.CommandForms {
+namespace XMAT.CommandForms {
     /// <summary>
     /// 一覧出力
     /// </summary>
@@ -144,7 +144,7 @@ namespace MELLAVO.CommandForms {
             }
 
             protected static System.Windows.TextAlignment GetControlTextAlignment(System.Xml.XmlElement controlElement) {
-                return MELLAVO.CommandProcessors.ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(controlElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue ?
+                return XMAT.CommandProcessors.ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(controlElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue ?
                     System.Windows.TextAlignment.Right : System.Windows.TextAlignment.Left;
             }
 

@@ -1,8 +1,6 @@
 #region using
 
 using CommandLogViewer;
-using DataGridViewProgressBarLib;
-using IniFileManipulator;
 using Microsoft.VisualBasic;
 using System;
 using System.Collections.Generic;
@@ -18,23 +16,8 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
-using Util.Collections;
-using Util.Encrypter;
-using Util.Pbx;
-using Util.RegistryReaderWriter;
-using Util.StreamIO;
-using Util.Strings;
-using Util.WindowsFormsApplication;
 using System.Xml;
-using TreeNodeAttributeLib;
-using Util.Numbers;
-using PbxCommunicator.Pcccs;
 using PbxCommunicator;
-using Util.System;
-using PbxCommunicator.Pcccs.SV;
-using Util.XmlHandler;
-using Util.Pbx.SV;
-using Util.Collections.SV;
 using Brush = System.Windows.Media.Brush;
 using Panel = System.Windows.Controls.Panel;
 using GroupBox = System.Windows.Controls.GroupBox;
@@ -42,7 +25,7 @@ using HorizontalAlignment = System.Windows.HorizontalAlignment;
 
 #endregion
 
-namespace MELLAVO.CommandForms {
+namespace XMAT.CommandForms {
     /// <summary>
     /// CONFIG(ID)、SLT Port Statusの結果をバインディングする。
     /// </summary>
@@ -53,7 +36,7 @@ namespace MELLAVO.CommandForms {
         /// <summary>
         /// <see cref="XpsReportExporter"/> の基本クラスです。
         /// </summary>
-        private abstract class XpsReportExporter : ReportExporter {
+        private abstract partial class XpsReportExporter : ReportExporter {
 
             #region create***Control
 

@@ -7,16 +7,16 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Xml;
 using CommandLogViewer;
-using MELLAVO.CommandProcessors;
+using XMAT.CommandProcessors;
 using MenuNodeLib;
 using PbxCommunicator;
 using Util;
 using DataGridViewAutoFilter;
-using MELLAVO.Properties;
+using XMAT.Properties;
 using Panel = System.Windows.Controls.Panel;
 using GroupBox = System.Windows.Controls.GroupBox;
 
-namespace MELLAVO.CommandForms
+namespace XMAT.CommandForms
 {
     public partial class ListupReportForm : Form, IFormSettingsStorable
     {

@@ -1,4 +1,4 @@
-namespace MELLAVO.CommandForms
+namespace XMAT.CommandForms
 {
     using System;
     using System.Collections.Generic;
@@ -15,10 +15,6 @@ namespace MELLAVO.CommandForms
     using System.Windows.Controls;
     using System.Windows.Forms;
     using System.Xml;
-
-    using MELLAVO.Common;
-    using MELLAVO.Controls;
-    using MELLAVO.Controls.MessageBoxGenerator;
 
     /// <summary>
     /// Provide form to display listup report.
@@ -51,8 +47,8 @@ namespace MELLAVO.CommandForms
             this.conditionElementHost = new System.Windows.Forms.Integration.ElementHost();
             this.recordsPanel = new System.Windows.Forms.Panel();
             this.recordsSplitContainer = new System.Windows.Forms.SplitContainer();
-            this.recordsDataGridView = new MELLAVO.CommandForms.ListupReportForm.DoubleBufferedDataGridView();
-            this.recordColumnsDisplaySettingsTreeView = new MELLAVO.CommandForms.ListupReportForm.RecordColumnsDisplaySettingsTreeView();
+            this.recordsDataGridView = new XMAT.CommandForms.ListupReportForm.DoubleBufferedDataGridView();
+            this.recordColumnsDisplaySettingsTreeView = new XMAT.CommandForms.ListupReportForm.RecordColumnsDisplaySettingsTreeView();
             this.recordFormViewElementHost = new System.Windows.Forms.Integration.ElementHost();
             this.recordsTopFlowLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.moveFirstButton = new System.Windows.Forms.Button();
@@ -65,8 +61,8 @@ namespace MELLAVO.CommandForms
             this.findKeywordTextBox = new System.Windows.Forms.TextBox();
             this.findMethodComboBox = new System.Windows.Forms.ComboBox();
             this.findColumnCheckBox = new System.Windows.Forms.CheckBox();
-            this.searchNextButton = new MELLAVO.Controls.XButton();
-            this.searchPrevButton = new MELLAVO.Controls.XButton();
+            this.searchNextButton = new XButton();
+            this.searchPrevButton = new XButton();
             this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.exportToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exportAndOpenFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -114,7 +110,7 @@ namespace MELLAVO.CommandForms
             this.SuspendLayout();
             
             resources.ApplyResources(findLabel, "findLabel");
-            findLabel.Image = global::MELLAVO.Properties.Resources.Find;
+            findLabel.Image = global::XMAT.Properties.Resources.Find;
             findLabel.Name = "findLabel";
             // 
             // toolStripContainer.BottomToolStripPanel
@@ -251,7 +247,7 @@ namespace MELLAVO.CommandForms
             // 
             resources.ApplyResources(this.moveFirstButton, "moveFirstButton");
             this.moveFirstButton.FlatAppearance.BorderSize = 0;
-            this.moveFirstButton.Image = global::MELLAVO.Properties.Resources.DataContainer_MoveFirstHS;
+            this.moveFirstButton.Image = global::XMAT.Properties.Resources.DataContainer_MoveFirstHS;
             this.moveFirstButton.Name = "moveFirstButton";
             this.moveFirstButton.UseVisualStyleBackColor = true;
             this.moveFirstButton.Click += new System.EventHandler(this.moveFirstButton_Click);
@@ -260,7 +256,7 @@ namespace MELLAVO.CommandForms
             // 
             resources.ApplyResources(this.movePreviousButton, "movePreviousButton");
             this.movePreviousButton.FlatAppearance.BorderSize = 0;
-            this.movePreviousButton.Image = global::MELLAVO.Properties.Resources.DataContainer_MovePreviousHS;
+            this.movePreviousButton.Image = global::XMAT.Properties.Resources.DataContainer_MovePreviousHS;
             this.movePreviousButton.Name = "movePreviousButton";
             this.movePreviousButton.UseVisualStyleBackColor = true;
             this.movePreviousButton.Click += new System.EventHandler(this.movePreviousButton_Click);
@@ -290,7 +286,7 @@ namespace MELLAVO.CommandForms
             // 
             resources.ApplyResources(this.moveNextButton, "moveNextButton");
             this.moveNextButton.FlatAppearance.BorderSize = 0;
-            this.moveNextButton.Image = global::MELLAVO.Properties.Resources.DataContainer_MoveNextHS;
+            this.moveNextButton.Image = global::XMAT.Properties.Resources.DataContainer_MoveNextHS;
             this.moveNextButton.Name = "moveNextButton";
             this.moveNextButton.UseVisualStyleBackColor = true;
             this.moveNextButton.Click += new System.EventHandler(this.moveNextButton_Click);
@@ -299,7 +295,7 @@ namespace MELLAVO.CommandForms
             // 
             resources.ApplyResources(this.moveLastButton, "moveLastButton");
             this.moveLastButton.FlatAppearance.BorderSize = 0;
-            this.moveLastButton.Image = global::MELLAVO.Properties.Resources.DataContainer_MoveLastHS;
+            this.moveLastButton.Image = global::XMAT.Properties.Resources.DataContainer_MoveLastHS;
             this.moveLastButton.Name = "moveLastButton";
             this.moveLastButton.UseVisualStyleBackColor = true;
             this.moveLastButton.Click += new System.EventHandler(this.moveLastButton_Click);
@@ -392,14 +388,14 @@ namespace MELLAVO.CommandForms
             // 
             // exportToolStripMenuItem
             // 
-            this.exportToolStripMenuItem.Image = global::MELLAVO.Properties.Resources.Save;
+            this.exportToolStripMenuItem.Image = global::XMAT.Properties.Resources.Save;
             resources.ApplyResources(this.exportToolStripMenuItem, "exportToolStripMenuItem");
             this.exportToolStripMenuItem.Name = "exportToolStripMenuItem";
             this.exportToolStripMenuItem.Click += new System.EventHandler(this.exportToolStripMenuItem_Click);
             // 
             // exportAndOpenFileToolStripMenuItem
             // 
-            this.exportAndOpenFileToolStripMenuItem.Image = global::MELLAVO.Properties.Resources.Save;
+            this.exportAndOpenFileToolStripMenuItem.Image = global::XMAT.Properties.Resources.Save;
             resources.ApplyResources(this.exportAndOpenFileToolStripMenuItem, "exportAndOpenFileToolStripMenuItem");
             this.exportAndOpenFileToolStripMenuItem.Name = "exportAndOpenFileToolStripMenuItem";
             this.exportAndOpenFileToolStripMenuItem.Click += new System.EventHandler(this.exportAndOpenFileInRelatedApplicationToolStripMenuItem_Click);
@@ -489,7 +485,7 @@ namespace MELLAVO.CommandForms
             // 
             // windowPlacementMenuStripItem
             // 
-            this.windowPlacementMenuStripItem.Image = global::MELLAVO.Properties.Resources.ArrangeWindows;
+            this.windowPlacementMenuStripItem.Image = global::XMAT.Properties.Resources.ArrangeWindows;
             resources.ApplyResources(this.windowPlacementMenuStripItem, "windowPlacementMenuStripItem");
             this.windowPlacementMenuStripItem.Name = "windowPlacementMenuStripItem";
             // 
@@ -500,7 +496,7 @@ namespace MELLAVO.CommandForms
             // 
             // commandNameInputMenuItem
             // 
-            this.commandNameInputMenuItem.Image = global::MELLAVO.Properties.Resources.TextBox;
+            this.commandNameInputMenuItem.Image = global::XMAT.Properties.Resources.TextBox;
             resources.ApplyResources(this.commandNameInputMenuItem, "commandNameInputMenuItem");
             this.commandNameInputMenuItem.Name = "commandNameInputMenuItem";
             // 
@@ -537,7 +533,7 @@ namespace MELLAVO.CommandForms
             // 
             // helpMenuItem
             // 
-            helpMenuItem.Image = global::MELLAVO.Properties.Resources.Help;
+            helpMenuItem.Image = global::XMAT.Properties.Resources.Help;
             helpMenuItem.Name = "helpToolStripMenuItem";
             resources.ApplyResources(helpMenuItem, "helpToolStripMenuItem");
             helpMenuItem.Click += new System.EventHandler(this.helpToolStripMenuItem_Click);

@@ -7,10 +7,10 @@ using System.Globalization;
 using System.Threading;
 using System.ComponentModel;
 using PbxCommunicator;
-using MELLAVO.CommandProcessors;
-using MELLAVO.CommandForms.GridControls;
+using XMAT.CommandProcessors;
+using XMAT.CommandForms.GridControls;
 
-namespace MELLAVO.CommandForms
+namespace XMAT.CommandForms
 {
     //メンテナンスコマンド用の工番ボタン群及びログボタンのコントロール
     internal class MaintenanceCommonButtonControl : FlowLayoutPanel, IControl

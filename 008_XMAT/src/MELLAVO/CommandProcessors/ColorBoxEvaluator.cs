@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Xml;
 using System.Globalization;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Option box whose value must be one of the integer keys listed under

@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Connection route number limited to the fixed range 1 to 1023, ignoring any limits in the

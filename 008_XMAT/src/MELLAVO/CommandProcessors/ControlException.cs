@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Keeps the control element that caused the error so it can be found when the error is

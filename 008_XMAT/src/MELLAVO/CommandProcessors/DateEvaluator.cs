@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Threading;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Date field stored as "yyyy-MM-dd", or "yyyy-MM" when showDay is false. The year, upperYear,

@@ -1,7 +1,7 @@
 using System.Xml;
 using System.Text.RegularExpressions;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Dialled digit string checked for length, allowed characters and two regular expressions: the

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Integer field that can be shown left-padded with zeros to the digit count needed by its

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     internal class IpV6AddressEvaluator : Evaluator
     {
@@ -87,11 +87,11 @@ namespace MELLAVO.CommandProcessors
         {
             if (string.IsNullOrEmpty(value)) 
             {
-                return this.IsOmissible ? new ValidateResult() : new ValidateResult(MELLAVO.Properties.Resources.NotOmissible); 
+                return this.IsOmissible ? new ValidateResult() : new ValidateResult(XMAT.Properties.Resources.NotOmissible); 
             }
             if (Util.IpV6AddressConverter.ToSections(value) == null)
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat); }
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat); }
             return new ValidateResult();
         }
         #endregion // 値の変更
@@ -111,7 +111,7 @@ namespace MELLAVO.CommandProcessors
                 case "addressSection8":
                     // Sections are derived from Value in SetPartialValues and cannot be set
                     // directly.
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);
                 default:
                     return base.SetAttribute(name, value);
             }
@@ -166,7 +166,7 @@ namespace MELLAVO.CommandProcessors
         #region ツールチップ
         protected override string GetIndividualToolTipText(bool forBatch)
         {
-            return string.Format("{0} : {1} - {2}", MELLAVO.Properties.Resources.ToolTipRange, this.GetMinControlValue(), this.GetMaxControlValue());
+            return string.Format("{0} : {1} - {2}", XMAT.Properties.Resources.ToolTipRange, this.GetMinControlValue(), this.GetMaxControlValue());
         }
         #endregion
 

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     using BitCountT = System.Int32;
     class IpV6SubnetMaskEvaluator : IntEvaluator
@@ -57,7 +57,7 @@ namespace MELLAVO.CommandProcessors
             {
                 case "address":
                     var bytes = Util.IpV6AddressConverter.ToBytes(value);
-                    if (bytes == null) { return new ValidateResult(MELLAVO.Properties.Resources.InvalidValue); }
+                    if (bytes == null) { return new ValidateResult(XMAT.Properties.Resources.InvalidValue); }
                     var bitStringBuilder = new StringBuilder();
                     bytes.ToList().ForEach(b => bitStringBuilder.Append(System.Convert.ToString(b, 2).PadLeft(8, '0')));
                     var maskString = bitStringBuilder.ToString();
@@ -65,7 +65,7 @@ namespace MELLAVO.CommandProcessors
                     var lastOneBitIndex = maskString.LastIndexOf('1');
                     // A valid mask is contiguous ones followed by zeros; any '1' after the first
                     // '0' is rejected.
-                    if (firstZeroBitIndex != -1 && firstZeroBitIndex < lastOneBitIndex) { return new ValidateResult(MELLAVO.Properties.Resources.InvalidValue); }
+                    if (firstZeroBitIndex != -1 && firstZeroBitIndex < lastOneBitIndex) { return new ValidateResult(XMAT.Properties.Resources.InvalidValue); }
                     // The prefix length is the count of leading ones; for example, ffff:ff00::
                     // gives 24, and an all-zero mask gives 0.
                     return this.SetValue((lastOneBitIndex == -1 ? 0 : lastOneBitIndex + 1).ToString());
@@ -77,7 +77,7 @@ namespace MELLAVO.CommandProcessors
                 case "addressSection6":
                 case "addressSection7":
                 case "addressSection8":
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);
                 default:
                     return base.SetAttribute(name, value);
             }

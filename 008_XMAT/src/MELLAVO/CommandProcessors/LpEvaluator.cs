@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
-using MELLAVO.Util;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// サブスクライバToLP収容一覧用のコントロールを扱うクラス。

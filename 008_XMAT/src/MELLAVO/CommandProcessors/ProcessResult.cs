@@ -1,6 +1,6 @@
 using PbxCommunicator;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Says how a command sent to the exchange ended; every type other than NORMAL_END is treated
@@ -16,7 +16,7 @@ namespace MELLAVO.CommandProcessors
         {
         }
 
-        public ProcessResult(ProcessResultType result, string message)
+        public ProcessResult(ProcessResultType result, string message = "")
         {
             Type = result;
             Message = message;
@@ -48,33 +48,5 @@ namespace MELLAVO.CommandProcessors
         {
             SendSignalResult = sendSignalResult;
         }
-    }
-
-    /// <summary>
-    /// Only NORMAL_END and EXCEPTION have their own checks in ProcessResult; the other values are
-    /// told apart by comparing Type.
-    /// </summary>
-    public enum ProcessResultType
-    {
-        NORMAL_END,
-        ACK_TIMEOUT_ERROR,
-        SIGNAL_RECEIVE_ERROR,
-        TRANSACTION_ERROR,
-        NOTIFY_CANCEL,
-
-        WRONG_RESPONE_SIGNAL,
-        INVALID_RESPONSE_VALUE,
-        PBX_INTERNAL_INCONSISTENCY,
-        PBX_BUSY,
-        PBX_NO_SECOND_PORT,
-        Q1000_USED_DESTINATION_NUMBER,
-        LAST_LEVEL_PASSWORD,
-        PBX_UNREGISTERED,
-        PBX_BUSY_RESEND,
-        SE1_NACK_GOT_UNREGISTERED,
-        PBX_INVALID_AUTHORITY_DIR,
-
-        EXCEPTION,
-        OTHER,
     }
 }

@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     internal class TelnEvaluator : DigitEvaluator
     {
@@ -29,17 +29,17 @@ namespace MELLAVO.CommandProcessors
         {
             if (string.IsNullOrEmpty(value))
             {
-                return this.IsOmissible ? new ValidateResult() : new ValidateResult(MELLAVO.Properties.Resources.NotOmissible);
+                return this.IsOmissible ? new ValidateResult() : new ValidateResult(XMAT.Properties.Resources.NotOmissible);
             }
             if (!this.validCharsRegex.IsMatch(value))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
             // Length counts characters, and each allowed character is one digit, so this compares
             // digit count with maxDigit.
             if (this.GetMaxDigit(sourceElementType) < value.Length)
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.TooLongerThanMaximum);
+                return new ValidateResult(XMAT.Properties.Resources.TooLongerThanMaximum);
             }
             return new ValidateResult();
         }
@@ -57,17 +57,17 @@ namespace MELLAVO.CommandProcessors
                     int maxValue;
                     if (!int.TryParse(value, out maxValue))
                     { 
-                        return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat); 
+                        return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat); 
                     }
                     // The dynamic limit may shrink down to 1 but never exceed the limit defined in
                     // the UI control element.
                     if (maxValue < 1)
                     { 
-                        return new ValidateResult(MELLAVO.Properties.Resources.TooSmallerThanMinimum); 
+                        return new ValidateResult(XMAT.Properties.Resources.TooSmallerThanMinimum); 
                     }
                     if (maxValue > this.GetMaxDigit(SourceElementType.Control))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.Process_AttributeCannnotEnlargeThanUI);
+                        return new ValidateResult(XMAT.Properties.Resources.Process_AttributeCannnotEnlargeThanUI);
                     }
                     // Only the dynamic limitation element changes; the control element stays the
                     // upper bound for later edits.
@@ -89,8 +89,8 @@ namespace MELLAVO.CommandProcessors
             return string.Format
             (
                 "{0} : {1}\n{2} : 1 - {3}",
-                MELLAVO.Properties.Resources.ToolTipValidCharacters, string.Join(", ", "0-9", "*", "#"),
-                MELLAVO.Properties.Resources.ToolTipEffectiveDigits, this.GetMaxDigit(SourceElementType.DynamicLimitation)
+                XMAT.Properties.Resources.ToolTipValidCharacters, string.Join(", ", "0-9", "*", "#"),
+                XMAT.Properties.Resources.ToolTipEffectiveDigits, this.GetMaxDigit(SourceElementType.DynamicLimitation)
             );
         }
         #endregion

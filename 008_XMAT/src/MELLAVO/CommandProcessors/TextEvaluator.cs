@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using System.Threading;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Limits are counted in encoded bytes rather than characters, so double-byte characters under
@@ -65,14 +65,14 @@ namespace MELLAVO.CommandProcessors
 
                     if (!int.TryParse(value, out minValue))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                        return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
                     }
 
                     // The new minimum is checked against the current dynamic maximum, so min never
                     // exceeds max; e.g. with dynamic max 10, a value of 12 is rejected.
                     if (minValue > this.GetMaxBytes(SourceElementType.DynamicLimitation))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.TooLargerThanMaximum);
+                        return new ValidateResult(XMAT.Properties.Resources.TooLargerThanMaximum);
                     }
 
                     // UI定義の最小バイト数を取得
@@ -82,7 +82,7 @@ namespace MELLAVO.CommandProcessors
                     // lowered below it.
                     if (minValue < temp)
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.Process_AttributeCannnotEnsmallThanUI);
+                        return new ValidateResult(XMAT.Properties.Resources.Process_AttributeCannnotEnsmallThanUI);
                     }
 
                     // 文字列の最小長さを指定値にセット
@@ -92,17 +92,17 @@ namespace MELLAVO.CommandProcessors
                     int maxValue;
                     if (!int.TryParse(value, out maxValue))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                        return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
                     }
                     // Mirror of the minBytes rule: the maximum must stay between the dynamic
                     // minimum and the UI-defined maximum.
                     if (maxValue < this.GetMinBytes(SourceElementType.DynamicLimitation))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.TooSmallerThanMinimum);
+                        return new ValidateResult(XMAT.Properties.Resources.TooSmallerThanMinimum);
                     }
                     if (maxValue > this.GetMaxBytes(SourceElementType.Control))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.Process_AttributeCannnotEnlargeThanUI);
+                        return new ValidateResult(XMAT.Properties.Resources.Process_AttributeCannnotEnlargeThanUI);
                     }
                     this.DynamicLimitationElement.SetAttribute("maxBytes", maxValue.ToString());
                     break;
@@ -120,7 +120,7 @@ namespace MELLAVO.CommandProcessors
                 case "useLcdChar":
                     // These flags come from the UI definition, and the constructor reads upperCase
                     // and useLcdChar once into readonly fields, so they cannot be edited.
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);  // "読み取り専用"
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);  // "読み取り専用"
                 default:
                     return base.SetAttribute(name, value);
             }
@@ -182,11 +182,11 @@ namespace MELLAVO.CommandProcessors
             // make 4 bytes.
             if (bytes.Length < this.GetMinBytes(sourceElementType))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.TooShorterThanMinimum);
+                return new ValidateResult(XMAT.Properties.Resources.TooShorterThanMinimum);
             }
             if (bytes.Length > this.GetMaxBytes(sourceElementType))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.TooLongerThanMaximum);
+                return new ValidateResult(XMAT.Properties.Resources.TooLongerThanMaximum);
             }
 
             // Round-tripping through the encoding catches characters the code page cannot
@@ -195,7 +195,7 @@ namespace MELLAVO.CommandProcessors
             string decodedValue = this.decodeChar(bytes);
             if (value != decodedValue)
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacter);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacter);
             }
 
             string validChars = this.GetValidChars(sourceElementType);
@@ -203,13 +203,13 @@ namespace MELLAVO.CommandProcessors
             // still requires at least one character here.
             if (!String.IsNullOrEmpty(validChars) && !(new Regex(string.Format("^[{0}]+$", validChars)).IsMatch(value)))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
 
             string regex = this.GetRegex(sourceElementType);
             if (!string.IsNullOrEmpty(regex) && !new Regex(regex).IsMatch(value))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
 
             return new ValidateResult();
@@ -221,10 +221,10 @@ namespace MELLAVO.CommandProcessors
             return string.Format
             (
                 "{0}{1} : {2} - {3}{4}",
-                string.IsNullOrEmpty(validChars) ? string.Empty : string.Format("{0} : {1}\n", MELLAVO.Properties.Resources.ToolTipValidCharacters, Regex.Unescape(validChars)),
-                MELLAVO.Properties.Resources.ToolTipEffectiveDigits,
+                string.IsNullOrEmpty(validChars) ? string.Empty : string.Format("{0} : {1}\n", XMAT.Properties.Resources.ToolTipValidCharacters, Regex.Unescape(validChars)),
+                XMAT.Properties.Resources.ToolTipEffectiveDigits,
                 this.GetMinBytes(SourceElementType.DynamicLimitation), this.GetMaxBytes(SourceElementType.DynamicLimitation),
-                this.GetIsImeEnable(SourceElementType.DynamicLimitation) ? string.Format("\n{0}", MELLAVO.Properties.Resources.ToolTipKanjiEnable) : string.Empty
+                this.GetIsImeEnable(SourceElementType.DynamicLimitation) ? string.Format("\n{0}", XMAT.Properties.Resources.ToolTipKanjiEnable) : string.Empty
             );
         }
         #endregion // 値の編集

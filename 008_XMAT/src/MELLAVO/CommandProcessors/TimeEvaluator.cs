@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     internal class TimeEvaluator : Evaluator
     {
@@ -88,7 +88,7 @@ namespace MELLAVO.CommandProcessors
         {
             if (string.IsNullOrEmpty(value))
             {
-                return this.IsOmissible ? new ValidateResult() : new ValidateResult(MELLAVO.Properties.Resources.NotOmissible);
+                return this.IsOmissible ? new ValidateResult() : new ValidateResult(XMAT.Properties.Resources.NotOmissible);
             }
 
             try
@@ -99,7 +99,7 @@ namespace MELLAVO.CommandProcessors
             }
             catch
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
 
             return new ValidateResult();
@@ -116,7 +116,7 @@ namespace MELLAVO.CommandProcessors
                 case "second":
                     return this.SetPartialValue(name, value);
                 case "showSecond":
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);
                 default:
                     return base.SetAttribute(name, value);
             }
@@ -130,7 +130,7 @@ namespace MELLAVO.CommandProcessors
             int intValue;
             if (!int.TryParse(value, out intValue))
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
 
             // Start from the current parts so that only the named part changes.
@@ -164,7 +164,7 @@ namespace MELLAVO.CommandProcessors
             }
             catch (ArgumentOutOfRangeException)
             {
-                return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
             }
             return new ValidateResult();
         }
@@ -265,7 +265,7 @@ namespace MELLAVO.CommandProcessors
         #region ツールチップ
         protected override string GetIndividualToolTipText(bool forBatch)
         {
-            return string.Format("{0} : {1}", MELLAVO.Properties.Resources.ToolTipRange, this.IsShowSecond ? "00:00:00 - 23:59:59" : "00:00 - 23:59");
+            return string.Format("{0} : {1}", XMAT.Properties.Resources.ToolTipRange, this.IsShowSecond ? "00:00:00 - 23:59:59" : "00:00 - 23:59");
         }
         #endregion
 

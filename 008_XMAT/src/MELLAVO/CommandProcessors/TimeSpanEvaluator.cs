@@ -1,12 +1,11 @@
 using System;
 using System.Xml;
-using MELLAVO.Util;
 using System.Text.RegularExpressions;
 using PbxCommunicator;
 using System.Text;
 
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Shows the elapsed time between the fromDateTime and toDateTime attributes of the value

@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// T/k設定を行うためのEvaluator
@@ -76,7 +76,7 @@ namespace MELLAVO.CommandProcessors
                 case "min":
                 case "max":
                 case "tkExpandable":
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);
                 default:
                     return base.SetAttribute(name, value);
             }

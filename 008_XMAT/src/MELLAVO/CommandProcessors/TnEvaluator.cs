@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// T/n設定を行うためのEvaluator
@@ -37,19 +37,19 @@ namespace MELLAVO.CommandProcessors
                     int minValue;
                     if (!int.TryParse(value, out minValue))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.InvalidCharacterOrFormat);
+                        return new ValidateResult(XMAT.Properties.Resources.InvalidCharacterOrFormat);
                     }
                     // Only 0 or 1 are accepted as a minimum; a valid value is then passed to the
                     // base to store.
                     if ((minValue < 0) || (minValue > 1))
                     {
-                        return new ValidateResult(MELLAVO.Properties.Resources.InvalidValue);
+                        return new ValidateResult(XMAT.Properties.Resources.InvalidValue);
                     }
                     break;
 
                 case "max":
                     // 最大値
-                    return new ValidateResult(MELLAVO.Properties.Resources.ReadOnly);
+                    return new ValidateResult(XMAT.Properties.Resources.ReadOnly);
 
                 default:
                     return base.SetAttribute(name, value);

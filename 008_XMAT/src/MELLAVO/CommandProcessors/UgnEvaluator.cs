@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// U/gN設定を行うためのEvaluator

@@ -2,7 +2,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// 各UiXmlCommandのデータを保持するクラス

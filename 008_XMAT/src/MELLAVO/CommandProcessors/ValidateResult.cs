@@ -1,4 +1,4 @@
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     // 値検証の結果
     public class ValidateResult

@@ -1,6 +1,6 @@
 using System.Xml.XPath;
 
-namespace MELLAVO.CommandProcessors
+namespace XMAT.CommandProcessors
 {
     /// <summary>
     /// Keeps the XPath expression that failed so it can be shown along with the message.

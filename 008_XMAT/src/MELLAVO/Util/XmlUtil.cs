@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 
-namespace MELLAVO.Util
+namespace XMAT
 {
     public static class XmlUtil
     {
@@ -76,7 +76,7 @@ namespace MELLAVO.Util
         /// <summary>
         /// 指定した名前に該当する、祖先ノードがあるかどうか
         /// </summary>
-        public static bool HasAncestorNode(XmlNode node, string ancestorNodeName)
+        public static bool HasAncestorNode(this XmlNode node, string ancestorNodeName)
         {
             return GetAncestorNode(node, ancestorNodeName) != null;
         }

@@ -33,7 +33,7 @@ namespace XMAT.CommandForms
             this.controlElement = controlElement;
             this.valueElement = valueElement;
             this.commandForm = commandForm;
-            controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KEY : ControlType.DATA;
+            controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             // bit要素ごとに評価クラスを生成する
             XmlNodeList bitNodeList = controlElement.SelectNodes("bit");

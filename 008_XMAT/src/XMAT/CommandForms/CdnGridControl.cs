@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Drawing;
 using XMAT.CommandProcessors;
-using XMAT.Common;
 
 namespace XMAT.CommandForms
 {
@@ -34,7 +33,7 @@ namespace XMAT.CommandForms
         {
             this.controlElement = controlElement;
             this.valueElement = valueElement;
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KEY_ENTRY : ControlType.DATA_INPUT;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.Padding = new Padding(3);
             this.BorderStyle = BorderStyle.Fixed3D;

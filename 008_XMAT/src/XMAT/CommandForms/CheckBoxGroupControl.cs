@@ -45,7 +45,7 @@ namespace XMAT.CommandForms
             this.controlElement = (XmlElement)controlNode;
             this.valueElement = (XmlElement)valueNode;
 
-            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.ValueControl;
+            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.OnValue = this.valueElement.GetAttribute("onValue");
             this.OffValue = this.valueElement.GetAttribute("offValue");

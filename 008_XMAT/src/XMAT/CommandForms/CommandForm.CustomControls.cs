@@ -616,7 +616,7 @@ namespace XMAT.CommandForms
         protected override Boolean ProcessCmdKey(ref Message msg, Keys keyData)
         {
             // Window message filter
-            if (msg.Msg != NativeMethods.WM_KEYDOWN && msg.Msg != NativeMethods.WM_SYSKEYDOWN)
+            if (msg.Msg != (int)Util.WindowsAPI.WindowMessages.WM_KEYDOWN && msg.Msg != (int)Util.WindowsAPI.WindowMessages.WM_SYSKEYDOWN)
             {
                 return base.ProcessCmdKey(ref msg, keyData);
             }

@@ -14,6 +14,7 @@ namespace XMAT.CommandForms {
     using System.Xml;
 
     using PbxCommunicator;
+    using SignalProcessor = PbxCommunicator.SignalProcessor;
 
     using XMAT;
     using XMAT.CommandForms.BasicControls;
@@ -423,10 +424,10 @@ namespace XMAT.CommandForms {
             ushort errn;
             SendResultType sendResult = sysData.ReadByCurrentThread(out readFileMessage, out sts, out errn);
 
-            if (sendResult != SendResultType.SuccessAllByNormalMode) {
+            if (sendResult != SendResultType.normalEnd) {
                 ShowCommandErrorMessageBox(
-                    SignalProcessor.ProcessIDs.READ_SYSDATA.ToString(),
-                    SignalProcessor.ProcessIDs.READ_SYSDATA,
+                    SignalProcessor.ProcessIDs.SYS_DATA.ToString(),
+                    SignalProcessor.ProcessIDs.SYS_DATA,
                     sts,
                     errn,
                     Properties.Resources.InitProcessFailed,
@@ -1833,7 +1834,7 @@ namespace XMAT.CommandForms {
 
         #region 単に controlToolTip.ShowToolTip を呼び出しているだけ
 
-        public void ShowToolTip(Control control, Evaluator evaluator, Point? point) {
+        public void ShowToolTip(Control control, Evaluator evaluator = null, Point? point = null) {
 
             string description;
             string errorMessage = string.Empty;
@@ -1857,7 +1858,7 @@ namespace XMAT.CommandForms {
             controlToolTip.ShowToolTip(control, description, errorMessage, point);
         }
 
-        public void ShowToolTip(Control control, string description, string errorMessage, Point? point) {
+        public void ShowToolTip(Control control, string description, string errorMessage, Point? point = null) {
             controlToolTip.ShowToolTip(control, description, errorMessage, point);
         }
 

@@ -5,6 +5,7 @@ namespace XMAT.CommandForms {
     using System.Xml;
 
     using PbxCommunicator;
+    using SignalProcessor = PbxCommunicator.SignalProcessor;
 
     using XMAT.CommandForms.List;
     using XMAT.CommandProcessors;

@@ -11,7 +11,7 @@ namespace XMAT.CommandForms {
         /// Depth-first pre-order: each child comes before its own descendants. Returns an empty
         /// list for a control with no children; the control itself is never included.
         /// </summary>
-        public static List<Control> GetAllDescendantControls(Control control) {
+        public static List<Control> GetAllDescendantControls(this Control control) {
             var controlList = new List<Control>();
             foreach (Control childControl in control.Controls) {
                 controlList.Add(childControl);

@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using XMAT.CommandUiControls;
 using XPathTest;
 using Util;
 using System.Drawing;

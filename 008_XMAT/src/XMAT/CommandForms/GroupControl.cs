@@ -39,7 +39,7 @@ namespace XMAT.CommandForms
             this.headerLabel = new XHeaderLabel();
             this.HeaderPanel.Controls.Add(this.headerLabel);
 
-            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.ValueControl;
+            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
         }
 
         public XmlElement ControlElement { get { return this.controlElement; } }

@@ -32,7 +32,7 @@ namespace XMAT.CommandForms
         {
             this.controlElement = controlElement;
             this.valueElement = valueElement;
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KEY_CONTROL : ControlType.CONTROL_OBJECT;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             titleLabel = new XHeaderLabel() { BottomMarginFactor = 0 };
             titleLabel.Location = new Point(this.Padding.Left + titleLabel.Margin.Left, this.Padding.Top + titleLabel.Margin.Top);

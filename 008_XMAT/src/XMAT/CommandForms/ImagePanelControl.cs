@@ -176,7 +176,7 @@ namespace XMAT.CommandForms
 
             // Key or value control depends only on the control definition and is fixed at
             // construction.
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.ValueControl;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.titleLabel = new XHeaderLabel();
             this.titleLabel.Location = new Point(this.Padding.Left + this.titleLabel.Margin.Left, this.Padding.Top + this.titleLabel.Margin.Top);

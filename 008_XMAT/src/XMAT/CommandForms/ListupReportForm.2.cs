@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Xps;
 using XMAT.CommandProcessors;
 using System.Xml;
-using XMAT.PbxCommunicator;
 using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;

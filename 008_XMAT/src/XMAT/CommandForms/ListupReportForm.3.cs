@@ -102,8 +102,6 @@ namespace XMAT.CommandForms
                     throw;
                 }
             }
-
-            protected abstract void WriteReportFile(string fileName);
         }
 
         public abstract class TextReportExporter : ReportExporter

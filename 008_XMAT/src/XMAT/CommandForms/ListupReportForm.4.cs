@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using XMAT.CommandProcessors;
 
 using System.Runtime.CompilerServices;
-using XMAT.Modules.SV9500_PCPro;
 using System.Linq;
 using System.Xml;
 using System.Xml.Xsl;
@@ -19,10 +18,8 @@ namespace XMAT.CommandForms
     public partial class ListupReportForm : Form, IFormSettingsStorable
     {
         #region ExportedTextReportファイルのマルチフォーマット出力関係
-        private class OpLogTextReportExporter : ListupReportForm.TextReportExporter
+        private partial class OpLogTextReportExporter : ListupReportForm.TextReportExporter
         {
-            private IEnumerator<string> valueFieldsEnumerator;
-            private readonly bool gridIsSepratedValues;
             private void writeTableGridControlContent(XmlElement columnElement, string label, bool visible)
             {
                 XmlElement headerRowElement = (XmlElement)columnElement.FirstChild;

@@ -15,7 +15,6 @@ using System.Windows.Forms.Integration;
 using System.Xml;
 using System.Xml.XPath;
 using XMAT.CommandProcessors;
-using XMAT.CommonDialogForms;
 
 namespace XMAT.CommandForms
 {
@@ -449,8 +448,6 @@ namespace XMAT.CommandForms
         }
 
         #region レコードの表示関連
-
-        private static readonly Pen recordsDataGridViewCellBorderPen = GridLinePen.Get(FlatFormExtention.FlatSpecifications.TableRowLineColor);
 
         private void initializeRecordsControls()
         {

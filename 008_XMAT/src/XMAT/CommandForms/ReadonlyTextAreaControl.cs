@@ -161,7 +161,7 @@ namespace XMAT.CommandForms
 		{
 			this.controlElement = controlElement;
 			this.valueElement = valueElement;
-			this.controlClass = XMAT.CommandProcessors.CommandProcessor.IsKeyControl(controlElement) ? ControlType.Input : ControlType.Output;
+			this.controlClass = XMAT.CommandProcessors.CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
 			this.commandForm = commandForm;
 

@@ -48,7 +48,7 @@ namespace XMAT.CommandForms
             this.controlElement = (XmlElement)controlNode;
             this.valueElement = (XmlElement)valueNode;
 
-            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.ValueControl;
+            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             // The evaluator reads and writes the selected value on valueElement, so the XML
             // follows the drop-down.

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using XMAT.CommandProcessors;
 using XMAT.CommandForms.BasicControls;
-using XMAT.CommandForms.BasicButtons;
 
 namespace XMAT.CommandForms
 {
@@ -18,7 +17,7 @@ namespace XMAT.CommandForms
             this.valueElement = valueElement;
 
             // ControlType åˆæœŸå€¤
-            controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KEY_CONTROL : ControlType.DATA_CONTROL;
+            controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             // åˆ—ãƒ˜ãƒƒãƒ€è¡¨ç¤ºæœ‰ç„¡ã‚’åˆ¤å®šï¼ˆãƒªã‚¹ãƒˆã‚¢ãƒƒãƒ—ã‚¿ãƒ–ç”¨ï¼‰
             XmlAttribute showRowIndexAttribute = controlElement.SelectSingleNode(string.Format("{0}/@{1}", "repeatingRows", "showRowIndex")) as XmlAttribute;

@@ -174,7 +174,7 @@ namespace XMAT.CommandForms
 
             this.pageSelectedChangedProcess = controlNode.SelectSingleNode("pageSelectedChangedProcess") as XmlElement;
 
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.Key : ControlType.Value;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.pageValueElementList = new List<XmlElement>();
             // Every child of the value node must be an XmlElement, or the cast in the foreach

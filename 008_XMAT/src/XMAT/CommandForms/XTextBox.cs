@@ -7,6 +7,8 @@ namespace XMAT.CommandForms
 {
     class XTextBox : TextBox
     {
+        private const int WM_CHAR = 0x0102;
+        private const int WM_PASTE = 0x0302;
         private const int WM_IME_CHAR = 0x0286;
 
         /// <summary>
@@ -55,7 +57,7 @@ namespace XMAT.CommandForms
         {
             switch(m.Msg)
             {
-                case Win32Constants.WM_CHAR:
+                case WM_CHAR:
                 case WM_IME_CHAR:
                     // Control characters such as backspace are always let through; any other
                     // character that fails the check is dropped by returning without calling
@@ -68,7 +70,7 @@ namespace XMAT.CommandForms
                     }
                     break;
 
-                case Win32Constants.WM_PASTE:
+                case WM_PASTE:
                     string pasteText = Clipboard.GetText();
                     if (!string.IsNullOrEmpty(pasteText))
                     {

@@ -9,8 +9,8 @@ namespace XMAT.CommandForms
     public class XmlInformationForm : ExceptionForm
     {
         public XmlInformationForm(string commandName, string message, string title, XmlDocument uiXmlDocument, XmlDocument valuesXmlDocument, XmlElement processElement)
-            : base(commandName, message, title, uiXmlDocument, valuesXmlDocument, processElement, ignoreButtonNeeding: true, debugInformationLabelText: "Debug Information",
-            icon: Properties.Resources.infoIcon.ToBitmap())
+            : base(commandName, message, title, uiXmlDocument, valuesXmlDocument, processElement, showDetail: true, headerLabelText: "Debug Information",
+            iconBitmap: Properties.Resources.infoIcon.ToBitmap())
         {}
 
     }

@@ -34,7 +34,7 @@ namespace XMAT.CommandProcessors
 
         public override long GetMinValue(SourceElementType sourceElementType)
         {
-            if (sourceElementType == SourceElementType.Uiml)
+            if (sourceElementType == SourceElementType.Control)
             {
                 return 1;
             }
@@ -44,7 +44,7 @@ namespace XMAT.CommandProcessors
 
         public override long GetMaxValue(SourceElementType sourceElementType)
         {
-            if (sourceElementType == SourceElementType.Uiml)
+            if (sourceElementType == SourceElementType.Control)
             {
                 return 255;
             }

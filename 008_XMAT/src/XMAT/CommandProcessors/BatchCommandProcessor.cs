@@ -278,7 +278,7 @@ namespace XMAT.CommandProcessors
             this.CreateControlsValueElement();
 
             // add rows grid value elements with max rows
-            XmlNodeList gridValueElements = valuesElement.SelectNodes(string.Format(".//*[@{0}='{1}']", CommandProcessor.ControlType, CommandProcessor.Grid));
+            XmlNodeList gridValueElements = valuesElement.SelectNodes(string.Format(".//*[@{0}='{1}']", AttributeNames.CONTROL_TYPE, CommandProcessor.Grid));
             foreach (XmlElement gridValueElement in gridValueElements)
             {
                 XmlNode rowsValueParentNode = gridValueElement.SelectSingleNode(CommandProcessor.Rows);
@@ -328,7 +328,7 @@ namespace XMAT.CommandProcessors
             XmlNodeList nodes = this.ValuesControlsNode.SelectNodes(".//*");
             foreach (XmlElement node in nodes)
             {
-                node.SetAttribute(CommandProcessor.IsKeyControl, CommandProcessor.TrueValue);
+                node.SetAttribute(AttributeNames.IS_KEY_CONTROL, CommandProcessor.TrueValue);
             }
             XmlNode nonKeyControlsNode = this.UiXml.DocumentElement.SelectSingleNode(string.Format("{0}/{1}", CommandProcessor.Assign, CommandProcessor.NonKeyControls));
             if (nonKeyControlsNode != null)
@@ -640,7 +640,7 @@ namespace XMAT.CommandProcessors
 
                 // Horizontal grid cells are treated as plain fields here, because their
                 // enumeration order is column by column, not row by row.
-                bool isAncestorToHorizontalGrid = valueElement.SelectSingleNode(string.Format("ancestor::*[@{0}='{1}']", CommandProcessor.ControlType, CommandProcessor.HorizontalGrid)) != null;
+                bool isAncestorToHorizontalGrid = valueElement.SelectSingleNode(string.Format("ancestor::*[@{0}='{1}']", AttributeNames.CONTROL_TYPE, CommandProcessor.HorizontalGrid)) != null;
 
                 // non horizontal grid
                 if (valueElement.ParentNode.Name == CommandProcessor.Row && !isAncestorToHorizontalGrid)
@@ -1128,7 +1128,7 @@ namespace XMAT.CommandProcessors
                             }
                             if (attributeNode.Name == CommandProcessor.OutputToOpLog)
                             {
-                                if (!(attributeNode.OwnerElement.SelectSingleNode(string.Format("ancestor::*[@{0}='{1}']", CommandProcessor.ControlType, CommandProcessor.Grid)) is XmlElement) || attributeNode.OwnerElement.ParentNode.Name != CommandProcessor.Row)
+                                if (!(attributeNode.OwnerElement.SelectSingleNode(string.Format("ancestor::*[@{0}='{1}']", AttributeNames.CONTROL_TYPE, CommandProcessor.Grid)) is XmlElement) || attributeNode.OwnerElement.ParentNode.Name != CommandProcessor.Row)
                                 {
                                     throw new ProcessException(processElement, Properties.Resources.UnsupportedAttributeName);
                                 }
@@ -1297,7 +1297,7 @@ namespace XMAT.CommandProcessors
         protected SelectEvaluator GetSelectEvaluator(XmlElement processElement, XmlNode currentNode)
         {
             XmlNode resultNode = CommandProcessor.EvaluateSelectAttributeValueAsNode(processElement, currentNode);
-            if (resultNode == null || resultNode.SelectSingleNode(string.Format("ancestor-or-self::*[@{0}='{1}']", CommandProcessor.ControlType, CommandProcessor.Grid)) != null)
+            if (resultNode == null || resultNode.SelectSingleNode(string.Format("ancestor-or-self::*[@{0}='{1}']", AttributeNames.CONTROL_TYPE, CommandProcessor.Grid)) != null)
             {
                 throw new ProcessException(processElement, Properties.Resources.Process_SelectedNodeDoesNotSupported);
             }
@@ -1442,7 +1442,7 @@ namespace XMAT.CommandProcessors
                 throw new ProcessException(processElement, string.Format(Properties.Resources.Process_AttributeTargetNotFound, CommandProcessor.Select));
             }
 
-            if (gridControlValueElement.GetAttribute(CommandProcessor.ControlType) != CommandProcessor.Grid)
+            if (gridControlValueElement.GetAttribute(AttributeNames.CONTROL_TYPE) != CommandProcessor.Grid)
             {
                 throw new ProcessException(processElement, Properties.Resources.Process_UnsupportedElement);
             }
@@ -1561,7 +1561,7 @@ namespace XMAT.CommandProcessors
                 throw new ProcessException(processElement, string.Format(Properties.Resources.Process_AttributeTargetNotFound, CommandProcessor.Select));
             }
 
-            if (gridControlValueElement.GetAttribute(CommandProcessor.ControlType) != CommandProcessor.Grid)
+            if (gridControlValueElement.GetAttribute(AttributeNames.CONTROL_TYPE) != CommandProcessor.Grid)
             {
                 throw new ProcessException(processElement, Properties.Resources.Process_UnsupportedElement);
             }
@@ -1638,7 +1638,7 @@ namespace XMAT.CommandProcessors
 
         public List<List<string>> GetDataFileHeaderLabelRowList()
         {
-            XmlNodeList horizontalGridValueNodes = this.ValuesControlsNode.SelectNodes(string.Format("//*[@{0}='{1}']", CommandProcessor.ControlType, CommandProcessor.HorizontalGrid));
+            XmlNodeList horizontalGridValueNodes = this.ValuesControlsNode.SelectNodes(string.Format("//*[@{0}='{1}']", AttributeNames.CONTROL_TYPE, CommandProcessor.HorizontalGrid));
 
             // add row labels to the columns temporarily
             foreach (XmlNode horizontalGridValueNode in horizontalGridValueNodes)

@@ -7,7 +7,6 @@ using Util;
 using System.ComponentModel;
 using System.IO;
 using XMAT.CommandForms;
-using XMAT.CommandLogging;
 using PbxCommunicator.SignalProcessor;
 
 namespace XMAT.CommandProcessors

@@ -27,7 +27,7 @@ namespace XMAT.CommandProcessors {
     /// builds the values document that every XPath in a script evaluates against, and interprets
     /// the process elements. Subclasses supply the mode and the steps that touch controls.
     /// </summary>
-    public abstract class CommandProcessor : IDisposable {
+    public abstract partial class CommandProcessor : IDisposable {
         // Member Fields
         private readonly Stack<PbxCommunicator.SignalProcessor.Signal> currentSignalStack = new Stack<PbxCommunicator.SignalProcessor.Signal>();
         public readonly PBXConnection LoginedPbxConnection;
@@ -3085,7 +3085,7 @@ namespace XMAT.CommandProcessors {
         private void appendIndividualPartStatusErrorMessages(XmlElement element) {
             foreach (XmlElement partElement in element.SelectNodes("//*")) {
                 ushort errn;
-                if (partElement.GetAttribute("type") == AttributeRecord.AttributeTypes.Errn.ToString() && ushort.TryParse(partElement.InnerText, NumberStyles.HexNumber, null, out errn)) {
+                if (partElement.GetAttribute("type") == AttributeRecord.AttributeTypes.STATUS_ERR.ToString() && ushort.TryParse(partElement.InnerText, NumberStyles.HexNumber, null, out errn)) {
                     string message = this.CDLProcessor.GetErrorMessage((byte)0, errn);
                     partElement.SetAttribute("sts0Message", message);
                     partElement.SetAttribute("sts0FormattedMessage", string.Format("{0} (00:{1:X4})", message, errn));
@@ -3095,7 +3095,7 @@ namespace XMAT.CommandProcessors {
                     XmlElement stsElement = partElement.PreviousSibling as XmlElement;
                     if (stsElement != null) {
                         byte sts;
-                        if (stsElement.GetAttribute("type") == AttributeRecord.AttributeTypes.Sts.ToString() && byte.TryParse(stsElement.InnerText, NumberStyles.HexNumber, null, out sts)) {
+                        if (stsElement.GetAttribute("type") == AttributeRecord.AttributeTypes.STATUS.ToString() && byte.TryParse(stsElement.InnerText, NumberStyles.HexNumber, null, out sts)) {
                             message = this.CDLProcessor.GetErrorMessage(sts, errn);
                             partElement.SetAttribute("errorMessage", message);
                             partElement.SetAttribute("formattedMessage", string.Format("{0} ({1:X2}:{2:X4})", message, sts, errn));
@@ -3142,7 +3142,7 @@ namespace XMAT.CommandProcessors {
                 byte sts;
                 ushort errn;
                 SendResultType sendResult = targetPbxInformation.Read(this.LoginedPbxConnection, out errorMessage, out sts, out errn);
-                if (sendResult != SendResultType.Succeeded) {
+                if (sendResult != SendResultType.normalEnd) {
                     resultNode = pbxDataElement.PrependChild(this.ValuesXml.CreateElement("result"));
                     setSignalSendResultDetail(sendResult, errorMessage, sts, errn, resultNode as XmlElement);
                     return DoRecursiveProcessList(processElement.SelectSingleNode("whenFailed").ChildNodes, currentNode);

@@ -418,7 +418,7 @@ namespace XMAT.CommandProcessors
                 }
 
                 // driftListup.pclのkeyColumns
-                keyColumnsNode = altColumnsNode.SelectSingleNode("keyColumns");
+                var keyColumnsNode = altColumnsNode.SelectSingleNode("keyColumns");
                 if (keyColumnsNode != null)
                 {
                     keyColumnsElement = ValuesXml.CreateElement("keyColumns");

@@ -15,5 +15,6 @@ namespace XMAT.CommandProcessors
         BROAK,
         CONTINUED,
         EXCEPTION,
+        VALIDATING_ERROR_DYNAMIC,
     }
 }

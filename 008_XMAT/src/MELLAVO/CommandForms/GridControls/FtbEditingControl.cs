@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using MELLAVO.CommandProcessors;
+using XMAT.CommandProcessors;
 
-namespace MELLAVO.CommandForms.GridControls
+namespace XMAT.CommandForms.GridControls
 {
     internal class FtbEditingControl : XTextBox, IDataGridViewEditingControl
     {

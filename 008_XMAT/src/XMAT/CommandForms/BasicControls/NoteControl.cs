@@ -4,7 +4,6 @@ using System.Drawing;
 using Util;
 using XMAT.CommandProcessors;
 using XMAT.Properties;
-using XMAT.CommandForms.UserControls;
 
 namespace XMAT.CommandForms.BasicControls
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Util;
 using XMAT.CommandProcessors;
-using XMAT.CommandForms.UserControls;
 
 namespace XMAT.CommandForms.BasicControls
 {

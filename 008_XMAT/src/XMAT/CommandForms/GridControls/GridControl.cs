@@ -57,7 +57,7 @@ namespace XMAT.CommandForms.GridControls
             this.Wrap = valueElement.GetAttribute("wrap") == "always";
             this.IsHeightExpandable = valueElement.GetAttribute("expandable") == "true";
             // Key or Option is fixed at construction and exposed unchanged through ControlClass.
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.Key : ControlType.Option;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             // This may be null. doRowOperationButtonClickedProcess then does nothing and returns
             // an empty result.

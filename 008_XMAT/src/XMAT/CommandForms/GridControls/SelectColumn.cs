@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using XMAT.CommandProcessors;
-using XMAT.Util;
+using Util;
 
 namespace XMAT.CommandForms.GridControls
 {

@@ -77,7 +77,7 @@ namespace XMAT.CommandForms.List
                         selectedChangedProcessElement = (XmlElement)this.controlElement.SelectSingleNode("selectedChangedProcess");
                         checkedChangedProcessElement = (XmlElement)this.controlElement.SelectSingleNode("checkedChangedProcess");
 
-                        controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KEY : ControlType.SINGLE;
+                        controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
                         // bool.Parse throws unless the expandable attribute is "true" or "false"
                         // (case is ignored), so a missing attribute stops construction.

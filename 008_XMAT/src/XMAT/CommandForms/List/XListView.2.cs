@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 using XMAT.CommandProcessors;
-using XMAT.PbxLib.CommandAnalysis;
 using Util;
 
 namespace XMAT.CommandForms.List

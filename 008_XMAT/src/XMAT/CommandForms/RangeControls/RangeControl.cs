@@ -32,7 +32,7 @@ namespace XMAT.CommandForms.RangeControls
             this.valueElement = valueElement;
             // Key controls are classed as Setting and all others as SubSetting. The class is fixed
             // here and never changes afterwards.
-            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.Setting : ControlType.SubSetting;
+            this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.AutoSize = true;
             this.AutoSizeMode = AutoSizeMode.GrowAndShrink;

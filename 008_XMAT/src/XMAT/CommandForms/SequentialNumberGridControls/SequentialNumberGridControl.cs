@@ -130,7 +130,7 @@ namespace XMAT.CommandForms.SequentialNumberGridControls {
 
             this.Wrap = this.valueElement.GetAttribute("wrap") == "always";
 
-            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.Control : ControlType.Data;
+            this.controlClass = CommandProcessor.IsKeyControl(this.controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.foreColorOptionList = ColorOption.RetrieveColorOption(this.valueElement, "foreColorOption");
             // The first option of each list is the default colour for every number; when the list
