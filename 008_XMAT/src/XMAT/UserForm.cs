@@ -174,7 +174,7 @@ namespace XMAT
 				sendResult = this.LoginGradeDataController.ListupData(out message);
 			}
 
-			if (sendResult == SendResultType.normalEnd)
+			if (sendResult != SendResultType.normalEnd)
 			{
 				message = string.Format("{0}\n{1}", Properties.Resources.MessageReadUserDataFailed, message);
 			}
