@@ -3,6 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build PbxMaintenance.sln -nologo -v q
-runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+# The runner runs from out/Bin, so that Application.StartupPath is the program's folder, as in a real run.
+runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472"
+cp "$runner"/xunit.console.exe "$runner"/xunit.console.exe.config "$runner"/xunit.runner.*.dll out/Bin/
 cd out/Bin
-MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono "$runner" Tests.dll -noshadow -parallel none "$@"
+MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono xunit.console.exe Tests.dll -noshadow -parallel none "$@"
