@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using XMAT;
 using XMAT.CommandForms;
 using XMAT.CommandProcessors;
 using Util;
@@ -30,7 +31,7 @@ namespace XMAT_Test
             this.mainForm = mainForm;
             // Each button is enabled only when the processor has an element for that action.
             this.getButton.Enabled = BatchCommandProcessor.HasCommonButtonElement(BatchCommandProcessor.RecordAction.Get);
-            this.delButton.Enabled = BatchCommandProcessor.HasCommonButtonElement(BatchCommandProcessor.RecordAction.Delete);
+            this.delButton.Enabled = BatchCommandProcessor.HasCommonButtonElement(BatchCommandProcessor.RecordAction.Del);
             this.setButton.Enabled = BatchCommandProcessor.HasCommonButtonElement(BatchCommandProcessor.RecordAction.Set);
         }
 
@@ -57,7 +58,7 @@ namespace XMAT_Test
         {
             // If initialisation fails, the form closes before any rows are built.
             BatchCommandProcessor.BatchProcessResult batchProcessResult = BatchCommandProcessor.DoInitProcessElement();
-            if (batchProcessResult.ProcessResultType != ProcessResultType.Succeeded)
+            if (batchProcessResult.ProcessResultType != ProcessResultType.NORMAL_END)
             {
                 MessageBox.Show(batchProcessResult.Message, "initProcess Failed", MessageBoxButtons.OK, DecideMessageBoxIconForBatchResult(batchProcessResult.MessageIcon, batchProcessResult.ProcessResultType));
                 this.Close();
@@ -135,7 +136,7 @@ namespace XMAT_Test
         }
         private void delButton_Click(object sender, EventArgs e)
         {
-            doRecordAction(BatchCommandProcessor.RecordAction.Delete);
+            doRecordAction(BatchCommandProcessor.RecordAction.Del);
         }
         private void setButton_Click(object sender, EventArgs e)
         {
@@ -173,9 +174,9 @@ namespace XMAT_Test
                 this.recordRowDataGridView.Focus();
             }
 
-            if (batchProcessResult.ProcessResultType == ProcessResultType.Succeeded
+            if (batchProcessResult.ProcessResultType == ProcessResultType.NORMAL_END
                 && this.validateAndApplyRadioButton.Checked && recordAction == BatchCommandProcessor.RecordAction.Get
-                && BatchCommandProcessor.FormStatus == FormStatusType.Applied)
+                && BatchCommandProcessor.FormStatus == FormStatusType.assigned)
             {
                 // 表示されるvalueを再度更新
                 Dictionary<XmlElement, Evaluator>.ValueCollection.Enumerator enumerator = BatchCommandProcessor.ValueElementToEvaluatorDictionary.Values.GetEnumerator();
@@ -206,7 +207,7 @@ namespace XMAT_Test
 
             // 結果整形表示
             List<string> messageLines = new List<string>();
-            messageLines.Add(string.Format("Result : {0} ({1})", (batchProcessResult.ProcessResultType == ProcessResultType.Succeeded) ? "Succeed" : "Failed", batchProcessResult.ProcessResultType));
+            messageLines.Add(string.Format("Result : {0} ({1})", (batchProcessResult.ProcessResultType == ProcessResultType.NORMAL_END) ? "Succeed" : "Failed", batchProcessResult.ProcessResultType));
             if (batchProcessResult.ErrorFieldIndex > -1)
                 messageLines.Add(string.Format("Index : {0}", batchProcessResult.ErrorFieldIndex));
             if (!string.IsNullOrEmpty(batchProcessResult.Message))
@@ -222,22 +223,22 @@ namespace XMAT_Test
         {
             switch (batchProcessResultType)
             {
-                case ProcessResultType.Succeeded:
+                case ProcessResultType.NORMAL_END:
                     switch (icons)
                     {
-                        case BatchCommandProcessor.MessageIcons.Information:
+                        case BatchCommandProcessor.MessageIcons.information:
                             return MessageBoxIcon.Asterisk;
-                        case BatchCommandProcessor.MessageIcons.Stop:
+                        case BatchCommandProcessor.MessageIcons.error:
                             return MessageBoxIcon.Hand;
-                        case BatchCommandProcessor.MessageIcons.Warning:
+                        case BatchCommandProcessor.MessageIcons.exclamation:
                             return MessageBoxIcon.Exclamation;
-                        case BatchCommandProcessor.MessageIcons.Question:
+                        case BatchCommandProcessor.MessageIcons.question:
                             return MessageBoxIcon.Question;
                         default:
                             return MessageBoxIcon.None;
                     }
-                case ProcessResultType.Canceled:
-                case ProcessResultType.ValidationError:
+                case ProcessResultType.CANCELLED:
+                case ProcessResultType.VALIDATING_ERROR:
                     return MessageBoxIcon.Exclamation;
                 default:
                     return MessageBoxIcon.Hand;

@@ -252,7 +252,9 @@ namespace XMAT_Test {
 
 					// The 0 flag asks GetGuiResources for the GDI object count rather than USER
 					// objects.
-					var gdiObjectCount = WindowsAPI.GetGuiResources(process.Handle, 0);
+					// user32 is not there under Mono: the count stays 0 and the worker goes on.
+					uint gdiObjectCount = 0;
+					try { gdiObjectCount = WindowsAPI.GetGuiResources(process.Handle, 0); } catch (EntryPointNotFoundException) { } catch (DllNotFoundException) { }
 					minGdiObjectCount = Math.Min(minGdiObjectCount, gdiObjectCount);
 					maxGdiObjectCount = Math.Max(maxGdiObjectCount, gdiObjectCount);
 
@@ -566,7 +568,7 @@ namespace XMAT_Test {
 
 			if (selectedNodeTag == null) { return; }
 			switch (selectedNodeTag.GetCommandType((byte)this.testTabPageContent.adoptiveFidNumericUpDown.Value)) {
-				case UiXmlCommandData.CommandType.AllExecutable:
+				case UiXmlCommandData.CommandType.AssignAndListup:
 					cb.Items.AddRange(new object[] {
 						uiCommandTypeLabels.Assign.ToString(),
 						uiCommandTypeLabels.Listup.ToString(),
@@ -574,14 +576,14 @@ namespace XMAT_Test {
 						uiCommandTypeLabels.Batch_Online.ToString(),
 					});
 					break;
-				case UiXmlCommandData.CommandType.BatchExecutable:
+				case UiXmlCommandData.CommandType.AssignOnly:
 					cb.Items.AddRange(new object[] {
 						uiCommandTypeLabels.Assign.ToString(),
 						uiCommandTypeLabels.Batch_Offline.ToString(),
 						uiCommandTypeLabels.Batch_Online.ToString(),
 					});
 					break;
-				case UiXmlCommandData.CommandType.MaintenanceExecutable:
+				case UiXmlCommandData.CommandType.Maintenance:
 					// This adds the enum value itself, not its string as the other cases do.
 					// Parsing its ToString still maps back to Maintenance.
 					cb.Items.Add(uiCommandTypeLabels.Maintenance);
@@ -709,11 +711,11 @@ namespace XMAT_Test {
 			}
 			ExecuteType executeType;
 			switch ((uiCommandTypeLabels)Enum.Parse(typeof(uiCommandTypeLabels), selectedIndex.ToString())) {
-				case uiCommandTypeLabels.Assign: executeType = ExecuteType.Assign; break;
-				case uiCommandTypeLabels.Listup: executeType = ExecuteType.Listup; break;
+				case uiCommandTypeLabels.Assign: executeType = ExecuteType.XML_Assign; break;
+				case uiCommandTypeLabels.Listup: executeType = ExecuteType.XML_Listup; break;
 				case uiCommandTypeLabels.Batch_Offline: { this.executeBatchCommand(false); return; }
 				case uiCommandTypeLabels.Batch_Online: { this.executeBatchCommand(true); return; }
-				case uiCommandTypeLabels.Maintenance: executeType = ExecuteType.Maintenance; break;
+				case uiCommandTypeLabels.Maintenance: executeType = ExecuteType.XML_Maintenance; break;
 				default: return;
 			}
 			UiXmlCommandData uiXmlCommandData = this.getSelectedUiXmlCommandData();
@@ -816,7 +818,7 @@ namespace XMAT_Test {
 				pbxConn = base.PbxConnection;
 				pbxInfo = new PBXInformation(destFpcNo, true);
 				var sr = pbxInfo.Read(base.PbxConnection, out errMsg, true);
-				if (sr != SendResultType.Success) {
+				if (sr != SendResultType.normalEnd) {
 					MessageBox.Show(string.Format("Faild in Read Target Node Information.\n{0}", errMsg));
 					return null;
 				}
@@ -840,7 +842,7 @@ namespace XMAT_Test {
 				pbxInfo = pbxConn.ConnectedPbxInformation;
 			}
 
-			uint convertedFormatId = MainForm.GetConvertedFormatIdByEclipseMenu(
+			byte convertedFormatId = MainForm.GetConvertedFormatIdByEclipseMenu(
 							base.PbxConnection,
 							base.PbxConnection.ConnectedPbxInformation,
 							uiXmlCommandData.CommandName,
@@ -863,8 +865,8 @@ namespace XMAT_Test {
 			string uiXmlDataFormErrorText = null;
 			if (!bcp.LoadAndCreateXmlDocuments(
 				pbxInfo.SysData,
-				ref uiXmlDataFormErrorCaption,
-				ref uiXmlDataFormErrorText)) {
+				out uiXmlDataFormErrorCaption,
+				out uiXmlDataFormErrorText)) {
 				MessageBox.Show(
 					uiXmlDataFormErrorText,
 					uiXmlDataFormErrorCaption,
@@ -883,14 +885,14 @@ namespace XMAT_Test {
 		private void executeUiXmlCommand(UiXmlCommandData uiXmlCommandData, CDLProcessor cdlProcessor, ExecuteType executeType) {
 			string exCmdName = uiXmlCommandData.CommandName;
 			switch (executeType) {
-				case ExecuteType.Assign:
+				case ExecuteType.XML_Assign:
 					break;
-				case ExecuteType.Listup:
+				case ExecuteType.XML_Listup:
 					// Listup swaps the first character of the command name for "L", for example
 					// "AXYZ" becomes "LXYZ". The name must not be empty.
 					exCmdName = "L" + exCmdName.Substring(1);
 					break;
-				case ExecuteType.Maintenance:
+				case ExecuteType.XML_Maintenance:
 					break;
 				default:
 					return;
@@ -959,6 +961,10 @@ namespace XMAT_Test {
 			this.refreshUiXmlCommandNameComboBox(
 				this.testTabPageContent.UiCustomCommandNameComboBox,
 				uiDirectory);
+			// A folder without any command folder in it is reported; nothing can be executed from it.
+			if (this.testTabPageContent.UiCustomCommandNameComboBox.Items.Count == 0) {
+				MessageBox.Show(string.Format("No UI XML command is found in '{0}'.", uiDirectory.FullName), "UI XML Command", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
 			// Reselects the previous command by Equals, since the rebuilt items are new objects.
 			if (selectedItem != null) {
 				foreach (UiXmlCommandData cmdData in this.testTabPageContent.UiCustomCommandNameComboBox.Items) {

@@ -162,8 +162,8 @@ namespace XMAT_Test {
 
             CdlAttributesDataGridViewTextBoxCell valueCell = (CdlAttributesDataGridViewTextBoxCell)Rows[newRowIndex].Cells[3];
             // 属性タイプが文字列(メッセージ名、Privacy-Entry Number、Privacy-PIN Code)の場合、日本語を入力できる
-            valueCell.ImeMode = (requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.String ||
-                                 requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.Boolean) ? ImeMode.NoControl : ImeMode.Disable;
+            valueCell.ImeMode = (requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.CHAR ||
+                                 requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.LCD_CHAR) ? ImeMode.NoControl : ImeMode.Disable;
 
             // 新しい属性入力欄を選択
             Rows[RowCount - 1].Cells[3].Selected = true;
