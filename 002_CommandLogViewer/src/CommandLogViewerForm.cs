@@ -112,6 +112,8 @@ namespace CommandLogViewer
             {
                 OmitXmlDeclaration = true,
                 Indent = true,
+                // A decoded value may hold control characters (an encrypted PASSWORD): written as character references.
+                CheckCharacters = false,
             };
 
             this.openLogFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.SystemX86);
@@ -378,7 +380,7 @@ namespace CommandLogViewer
 
                     using (var memoryStream = new MemoryStream())
                     {
-                        using (dumpXmlWriter = XmlWriter.Create(memoryStream))
+                        using (dumpXmlWriter = XmlWriter.Create(memoryStream, new XmlWriterSettings { CheckCharacters = false }))
                         {
                             dumpXmlWriter.WriteStartElement("root");
                             // A request only becomes the pending signal, so its root stays empty.
@@ -394,7 +396,7 @@ namespace CommandLogViewer
                         if (!(memoryStream.Length > Encoding.UTF8.GetPreamble().Length)) continue;
 
                         var xmlDocument = new XmlDocument();
-                        xmlDocument.Load(memoryStream);
+                        xmlDocument.Load(XmlReader.Create(memoryStream, new XmlReaderSettings { CheckCharacters = false }));
                         // Empty roots come from requests still waiting for a response and are not
                         // yielded.
                         if (!xmlDocument.DocumentElement.HasChildNodes) continue;
@@ -815,7 +817,7 @@ namespace CommandLogViewer
                     AttributeRecord lackedOrOverrunAttributeRecord = null;
                     // Returns the bytes the definition accounts for and sets the ref argument to
                     // the first attribute the data could not fill.
-                    var parsedByteListOfWhole = requestRawBinaryArray.Request.GetBytes(ref lackedOrOverrunAttributeRecord);
+                    var parsedByteListOfWhole = requestRawBinaryArray.Request.GetBytes(out lackedOrOverrunAttributeRecord);
                     if (lackedOrOverrunAttributeRecord != null) //lacked
                     {
                         lackedOrOverrunAttributeRecord = new AttributeRecord(
@@ -854,7 +856,7 @@ namespace CommandLogViewer
                     {
                         requestStrippedBinaryArray = rspSignalRecord.GetNoMarkerRawByteList().ToArray();
                         requestRawBinaryArray.SetResponseBytes(requestStrippedBinaryArray);
-                        parsedByteListOfWhole = requestRawBinaryArray.Response.GetBytes(ref lackedOrOverrunAttributeRecord);
+                        parsedByteListOfWhole = requestRawBinaryArray.Response.GetBytes(out lackedOrOverrunAttributeRecord);
                         if (lackedOrOverrunAttributeRecord != null) //lacked
                         {
                             lackedOrOverrunAttributeRecord = new AttributeRecord(
