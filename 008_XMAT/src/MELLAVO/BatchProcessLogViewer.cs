@@ -146,6 +146,11 @@ namespace XMAT
 
             MakeLogTree();
             AddColumns();
+            // Mono binds grid columns by DataPropertyName only when the data source is set, so it is set again after the columns.
+            this.dataGridViewLogs.DataSource = null;
+            this.dataGridViewLogs.DataSource = this.bindingSourceLog;
+            this.dataGridViewInputValue.DataSource = null;
+            this.dataGridViewInputValue.DataSource = this.bindingSourceInputValueLog;
 
             // SaveFileDialogの設定
             this.saveFileDialog.Title = Properties.Resources.SaveFileDialogLogTitle;
@@ -1659,7 +1664,7 @@ namespace XMAT
             if ( isJapanCulture )
             {
 
-                this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].Width = 0;
+                this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].Width = this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].MinimumWidth;
                 this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.ParamNo].Width = 40;
                 this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.Name].Width = 40;
                 
@@ -1668,7 +1673,7 @@ namespace XMAT
                 
             } else
             {
-                this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].Width = 0;
+                this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].Width = this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.IsKey].MinimumWidth;
                 this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.ParamNo].Width = 40;
                 this.dataGridViewInputValue.Columns[(int)DgvClmnInputValueLog.Name].Width = 40;
                 
@@ -2313,8 +2318,8 @@ namespace XMAT
                      isLongerThan64 ? value.Substring(0, 64 - half4.Length) : value,
                      isLongerThan64 ? half4 : string.Empty);
             }
-            Rectangle dataGridViewSurroundingRectangle = dataGridView.CurrentRow.AccessibilityObject.Bounds;
-            Rectangle tabSurroundingRectangle = dataGridView.Parent.AccessibilityObject.Bounds;
+            Rectangle dataGridViewSurroundingRectangle = dataGridView.RectangleToScreen(dataGridView.GetRowDisplayRectangle(dataGridView.CurrentRow.Index, false));
+            Rectangle tabSurroundingRectangle = dataGridView.Parent.RectangleToScreen(dataGridView.Parent.ClientRectangle);
             // An empty string would show nothing, so a single space is used instead. The tooltip
             // is placed just under the current row, in coordinates relative to the grid's parent.
             this.toolTip.Show(toolTipText.Length == 0 ? " " : toolTipText,
