@@ -7,4 +7,4 @@ dotnet build PbxMaintenance.sln -nologo -v q
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472"
 cp "$runner"/xunit.console.exe "$runner"/xunit.console.exe.config "$runner"/xunit.runner.*.dll out/Bin/
 cd out/Bin
-MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono xunit.console.exe Tests.dll -noshadow -parallel none "$@"
+timeout 1800 env MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono xunit.console.exe Tests.dll -noshadow -parallel none "$@"

@@ -658,7 +658,7 @@ namespace XMAT
             {
                 // A process with no threads left cannot be brought to the front, so false is
                 // returned instead of indexing into Threads[0].
-                if (process.Threads.Count < 1)
+                if (process.HasExited)
                 {
                     return false;
                 }
@@ -666,7 +666,7 @@ namespace XMAT
                 // この処理を行わないと最前面に表示させることができない
                 this.ListView.FindForm().Activate();
 
-                return NativeMethodWrapper.SetForegroundWindow(process.Threads[0].Id);
+                return NativeMethodWrapper.SetForegroundWindow(GetMainThreadId(process));
             }
 
             /// <summary>
@@ -680,7 +680,7 @@ namespace XMAT
                 // thread to show a window. It assumes the process still has at least one thread.
                 for (int i = 0; i < 30; ++i)
                 {
-                    if (NativeMethodWrapper.IsWindowVisible(this.process.Threads[0].Id))
+                    if (NativeMethodWrapper.IsWindowVisible(GetMainThreadId(this.process)))
                     {
                         return true;
                     }
@@ -696,7 +696,7 @@ namespace XMAT
             /// </summary>
             public override void MinimizeWindow()
             {
-                CloseWindow(process.MainWindowHandle);
+                try { CloseWindow(process.MainWindowHandle); } catch (EntryPointNotFoundException) { }
             }
 
             /// <summary>
@@ -704,7 +704,7 @@ namespace XMAT
             /// </summary>
             public override void RestoreWindow()
             {
-                ShowWindow(process.MainWindowHandle, SW_SHOWNORMAL);
+                try { ShowWindow(process.MainWindowHandle, SW_SHOWNORMAL); } catch (EntryPointNotFoundException) { }
             }
 
             /// <summary>
@@ -714,8 +714,8 @@ namespace XMAT
             /// <returns></returns>
             public override bool Close(bool forced)
             {
-                //ウィンドウを閉じるメッセージをポストする
-                WindowMessage.PostMessage(process.MainWindowHandle, WM_SYSCOMMAND, new IntPtr(SC_CLOSE), IntPtr.Zero);
+                //ウィンドウを閉じるメッセージをポストする(user32の無いMonoではCloseMainWindowがプロセスを終了させる)
+                try { WindowMessage.PostMessage(process.MainWindowHandle, WM_SYSCOMMAND, new IntPtr(SC_CLOSE), IntPtr.Zero); } catch (EntryPointNotFoundException) { process.CloseMainWindow(); }
 
                 // MATコマンド側でDialogを作成し、メッセージ処理で一瞬待ちが発生する
                 foreach (int i in Enumerable.Range(0, 10))
@@ -784,7 +784,9 @@ namespace XMAT
                     RECT rect = new RECT();
                     // A zero return means the handle is invalid, for example once the process has
                     // no main window, and an empty rectangle is returned instead.
-                    if (GetWindowRect(this.process.MainWindowHandle, ref rect) == 0)
+                    int found;
+                    try { found = GetWindowRect(this.process.MainWindowHandle, ref rect); } catch (EntryPointNotFoundException) { found = 0; }
+                    if (found == 0)
                     {
                         return Rectangle.Empty;
                     }
@@ -798,7 +800,7 @@ namespace XMAT
                 {
                     // Flags 0 means the window is both moved and resized, and its Z-order is also
                     // set from the zero insert-after handle.
-                    SetWindowPos(this.process.MainWindowHandle, IntPtr.Zero, value.X, value.Y, value.Width, value.Height, 0);
+                    try { SetWindowPos(this.process.MainWindowHandle, IntPtr.Zero, value.X, value.Y, value.Width, value.Height, 0); } catch (EntryPointNotFoundException) { }
                 }
             }
 
@@ -1779,8 +1781,8 @@ namespace XMAT
                         // 次のMainWindow取得に失敗することがあるので、念のためプロセス情報を更新する
                         proc.Refresh();
 
-                        // メインウィンドウを閉じてもいいプロレスなら
-                        if (!proc.MainWindowHandle.Equals(IntPtr.Zero)
+                        // メインウィンドウを閉じてもいいプロレスなら(Monoでは他プロセスのMainWindowHandleは常に0)
+                        if ((Type.GetType("Mono.Runtime") != null || !proc.MainWindowHandle.Equals(IntPtr.Zero))
                                 && NativeMethodWrapper.IsEnableWindowClose(proc.MainWindowHandle, pbxName))
                         {
                             // メインウィンドウを閉じる
@@ -1848,9 +1850,9 @@ namespace XMAT
             /// </summary>
             public void ShowWindowForeground()
             {
-                if (this.Proc.Threads.Count > 0)
+                if (!this.Proc.HasExited)
                 {
-                    NativeMethodWrapper.SetForegroundWindow(this.Proc.Threads[0].Id);
+                    NativeMethodWrapper.SetForegroundWindow(GetMainThreadId(this.Proc));
                 }
             }
         }

@@ -44,12 +44,12 @@ namespace XMAT.CommandForms
             this.toolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.abortExportingToolStripButton = new System.Windows.Forms.ToolStripDropDownButton();
             this.contentTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
-            this.conditionElementHost = new System.Windows.Forms.Integration.ElementHost();
+            this.conditionElementHost = createElementHost();
             this.recordsPanel = new System.Windows.Forms.Panel();
             this.recordsSplitContainer = new System.Windows.Forms.SplitContainer();
             this.recordsDataGridView = new XMAT.CommandForms.ListupReportForm.DoubleBufferedDataGridView();
             this.recordColumnsDisplaySettingsTreeView = new XMAT.CommandForms.ListupReportForm.RecordColumnsDisplaySettingsTreeView();
-            this.recordFormViewElementHost = new System.Windows.Forms.Integration.ElementHost();
+            this.recordFormViewElementHost = createElementHost();
             this.recordsTopFlowLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.moveFirstButton = new System.Windows.Forms.Button();
             this.movePreviousButton = new System.Windows.Forms.Button();
@@ -164,7 +164,6 @@ namespace XMAT.CommandForms
             this.conditionElementHost.BackColor = System.Drawing.SystemColors.Window;
             this.conditionElementHost.MinimumSize = new System.Drawing.Size(0, 20);
             this.conditionElementHost.Name = "conditionElementHost";
-            this.conditionElementHost.Child = null;
             // 
             // recordsPanel
             // 
@@ -230,7 +229,6 @@ namespace XMAT.CommandForms
             this.recordFormViewElementHost.BackColor = System.Drawing.SystemColors.Window;
             resources.ApplyResources(this.recordFormViewElementHost, "recordFormViewElementHost");
             this.recordFormViewElementHost.Name = "recordFormViewElementHost";
-            this.recordFormViewElementHost.Child = null;
             // 
             // recordsTopFlowLayoutPanel
             // 

@@ -58,8 +58,8 @@ namespace XMAT.CommandForms
         private XButton searchPrevButton;
         private ToolStripDropDownButton abortExportingToolStripButton;
         private StatusStrip statusStrip;
-        private ElementHost recordFormViewElementHost;
-        private ElementHost conditionElementHost;
+        private Control recordFormViewElementHost;
+        private Control conditionElementHost;
         private TableLayoutPanel contentTableLayoutPanel;
         private ToolStripMenuItem exportToolStripMenuItem;
         private ToolStripMenuItem exportAndOpenFileToolStripMenuItem;
@@ -253,7 +253,7 @@ namespace XMAT.CommandForms
             {
                 pageViewType = "tableView";
             }
-            PageOrientation pageOrientation = (columnsElement.GetAttribute("pageOrientation") == "landscape") ? PageOrientation.Landscape : PageOrientation.Portrait;
+            bool isLandscape = (columnsElement.GetAttribute("pageOrientation") == "landscape");
 
             int exportFileCount = exportSettingsForm.GetExportFileCount(recordCount);
             try
@@ -275,7 +275,7 @@ namespace XMAT.CommandForms
                         // shared between threads.
                         using (RecordReader recordReader = listupReportFiles.CreateRecordReader(exportSettingsForm.IsBatchFormatSelected))
                         {
-                            ReportExporter reportExporter = createReportExporter(listupDataXmlDocument, recordReader, CreateRecordsDataGridViewColumnList(listupDataXmlDocument, exportSettingsForm.FilterIndex == 1), pageViewType, pageOrientation, exportSettingsForm.FilterIndex, false, listupReportFiles);
+                            ReportExporter reportExporter = createReportExporter(listupDataXmlDocument, recordReader, CreateRecordsDataGridViewColumnList(listupDataXmlDocument, exportSettingsForm.FilterIndex == 1), pageViewType, isLandscape, exportSettingsForm.FilterIndex, false, listupReportFiles);
                             // Each split file covers a contiguous, inclusive record range. With
                             // RecordCountInFile = 1000 and recordCount = 2500, the three files get
                             // 0..999, 1000..1999 and 2000..2499; the last end is clamped by
@@ -357,11 +357,7 @@ namespace XMAT.CommandForms
             }
 
             XmlElement columnsElement = ListupCommandFormProcessor.GetColumnsElement(this.DataXmlDocument, false);
-            // The report view defaults to landscape unless the columns element says "portrait";
-            // the export path instead defaults to portrait unless it says "landscape".
-            this.elementHostController = new ElementHostController(this.DataXmlDocument, this.recordReader, visibleColumnList, (columnsElement.GetAttribute("pageOrientation") == "portrait") ? PageOrientation.Portrait : PageOrientation.Landscape);
-
-            this.conditionElementHost.Child = this.elementHostController.ReportConditionUIElement;
+            this.initializeElementHostController(visibleColumnList, columnsElement);
 
             // Batch export is never inhibited when debug functions are enabled.
             this.IsInhibitBatchExport = (MainForm.IsDebugFunctionEnabled == false) && (DataXmlDocument.DocumentElement.GetAttribute("inihbitBatchExport") == "true");
