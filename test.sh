@@ -6,5 +6,8 @@ dotnet build PbxMaintenance.sln -nologo -v q
 # The runner runs from out/Bin, so that Application.StartupPath is the program's folder, as in a real run.
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net472"
 cp "$runner"/xunit.console.exe "$runner"/xunit.console.exe.config "$runner"/xunit.runner.*.dll out/Bin/
+# The registry (a folder under Mono) starts empty for each run.
+rm -rf out/registry && mkdir -p out/registry
+export MONO_REGISTRY_PATH="$PWD/out/registry"
 cd out/Bin
-timeout 1800 env MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono xunit.console.exe Tests.dll -noshadow -parallel none "$@"
+timeout 900 env MONO_IOMAP=all LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8 xvfb-run -a mono xunit.console.exe Tests.dll -noshadow -parallel none "$@"
