@@ -20,6 +20,10 @@ namespace Tests
     /// </summary>
     public class MainWindowTests
     {
+        // The stand-in PBX's connection lives in this process: another test's session must not make a login here
+        // find the PBX "already logged in".
+        public MainWindowTests() { NativeMethodWrapper.Disconnect(); }
+
         /// <summary>The main window with its protected members reachable, as 009's test build reaches them.</summary>
         private sealed class MainWindow : MainForm
         {

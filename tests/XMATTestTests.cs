@@ -1,3 +1,4 @@
+using NativeMethods;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -34,6 +35,9 @@ namespace Tests
         public XMATTestTests()
         {
             Directory.CreateDirectory(this.folder);
+            // The stand-in PBX's connection lives in this process: another test's session must not make this
+            // login find the PBX "already logged in".
+            NativeMethodWrapper.Disconnect();
         }
 
         public void Dispose()
