@@ -132,7 +132,7 @@ namespace Tests
             {
                 form.Show();
                 string errorTitle = null;
-                using (DialogDriver.OnDialog(f => f != form, dialog => { errorTitle = dialog.Text; dialog.Close(); }))
+                using (DialogDriver.OnDialog(f => f != form && f.Modal, dialog => { errorTitle = dialog.Text; dialog.Close(); }))
                 {
                     evaluate(form, "//item[");
                 }
