@@ -350,6 +350,31 @@ namespace Tests
         }
 
         [Fact]
+        public void OpenWithEditorHandsTheLogToTheDesktopsOpener()
+        {
+            this.session();
+            var viewer = this.view(10);
+            // A stand-in xdg-open on PATH writes down the path that it was given.
+            var opened = Path.Combine(this.folder, "opened.txt");
+            var opener = Path.Combine(this.folder, "xdg-open");
+            File.WriteAllText(opener, $"#!/bin/sh\necho \"$1\" > \"{opened}.tmp\" && mv \"{opened}.tmp\" \"{opened}\"\n");
+            System.Diagnostics.Process.Start("chmod", $"+x \"{opener}\"").WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", this.folder + Path.PathSeparator + path);
+            try
+            {
+                item<ToolStripMenuItem>(viewer, "openWithEditorToolStripMenuItem").PerformClick();
+                pumpUntil(() => File.Exists(opened));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+
+            Assert.Equal(this.LogPath, File.ReadAllText(opened).TrimEnd('\n'));
+        }
+
+        [Fact]
         public void OpenCdlDecodesWithTheChosenCdlAndItsErrorMessages()
         {
             this.session();

@@ -31,7 +31,7 @@ namespace Tests
         }
 
         /// <summary>Three records of: key dec, select (raw+display), text, group/checkBox, grid of 2 rows.</summary>
-        private static ListupReportForm OpenForm(int extraRecordCount = 0)
+        internal static ListupReportForm OpenForm(int extraRecordCount = 0)
         {
             dir = Path.Combine(Path.GetTempPath(), "lrf" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         /// <summary>Chooses the file type in the export settings dialog and runs the export from the menu.</summary>
-        private static string Export(ListupReportForm form, string fileType, string menuItem = "exportToolStripMenuItem", bool aborts = false)
+        internal static string Export(ListupReportForm form, string fileType, string menuItem = "exportToolStripMenuItem", bool aborts = false)
         {
             string outDir = Path.Combine(dir, "out");
             Directory.CreateDirectory(outDir);
@@ -212,7 +212,7 @@ namespace Tests
         {
             using (var form = OpenForm())
             {
-                // Mono 6.8 cannot shell-open a document (Process.Start gives "Access denied"); the
+                // With no xdg-open on this machine the file can't be handed on (Process.Start fails); the
                 // window then shows that message, which is closed here.
                 string shellMessage = null;
                 using (DialogDriver.OnDialog(f => f.Modal && !(f is ExportSettingsForm), dialog => { shellMessage = string.Join("|", DialogDriver.All(dialog).Select(c => c.Text)); dialog.Close(); }))

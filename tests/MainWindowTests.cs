@@ -478,6 +478,34 @@ namespace Tests
         }
 
         [Fact]
+        public void FileOpenShowsASavedListupReportWithItsRecords()
+        {
+            string file;
+            using (var saved = ListupReportFormTests.OpenForm())
+            {
+                file = ListupReportFormTests.Export(saved, "Data");
+            }
+            using (var window = openAndLogIn("admin"))
+            {
+                // Mono's open-file dialog: the path typed into its file name box, then Open.
+                using (DialogDriver.OnDialog(f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm", dialog =>
+                {
+                    dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                    dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                }))
+                {
+                    window.Click("OpenMenuItem");
+                }
+                var report = Application.OpenForms.OfType<XMAT.CommandForms.ListupReportForm>().Single();
+                var grid = Find<DataGridView>(report, "recordsDataGridView");
+                Assert.Equal(new object[] { "3", "A", "gamma" }, Enumerable.Range(0, 3).Select(c => grid[c, 2].Value));
+                Assert.Equal(window.WindowTab().Single() + " - PBX1", report.Text);
+                report.Close();
+                Assert.True(window.LogOut());
+            }
+        }
+
+        [Fact]
         public void SettingsTogglesVersionAndHelp()
         {
             using (var window = new MainWindow())

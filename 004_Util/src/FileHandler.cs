@@ -23,6 +23,8 @@ namespace Util {
         /// </summary>
         /// <param name="fileSystemInfo"></param>
         public static void ShowFileOrDirectoryInRelatedApplication(FileSystemInfo fileSystemInfo) {
+            // Mono on Linux never starts the desktop's opener for a document (Access denied): xdg-open is started directly there.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) { System.Diagnostics.Process.Start("xdg-open", "\"" + getActualExistingFileSystemInfoPath(fileSystemInfo) + "\""); return; }
             System.Diagnostics.Process.Start(getActualExistingFileSystemInfoPath(fileSystemInfo));
         }
 
