@@ -106,14 +106,19 @@ namespace Tests
             private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
             public int Count;
 
-            public DialogAnswerer(string answer)
+            public DialogAnswerer(string answer) : this(dialog => Descendants(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick())
+            {
+            }
+
+            /// <summary>Answers each modal dialog with the given action (which must close it).</summary>
+            public DialogAnswerer(Action<Form> answer)
             {
                 timer.Tick += delegate
                 {
-                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                     {
                         Count++;
-                        Descendants(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+                        answer(dialog);
                     }
                 };
                 timer.Start();
@@ -226,6 +231,19 @@ namespace Tests
                 Assert.Equal(1, processor.RegularRecordCount);
                 Assert.Equal("T\t2\tT\t0\tNone\tT\t0\tOFF\tT\tSECOND\tT\t10.0.0.1",
                     File.ReadAllLines(Path.Combine(ListupCommandFormProcessor.ListupDataDirectoryInfo.FullName, "PBX1", "LDEMO.records.tsv")).Single());
+
+                // The report window opens on the records written.
+                ListupReportForm report = Application.OpenForms.OfType<ListupReportForm>().Single();
+                try
+                {
+                    var grid = (DataGridView)typeof(ListupReportForm).GetField("recordsDataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+                    Assert.Equal(1, grid.RowCount);
+                    Assert.Contains("SECOND", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.FormattedValue)));
+                }
+                finally
+                {
+                    report.Close();
+                }
             }
         }
 
@@ -266,6 +284,141 @@ namespace Tests
                 var help = (RichTextBox)typeof(CommandForm).GetField("helpContentTextBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 Assert.True(form.ShowHelp && help.Visible);
                 Assert.Equal("Assigns, changes or deletes a demo record.", help.Lines[0].Trim());
+            }
+        }
+
+        [Fact]
+        public void FormMenusCopyAndSaveTheValuesAndViewTheOpLog()
+        {
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\CALTETIX\IMXMAT\1.0", "OpLogPath", Path.Combine(Path.GetTempPath(), "engineOpLog"));
+            using (var form = Open("AssignCommandForm", "DEMO"))
+            {
+                Editor(form, "no").Text = "2";
+                Click(form, "GET", () => form.FormStatus == FormStatusType.assigned);
+
+                // Copy: the form, the PBX and each control's label and value, one a line.
+                MenuItem(form.MainMenuStrip.Items, "copyValuesToClipBoardToolStripMenuItem").PerformClick();
+                string[] copied = Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
+                Assert.EndsWith("\tPBX1", copied[0]);
+                Assert.Contains(copied, line => line.Contains("SECOND"));
+
+                // Save: typed into the save dialog as a .csv name, the same lines are written as CSV.
+                string saved = Path.Combine(Path.GetTempPath(), "engineValues.csv");
+                File.Delete(saved);
+                using (new DialogAnswerer(dialog =>
+                {
+                    Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
+                    Descendants(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                }))
+                {
+                    MenuItem(form.MainMenuStrip.Items, "saveValuesToFileToolStripMenuItem").PerformClick();
+                }
+                string[] lines = File.ReadAllLines(saved);
+                Assert.Equal(copied.Length, lines.Length);
+                Assert.Equal(copied.Skip(1).Select(line => "\"\t" + line.Replace("\t", "\",\"\t") + "\""), lines.Skip(1));
+
+                // View the op log (the get above wrote it): the stand-in opens it in its associated program. Under Mono
+                // without one (no xdg-open) Process.Start fails and ViewOpLog returns false, which the form lets pass
+                // without a message (a message box would block this click).
+                Assert.Contains("DEMO Get DEMO_1.xml [admin]", File.ReadAllText(Path.Combine(Path.GetTempPath(), "engineOpLog", "PBX1Op.log"), System.Text.Encoding.GetEncoding(1252)));
+                MenuItem(form.MainMenuStrip.Items, "OpLogMenuItem").PerformClick();
+            }
+        }
+
+        [Fact]
+        public void DebugToolsStopAtBreakpointsSetNodeValuesShowTheXmlAndTheFailureOfAProcess()
+        {
+            MainForm.IsDebugFunctionEnabled = true;
+            try
+            {
+                using (var form = Open("AssignCommandForm", "DEMO"))
+                {
+                    Assert.True(MenuItem(form.MainMenuStrip.Items, "debugToolStripMenuItem").Available);
+
+                    // A process that fails (a setNodeValue whose target the UI XML misnames) shows the exception form,
+                    // whose "UI XML" button shows the failing element in the XPath test window.
+                    var failing = (XmlElement)form.CommandFormProcessor.UiXml.SelectSingleNode("//getButton//when/setNodeValue");
+                    failing.SetAttribute("select", "/values/controls/missing");
+                    string shown = null;
+                    using (new DialogAnswerer(dialog =>
+                    {
+                        Descendants(dialog).OfType<Button>().First(b => b.Name == "showUiXmlButton").PerformClick();
+                        Form viewer = dialog.OwnedForms.Single();
+                        var marked = (XPathTest.XmlElementTreeNode)((TreeView)typeof(XPathTest.XPathTestForm).GetField("elementTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer)).SelectedNode;
+                        shown = dialog.GetType().Name + ": " + Descendants(dialog).OfType<RichTextBox>().First().Lines[0] + " | " + viewer.Text + ": " + marked.XmlElement.OuterXml;
+                        dialog.Close();
+                    }))
+                    {
+                        Editor(form, "no").Text = "1";
+                        Click(form, "GET", () => shown != null);
+                    }
+                    Assert.Equal("ExceptionForm: " + string.Format(ResourceText("Process_AttributeTargetNotFound"), "select") + " | XPathTestForm UI: " + failing.OuterXml, shown);
+                    failing.SetAttribute("select", "/values/controls/kind");
+
+                    // Breakpoints on (as the test build's debug menu turns them on): the debug form comes up before the
+                    // first step; Step stops there; a breakpoint set in its UI tree on an element that can hold one (as
+                    // the UI file marks it) stops there after Continue. Each stop shows the values in 010's XPath test.
+                    var choose = (XmlElement)form.CommandFormProcessor.UiXml.SelectSingleNode("//getButton//choose");
+                    choose.SetAttribute("debug.breakEnabled", "false");
+                    var seen = new List<string>();
+                    CommandProcessor.BreakpointEnabled = true;
+                    try
+                    {
+                        using (new DialogAnswerer(dialog =>
+                        {
+                            var tree = (TreeView)typeof(DebugForm).GetField("uiTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                            seen.Add(dialog.Text + " | " + tree.SelectedNode.Text + " | " + Descendants(dialog).OfType<XPathTest.XPathTestForm>().Count());
+                            ToolStripItem[] tools = Descendants(dialog).OfType<ToolStrip>().First(t => !(t is MenuStrip)).Items.Cast<ToolStripItem>().ToArray();
+                            if (seen.Count == 2)
+                            {
+                                Func<TreeNodeCollection, TreeNode> find = null;
+                                find = nodes => nodes.Cast<TreeNode>().Select(n => n.Tag == choose ? n : find(n.Nodes)).FirstOrDefault(n => n != null);
+                                tree.SelectedNode = find(tree.Nodes);
+                                tools.First(i => i.Text.StartsWith("Break")).PerformClick();
+                            }
+                            tools.First(i => i.Text.StartsWith(seen.Count == 1 ? "Step" : "Continue")).PerformClick();
+                        }))
+                        {
+                            Editor(form, "no").Text = "1";
+                            Click(form, "GET", () => form.FormStatus == FormStatusType.assigned);
+                        }
+                    }
+                    finally
+                    {
+                        CommandProcessor.BreakpointEnabled = false;
+                    }
+                    Assert.Equal(new[] { "DEMO DebugBreakpointForm : Breakpoint settings | sendSignal | 1", "DEMO DebugBreakpointForm : Breaking in sendSignal | sendSignal | 1",
+                        "DEMO DebugBreakpointForm : Breaking in choose | choose | 1" }, seen);
+                    Assert.Equal("true", choose.GetAttribute("debug.breakEnabled"));
+
+                    // Set node value: a path and a value typed, then Execute.
+                    using (new DialogAnswerer(dialog =>
+                    {
+                        TextBox[] boxes = Descendants(dialog).OfType<TextBox>().ToArray();
+                        boxes[0].Text = "/values/controls/name";
+                        boxes[1].Text = "'DEBUGGED'";
+                        Descendants(dialog).OfType<Button>().First(b => b.Text == "&Execute").PerformClick();
+                    }))
+                    {
+                        MenuItem(form.MainMenuStrip.Items, "setNodeValueToolStripMenuItem").PerformClick();
+                    }
+                    Assert.Equal("DEBUGGED", Value(form, "/values/controls/name"));
+
+                    // The values, UI and resource XML open in the XPath test window of 010.
+                    foreach (string item in new[] { "openValuesXmlWithXPathTestFormMenuItem", "openUiXmlWithXPathTestFormMenuItem", "openResourceXmlWithXPathTestFormMenuItem" })
+                    {
+                        MenuItem(form.MainMenuStrip.Items, item).PerformClick();
+                    }
+                    Assert.Equal(new[] { "DEMO <values> XPathTestForm", "DEMO <UI> XPathTestForm", "DEMO <resource> XPathTestForm" },
+                        Application.OpenForms.OfType<XPathTest.XPathTestForm>().Select(f => f.Text).ToArray());
+                    // They close with the command form.
+                    form.Close();
+                    Assert.Empty(Application.OpenForms.OfType<XPathTest.XPathTestForm>());
+                }
+            }
+            finally
+            {
+                MainForm.IsDebugFunctionEnabled = false;
             }
         }
 

@@ -210,7 +210,16 @@ namespace XMAT.CommandProcessors
         {
             if (InvokeRequired)
             {
-                CommandForm.Invoke(controlOperationAction);
+                try
+                {
+                    CommandForm.Invoke(controlOperationAction);
+                }
+                catch (System.Reflection.TargetInvocationException ex)
+                {
+                    // Mono's Control.Invoke wraps what the action throws (.NET throws it as it is), so a
+                    // ProcessException reaches the form's handler as itself.
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                }
             }
             else
             {
