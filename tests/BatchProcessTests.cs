@@ -27,17 +27,7 @@ namespace Tests
         private static PBXConnection LogIn()
         {
             new MainForm(new string[0]).Dispose();
-            var profiles = new PbxDataController();
-            profiles.ReadAllData(false);
-            Assert.True(NativeMethodWrapper.ReadPbxProfile("PBX1"));
-            var connection = new PBXConnection();
-            connection.SetLoginPBX(profiles.GetPbxData("PBX1"));
-            connection.ConnectedPbxInformation = new PBXInformation(connection.ConnectedPBX.Fpc, true);
-            connection.SetAccount("admin", "secret");     // a manager: every command of the menu data
-            string message;
-            Assert.True(connection.Login(out message), message);
-            Assert.True(connection.ReadPbxInformation(out message), message);
-            return connection;
+            return CommandFormEngineTests.LogIn();     // admin, a manager: every command of the menu data
         }
 
         private static string NewLogFolder()

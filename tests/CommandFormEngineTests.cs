@@ -35,17 +35,10 @@ namespace Tests
         }
 
         // As LoginForm and MainForm do: the profile is read, the connection set up, logged in and its data read.
-        private static PBXConnection LogIn()
+        internal static PBXConnection LogIn()
         {
-            var profiles = new PbxDataController();
-            profiles.ReadAllData(false);
-            Assert.True(NativeMethodWrapper.ReadPbxProfile("PBX1"));
-            var connection = new PBXConnection();
-            connection.SetLoginPBX(profiles.GetPbxData("PBX1"));
-            connection.ConnectedPbxInformation = new PBXInformation(connection.ConnectedPBX.Fpc, true);
-            connection.SetAccount("admin", "secret");
+            PBXConnection connection = SignalTests.LogIn();
             string message;
-            Assert.True(connection.Login(out message), message);
             Assert.True(connection.ReadPbxInformation(out message), message);
             return connection;
         }

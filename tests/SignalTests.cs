@@ -88,8 +88,8 @@ namespace Tests
             Assert.Throws<SignalException>(() => new Signal("NO_SUCH_SIGNAL", ProcessIDs.GET, 0, 1));
         }
 
-        // As LoginForm does: the profile is read, then the connection is set up and logged in.
-        private static PBXConnection LogIn()
+        // As LoginForm does: the profile is read, then the connection is set up and logged in (admin on PBX1).
+        internal static PBXConnection LogIn()
         {
             var profiles = new PbxDataController();
             profiles.ReadAllData(false);
