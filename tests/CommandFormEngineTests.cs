@@ -310,8 +310,8 @@ namespace Tests
                 Assert.Equal(copied.Length, lines.Length);
                 Assert.Equal(copied.Skip(1).Select(line => "\"\t" + line.Replace("\t", "\",\"\t") + "\""), lines.Skip(1));
 
-                // View the op log (the get above wrote it): the stand-in opens it in its associated program. Under Mono
-                // without one (no xdg-open) Process.Start fails and ViewOpLog returns false, which the form lets pass
+                // View the op log (the get above wrote it): the stand-in hands it to the desktop's opener (xdg-open under Mono).
+                // Where that can't start, ViewOpLog returns false, which the form lets pass
                 // without a message (a message box would block this click).
                 Assert.Contains("DEMO Get DEMO_1.xml [admin]", File.ReadAllText(Path.Combine(Path.GetTempPath(), "engineOpLog", "PBX1Op.log"), System.Text.Encoding.GetEncoding(1252)));
                 MenuItem(form.MainMenuStrip.Items, "OpLogMenuItem").PerformClick();

@@ -372,7 +372,11 @@ namespace NativeMethods
                 return false;
             try
             {
-                Process.Start(path);
+                // Mono on Linux never opens a document itself (Access denied): the desktop's opener is started there, as Util.FileHandler does.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start("xdg-open", "\"" + path + "\"");
+                else
+                    Process.Start(path);
                 return true;
             }
             catch (Exception)
