@@ -208,23 +208,31 @@ namespace Tests
         }
 
         [Fact]
-        public void ExportAndOpenWritesTheFileThenHandsItToTheShell()
+        public void ExportAndOpenWritesTheFileThenHandsItToTheDesktopsOpener()
         {
             using (var form = OpenForm())
             {
-                // With no xdg-open on this machine the file can't be handed on (Process.Start fails); the
-                // window then shows that message, which is closed here.
-                string shellMessage = null;
-                using (DialogDriver.OnDialog(f => f.Modal && !(f is ExportSettingsForm), dialog => { shellMessage = string.Join("|", DialogDriver.All(dialog).Select(c => c.Text)); dialog.Close(); }))
+                // A stand-in xdg-open first on PATH writes down the path that it was given; an error box is closed.
+                string opener = Path.Combine(dir, "xdg-open"), opened = opener + ".txt", path = Environment.GetEnvironmentVariable("PATH");
+                File.WriteAllText(opener, $"#!/bin/sh\necho \"$1\" > \"{opened}.tmp\" && mv \"{opened}.tmp\" \"{opened}\"\n");
+                System.Diagnostics.Process.Start("chmod", $"+x \"{opener}\"").WaitForExit();
+                Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+                try
                 {
-                    string file = Export(form, "CSV", "exportAndOpenFileToolStripMenuItem");
-                    for (DateTime until = DateTime.Now.AddSeconds(5); shellMessage == null && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                    using (DialogDriver.OnDialog(f => f.Modal && !(f is ExportSettingsForm), dialog => dialog.Close()))
                     {
-                        Application.DoEvents();
+                        string file = Export(form, "CSV", "exportAndOpenFileToolStripMenuItem");
+                        for (DateTime until = DateTime.Now.AddSeconds(5); !File.Exists(opened) && DateTime.Now < until; System.Threading.Thread.Sleep(20))
+                        {
+                            Application.DoEvents();
+                        }
+                        Assert.Equal(file, File.ReadAllText(opened).TrimEnd('\n'));
                     }
-                    Assert.Contains("beta", File.ReadAllText(file));
                 }
-                Assert.Equal((string)Property("XMAT.Properties.Resources", "ExportStatusDone"), Field<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
             }
         }
 

@@ -365,7 +365,7 @@ namespace XMAT.CommandForms
                 {
                     try
                     {
-                        Process.Start(exportFileNameList[0]);
+                        Util.FileHandler.ShowFileOrDirectoryInRelatedApplication(new System.IO.FileInfo(exportFileNameList[0]));
                     }
                     catch (Win32Exception ex)
                     {
