@@ -234,7 +234,10 @@ namespace Tests
                     }).Answer("OK")
                     .On<PbxForm>(form =>
                     {
-                        listed = storedProfiles().Where(p => p.Alias == "TEST3").Select(p => p.Fpc + ":" + p.TcpPort).ToArray();
+                        // Listed again as the dialog and the login dialog list the profiles when they open.
+                        var reread = new PbxCommunicator.DataController.PbxDataController();
+                        reread.ReadAllData(false);
+                        listed = reread.PbxNameArray.Where(n => n == "TEST3").Select(n => reread.GetPbxData(n).Fpc + ":" + reread.GetPbxData(n).TcpPort).ToArray();
                         Find<ListView>(form, "listViewPbx").Items.Cast<ListViewItem>().First(i => i.Text == "TEST3").Selected = true;
                         Find<Button>(form, "buttonDelete").PerformClick();
                     }).Answer("OK")

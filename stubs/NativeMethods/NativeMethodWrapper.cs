@@ -53,6 +53,9 @@ namespace NativeMethods
                 List<PbxProfile> profiles = ProfileStore.Read();
                 if (profiles.Any(p => p.Alias == profile.Alias))
                     return false;
+                // 008's PBX settings add a profile without a class: it gets the class that 008 lists.
+                if (string.IsNullOrEmpty(profile.ClassName))
+                    profile.ClassName = "ICS-NEXT";
                 profiles.Add(profile);
                 ProfileStore.Write(profiles);
                 return true;
@@ -67,6 +70,9 @@ namespace NativeMethods
                 int index = profiles.FindIndex(p => p.Alias == oldName);
                 if (index < 0 || (profile.Alias != oldName && profiles.Any(p => p.Alias == profile.Alias)))
                     return false;
+                // An update without a class (008's PBX settings) keeps the stored one.
+                if (string.IsNullOrEmpty(profile.ClassName))
+                    profile.ClassName = profiles[index].ClassName;
                 profiles[index] = profile;
                 ProfileStore.Write(profiles);
                 return true;
