@@ -64,8 +64,8 @@ namespace Tests
         {
             File.Delete("PBX1.txt");
             PBXConnection connection = LogIn("operator");
-            // GRADE 0x85 in the LOGIN reply: grade 5 on the network data memory.
-            Assert.Equal(new[] { "5", "NDM" }, new[] { connection.loginAccount.LoginGrade, connection.loginAccount.DataMemory });
+            // GRADE 0x05 in the LOGIN reply: grade 5 on the local data memory, where AUIDL LIST has operator.
+            Assert.Equal(new[] { "5", "LDM" }, new[] { connection.loginAccount.LoginGrade, connection.loginAccount.DataMemory });
             Assert.Equal(130, connection.ConnectedPBX.FormatID);
 
             string message;
