@@ -86,6 +86,8 @@ namespace Tests
             // An account the PBX doesn't hold is refused and the connection closed.
             connection.SetAccount("nobody", "secret");
             Assert.False(connection.Login(out message));
+            // In English under en-US (007's "en" satellite resources), as 008's texts and the PBX's error messages are.
+            Assert.Equal("Failed to connect to the PBX.\nThe user ID or password is incorrect.", message);
             Assert.False(connection.Connected);
 
             connection = LogIn("admin");
