@@ -89,17 +89,39 @@ namespace Tests
 
         #region driving the viewer
 
-        /// <summary>Answers the dialogs in the given order, each when it is open, from a timer.</summary>
+        /// <summary>
+        /// Answers the dialogs in the given order, each when it is open, from a timer. A dialog that the next step
+        /// refuses, or that opens while a step runs (this timer doesn't tick then), fails the test (DialogDriver.Expect).
+        /// </summary>
         private static Timer answer(params Func<Form, bool>[] steps)
         {
             var queue = new Queue<Func<Form, bool>>(steps);
+            var handled = new List<Form>();
+            var refused = new List<Form>();
+            Form running = null;
             var timer = new Timer { Interval = 100 };
+            var watch = DialogDriver.Expect(f => f == running || handled.Contains(f) || (queue.Count > 0 && running == null && !refused.Contains(f)));
             timer.Tick += (s, e) =>
             {
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
-                    if (queue.Count > 0 && queue.Peek()(form)) queue.Dequeue();
+                {
+                    if (queue.Count == 0) break;
+                    running = form;
+                    try
+                    {
+                        if (queue.Peek()(form))
+                        {
+                            queue.Dequeue();
+                            handled.Add(form);
+                            refused.Clear();
+                        }
+                        else refused.Add(form);
+                    }
+                    finally { running = null; }
+                }
                 if (queue.Count == 0) timer.Stop();
             };
+            timer.Disposed += delegate { timer.Stop(); watch.Dispose(); };
             timer.Start();
             return timer;
         }
@@ -159,7 +181,7 @@ namespace Tests
         private static void pumpUntil(Func<bool> done)
         {
             var end = DateTime.Now.AddSeconds(20);
-            while (!done() && DateTime.Now < end)
+            while (!done() && DateTime.Now < end && !DialogDriver.Failed)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using CheckedTreeViewLib;
@@ -20,16 +21,84 @@ namespace Tests
     {
         public static Timer OnDialog(Func<Form, bool> match, Action<Form> action)
         {
+            Form handled = null;
             var timer = new Timer { Interval = 100 };
+            var watch = Expect(f => f == handled || (handled == null && match(f)));
             timer.Tick += (s, e) =>
             {
                 var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
                 if (dialog == null) { return; }
                 timer.Stop();
+                handled = dialog;
                 action(dialog);
             };
+            timer.Disposed += delegate { timer.Stop(); watch.Dispose(); };
             timer.Start();
             return timer;
+        }
+
+        private static readonly List<Func<Form, bool>> expected = new List<Func<Form, bool>>();
+        private static readonly Dictionary<Form, DateTime> unanswered = new Dictionary<Form, DateTime>();
+        private static List<Form> openBefore;
+        private static Timer watchTimer;
+        private static string unexpected;
+
+        /// <summary>True once a modal form that no step expects has been closed: the test is failing.</summary>
+        public static bool Failed { get { return unexpected != null; } }
+
+        /// <summary>
+        /// Used by each helper that answers dialogs, so that a test fails instead of hanging on a dialog that no step
+        /// answers: while the returned object lives, a visible modal form that was not open before, that no live
+        /// helper <paramref name="expects"/> and that stays so for a second is closed, and so is every modal form
+        /// from then on, so that the test's code runs on; disposing the object then fails the test with its text.
+        /// </summary>
+        public static IDisposable Expect(Func<Form, bool> expects)
+        {
+            if (expected.Count == 0)
+            {
+                openBefore = Application.OpenForms.Cast<Form>().ToList();
+                watchTimer = new Timer { Interval = 100 };
+                watchTimer.Tick += delegate { closeUnexpected(); };
+                watchTimer.Start();
+            }
+            expected.Add(expects);
+            return new Expectation(() =>
+            {
+                expected.Remove(expects);
+                if (expected.Count == 0) { watchTimer.Dispose(); unanswered.Clear(); }
+                string text = unexpected;
+                unexpected = null;
+                if (text != null) { Assert.Fail("A dialog that no step expects: " + text); }
+            });
+        }
+
+        private static void closeUnexpected()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !openBefore.Contains(f)).ToList())
+            {
+                if (unexpected == null)
+                {
+                    if (expected.Any(expects => expects(form))) { unanswered.Remove(form); continue; }
+                    if (!unanswered.ContainsKey(form)) { unanswered[form] = DateTime.Now; }
+                    if (DateTime.Now - unanswered[form] < TimeSpan.FromSeconds(1)) { continue; }
+                    // Mono's message box keeps its text in a field; another form shows it in its controls.
+                    var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string;
+                    unexpected = "[" + form.Text + "] " + (text ?? string.Join(" | ", All(form).Select(c => c.Text).Where(t => t != "")));
+                }
+                form.Close();
+            }
+        }
+
+        private sealed class Expectation : IDisposable
+        {
+            private Action release;
+            public Expectation(Action release) { this.release = release; }
+            public void Dispose()
+            {
+                var action = release;
+                release = null;
+                action?.Invoke();
+            }
         }
 
         public static IEnumerable<Control> All(Control parent)

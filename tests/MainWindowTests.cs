@@ -58,10 +58,13 @@ namespace Tests
         {
             private readonly Queue<KeyValuePair<Func<Form, bool>, Action<Form>>> steps = new Queue<KeyValuePair<Func<Form, bool>, Action<Form>>>();
             private readonly Timer timer = new Timer { Interval = 100 };
+            private readonly List<Form> handled = new List<Form>();
+            private readonly IDisposable watch;
             public readonly List<string> Messages = new List<string>();
 
             public Script()
             {
+                watch = DialogDriver.Expect(f => handled.Contains(f) || steps.Any(step => step.Key(f)));
                 timer.Tick += delegate
                 {
                     if (steps.Count == 0) { return; }
@@ -69,6 +72,7 @@ namespace Tests
                     var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && step.Key(f));
                     if (form == null) { return; }
                     steps.Dequeue();
+                    handled.Add(form);
                     // Run after this tick returns: the timer doesn't tick again while its handler runs, and the
                     // step may open a modal dialog that a later step answers.
                     form.BeginInvoke((MethodInvoker)(() => step.Value(form)));
@@ -94,7 +98,11 @@ namespace Tests
 
             public bool Done { get { return steps.Count == 0; } }
 
-            public void Dispose() { timer.Dispose(); }
+            public void Dispose()
+            {
+                timer.Dispose();
+                watch.Dispose();
+            }
         }
 
         private static T Find<T>(Control parent, string name) where T : Control

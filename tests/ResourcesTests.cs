@@ -103,7 +103,10 @@ namespace Tests
                 var debug = new DebugForm(processor.UiXml, processor.ValuesXml);
                 debug.SetCurrentNode((XmlElement)processor.UiXml.SelectSingleNode("//sendSignal"), processor.ValuesXml.DocumentElement);
                 debug.SetTitle("DEMO", "Breakpoint settings");
-                // The batch editor as 009's test window opens it; the report window without records; the export settings as the log viewer opens them.
+                // The batch editor as 009's test window opens it; the report window without records; the export settings as the log viewer opens them
+                // (with an output folder saved, or they open the folder browser at once).
+                object settings = typeof(MainForm).Assembly.GetType("XMAT.Properties.Settings").GetProperty("Default").GetValue(null);
+                settings.GetType().GetProperty("ListupExport_OutputDirectoryPath").SetValue(settings, Path.GetTempPath());
                 var forms = new Dictionary<Form, string> {
                     { new ExceptionForm("DEMO", "Value out of range.", "ProcessException", processor.UiXml, processor.ValuesXml, processor.UiXml.DocumentElement, true), "headerLabel" },
                     { debug, "stepToolStripButton" },

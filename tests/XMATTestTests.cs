@@ -62,7 +62,7 @@ namespace Tests
         private static void pumpUntil(Func<bool> done)
         {
             var end = DateTime.Now.AddSeconds(20);
-            while (!done() && DateTime.Now < end)
+            while (!done() && DateTime.Now < end && !DialogDriver.Failed)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
