@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using NativeMethods;
 using PbxCommunicator;
 using PbxCommunicator.DataController;
@@ -57,6 +58,15 @@ namespace Tests
 
             // A name with a '.' is refused by PbxData's own check.
             Assert.NotEqual("", new PbxData { PbxName = "PBX.2" }.IsValidPbxName);
+        }
+
+        [Fact]
+        public void OutOfRangeFieldsTellTheRangeThatEachChecks()
+        {
+            var data = new PbxData { Fpc = "300", IpAddress = "10.0.300.1", TcpPort = "70000" };
+            string[] messages = { data.IsValidFpc, data.IsValidIpAddress, data.IsValidTcpPort };
+            // The resource's range text (in the language of its satellite) with the range filled in, not "{0}" and "{1}".
+            Assert.Equal(new[] { "0 253", "0 255", "0 65535" }, messages.Select(m => string.Join(" ", Regex.Matches(m, @"\d+").Cast<Match>().Select(n => n.Value))));
         }
 
         [Fact]

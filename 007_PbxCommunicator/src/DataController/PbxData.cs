@@ -221,7 +221,7 @@ namespace PbxCommunicator.DataController
                 {
                     if (num > 253)
                     {
-                        return PbxCommunicator.Properties.Resources.ErrorOutsideRange;
+                        return string.Format(PbxCommunicator.Properties.Resources.ErrorOutsideRange, 0, 253);
                     }
                     // This validation rewrites the field in canonical form, so "007" is stored as
                     // "7". The 3-character limit still lets "999" through to the range check,
@@ -273,7 +273,7 @@ namespace PbxCommunicator.DataController
                         // a format error.
                         if (!byte.TryParse(match.Groups[i].Value, out n))
                         {
-                            return PbxCommunicator.Properties.Resources.ErrorOutsideRange;
+                            return string.Format(PbxCommunicator.Properties.Resources.ErrorOutsideRange, 0, 255);
                         }
                         num.Add(n);
                     }
@@ -404,7 +404,7 @@ namespace PbxCommunicator.DataController
                 {
                     if (num > 65535)
                     {
-                        return PbxCommunicator.Properties.Resources.ErrorOutsideRange;
+                        return string.Format(PbxCommunicator.Properties.Resources.ErrorOutsideRange, 0, 65535);
                     }
                     // This check also normalises the field, so "00080" is stored as "80". Five
                     // characters allow up to 99999, so the range check is still needed.
