@@ -83,6 +83,24 @@ namespace Tests
         }
 
         [Fact]
+        public void LensValuesCarryTheLevelOnlyInTheTypesThatHaveOne()
+        {
+            var records = new CDLRecordList();
+            foreach (var type in new[] { AttributeRecord.AttributeTypes.LENS_2BYTE, AttributeRecord.AttributeTypes.LENS_5DIG_2BYTE })
+            {
+                records.Add(new AttributeRecord(BaseRecord.RecordTypes.Attribute, type, 2, type.ToString(), 0, 0, 0, "", CDLProcessor.ExtentionLang));
+            }
+            var values = new XmlDocument();
+            values.LoadXml("<request/>");
+            var attributes = new SignalAttributes("LENS", records, values.DocumentElement, null);
+            attributes["LENS_2BYTE"] = "123045";
+            attributes["LENS_5DIG_2BYTE"] = "12304";
+            AttributeRecord lacked;
+            Assert.Equal("25 33 20 33", Hex(attributes.GetBytes(out lacked)));
+            Assert.Equal("5:", values.SelectSingleNode("//LENS_2BYTE/@level")?.Value + ":" + values.SelectSingleNode("//LENS_5DIG_2BYTE/@level")?.Value);
+        }
+
+        [Fact]
         public void UnknownSignalNameIsASignalException()
         {
             Assert.Throws<SignalException>(() => new Signal("NO_SUCH_SIGNAL", ProcessIDs.GET, 0, 1));

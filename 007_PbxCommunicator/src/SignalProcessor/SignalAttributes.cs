@@ -915,8 +915,8 @@ namespace PbxCommunicator.SignalProcessor
 						ret.SetAttribute("mg", lensAttr.ModuleGroup.ToString());
 						ret.SetAttribute("unit", lensAttr.Unit.ToString());
 						ret.SetAttribute("group", lensAttr.Group.ToString());
-						// Only LENS and LENS_5DIG_2BYTE carry a level.
-						if(record.AttributeType == AttributeRecord.AttributeTypes.LENS || record.AttributeType == AttributeRecord.AttributeTypes.LENS_5DIG_2BYTE)
+						// Only LENS and LENS_2BYTE carry a level.
+						if(record.AttributeType == AttributeRecord.AttributeTypes.LENS || record.AttributeType == AttributeRecord.AttributeTypes.LENS_2BYTE)
 						{
 							ret.SetAttribute("level", lensAttr.Level.ToString());
 						}
