@@ -536,5 +536,40 @@ namespace Tests
                 Assert.True(File.Exists(Path.Combine(Application.StartupPath, "../UI/Help_en.html")));
             }
         }
+
+        [Fact]
+        public void ExtensionalCharactersChosenAreInForceAfterARestart()
+        {
+            object settings = typeof(MainForm).Assembly.GetType("XMAT.Properties.Settings").GetProperty("Default").GetValue(null);
+            PropertyInfo setting = settings.GetType().GetProperty("ExtentionLang");
+            object kept = setting.GetValue(settings);
+            var inForce = PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang;
+            try
+            {
+                using (var window = new MainWindow())
+                using (var script = new Script().Answer("OK"))
+                {
+                    window.Show();
+                    var menu = window.Field<ToolStripMenuItem>("ExtensionalCharactersMenuItem");
+                    menu.ShowDropDown();
+                    window.Field<ToolStripComboBox>("ExtensionalCharactorsComboBox").SelectedItem = "Turkish";
+                    menu.HideDropDown();
+                    Assert.Equal(new[] { "The change takes effect when the application is restarted." }, script.Messages);
+                    Assert.Equal(Util.ExtensionLangController.Lang.None, PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang);
+                }
+                // The next start reads the user settings anew.
+                settings.GetType().GetMethod("Reload").Invoke(settings, null);
+                using (new MainWindow())
+                {
+                    Assert.Equal(Util.ExtensionLangController.Lang.Turkish, PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang);
+                }
+            }
+            finally
+            {
+                setting.SetValue(settings, kept);
+                settings.GetType().GetMethod("Save").Invoke(settings, null);
+                PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang = inForce;
+            }
+        }
     }
 }

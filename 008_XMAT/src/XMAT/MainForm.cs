@@ -296,6 +296,9 @@ namespace XMAT
         /// </summary>
         private void ExtensionalCharactersMenuItem_DropDownClosed(object sender, EventArgs e)
         {
+            // 選択は次回の起動に引き継ぐ
+            Properties.Settings.Default.ExtentionLang = this.ConvertExtensionLangFromResourceToEnum(this.ExtensionalCharactorsComboBox.Text);
+            Properties.Settings.Default.Save();
             // DEBUG:モードの場合は警告を出さない
             if (IsDebugFunctionEnabled)
             {

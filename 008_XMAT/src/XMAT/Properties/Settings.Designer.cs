@@ -81,5 +81,17 @@ namespace XMAT.Properties {
                 this["BPAlwaysTreatRecrodAsSingleLine"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("None")]
+        public global::Util.ExtensionLangController.Lang ExtentionLang {
+            get {
+                return ((global::Util.ExtensionLangController.Lang)(this["ExtentionLang"]));
+            }
+            set {
+                this["ExtentionLang"] = value;
+            }
+        }
     }
 }
