@@ -372,6 +372,32 @@ namespace Tests
         }
 
         [Fact]
+        public void RestartThisCommandClosesTheFormAndOpensTheCommandAgain()
+        {
+            bool debugging = MainForm.IsDebugFunctionEnabled;
+            MainForm.IsDebugFunctionEnabled = true;
+            try
+            {
+                using (var window = openAndLogIn("admin"))
+                {
+                    window.Field<ToolStripTextBox>("toolStripTextBoxCommand").Text = "DEMO";
+                    window.Field<ToolStripSplitButton>("toolStripSplitButtonLaunch").PerformButtonClick();
+                    var form = Application.OpenForms.OfType<XMAT.CommandForms.AssignCommandForm>().Single();
+                    var debug = (ToolStripMenuItem)form.MainMenuStrip.Items["debugToolStripMenuItem"];
+                    debug.DropDownItems["rebootThisCommandToolStripMenuItem"].PerformClick();
+                    Assert.True(form.IsDisposed);
+                    Assert.NotSame(form, Application.OpenForms.OfType<XMAT.CommandForms.AssignCommandForm>().Single(f => f.Visible));
+                    Assert.Equal(new[] { "DEMO" }, window.WindowTab());
+                    Assert.True(window.LogOut());
+                }
+            }
+            finally
+            {
+                MainForm.IsDebugFunctionEnabled = debugging;
+            }
+        }
+
+        [Fact]
         public void TheWindowTabActivatesPlacesMinimizesRestoresAndClosesTheChildWindows()
         {
             using (var window = openAndLogIn("admin"))
