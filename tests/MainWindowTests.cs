@@ -383,6 +383,32 @@ namespace Tests
         }
 
         [Fact]
+        public void RestartThisCommandClosesTheFormAndOpensTheCommandAgain()
+        {
+            bool debugging = MainForm.IsDebugFunctionEnabled;
+            MainForm.IsDebugFunctionEnabled = true;
+            try
+            {
+                using (var window = openAndLogIn("admin"))
+                {
+                    window.Field<ToolStripTextBox>("toolStripTextBoxCommand").Text = "DEMO";
+                    window.Field<ToolStripSplitButton>("toolStripSplitButtonLaunch").PerformButtonClick();
+                    var form = Application.OpenForms.OfType<XMAT.CommandForms.AssignCommandForm>().Single();
+                    var debug = (ToolStripMenuItem)form.MainMenuStrip.Items["debugToolStripMenuItem"];
+                    debug.DropDownItems["rebootThisCommandToolStripMenuItem"].PerformClick();
+                    Assert.True(form.IsDisposed);
+                    Assert.NotSame(form, Application.OpenForms.OfType<XMAT.CommandForms.AssignCommandForm>().Single(f => f.Visible));
+                    Assert.Equal(new[] { "DEMO" }, window.WindowTab());
+                    Assert.True(window.LogOut());
+                }
+            }
+            finally
+            {
+                MainForm.IsDebugFunctionEnabled = debugging;
+            }
+        }
+
+        [Fact]
         public void TheWindowTabActivatesPlacesMinimizesRestoresAndClosesTheChildWindows()
         {
             using (var window = openAndLogIn("admin"))
@@ -545,6 +571,41 @@ namespace Tests
                 Assert.True(window.Field<Panel>("panelCmdMenu").Visible);
 
                 Assert.True(File.Exists(Path.Combine(Application.StartupPath, "../UI/Help_en.html")));
+            }
+        }
+
+        [Fact]
+        public void ExtensionalCharactersChosenAreInForceAfterARestart()
+        {
+            object settings = typeof(MainForm).Assembly.GetType("XMAT.Properties.Settings").GetProperty("Default").GetValue(null);
+            PropertyInfo setting = settings.GetType().GetProperty("ExtentionLang");
+            object kept = setting.GetValue(settings);
+            var inForce = PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang;
+            try
+            {
+                using (var window = new MainWindow())
+                using (var script = new Script().Answer("OK"))
+                {
+                    window.Show();
+                    var menu = window.Field<ToolStripMenuItem>("ExtensionalCharactersMenuItem");
+                    menu.ShowDropDown();
+                    window.Field<ToolStripComboBox>("ExtensionalCharactorsComboBox").SelectedItem = "Turkish";
+                    menu.HideDropDown();
+                    Assert.Equal(new[] { "The change takes effect when the application is restarted." }, script.Messages);
+                    Assert.Equal(Util.ExtensionLangController.Lang.None, PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang);
+                }
+                // The next start reads the user settings anew.
+                settings.GetType().GetMethod("Reload").Invoke(settings, null);
+                using (new MainWindow())
+                {
+                    Assert.Equal(Util.ExtensionLangController.Lang.Turkish, PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang);
+                }
+            }
+            finally
+            {
+                setting.SetValue(settings, kept);
+                settings.GetType().GetMethod("Save").Invoke(settings, null);
+                PbxCommunicator.SignalProcessor.CDLProcessor.ExtentionLang = inForce;
             }
         }
     }
