@@ -337,7 +337,9 @@ namespace Tests
         {
             using (var window = openAndLogIn("admin"))
             {
-                // The command box: DEMO opens its assign form; the launch history keeps it.
+                // The command box: as wide as set, so a click lands in it; DEMO opens its assign form; the launch
+                // history keeps it.
+                Assert.Equal(160, window.Field<ToolStripTextBox>("toolStripTextBoxCommand").Width);
                 window.Field<ToolStripTextBox>("toolStripTextBoxCommand").Text = "demo";
                 window.Field<ToolStripSplitButton>("toolStripSplitButtonLaunch").PerformButtonClick();
                 Assert.Equal(new[] { "DEMO" }, window.WindowTab());

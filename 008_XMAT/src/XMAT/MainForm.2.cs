@@ -1019,6 +1019,16 @@ namespace XMAT
 
                 return base.ProcessCmdKey(ref m, keyData);
             }
+
+            /// <summary>
+            /// 幅は指定した幅のまま (Monoでは推奨幅が0になる)
+            /// </summary>
+            /// <param name="constrainingSize"></param>
+            /// <returns></returns>
+            public override Size GetPreferredSize(Size constrainingSize)
+            {
+                return new Size(this.Width, base.GetPreferredSize(constrainingSize).Height);
+            }
         }
 
         #endregion 検索リスト関連
