@@ -306,6 +306,7 @@ namespace Tests
             var viewer = this.view(10);
             item<ToolStripButton>(viewer, "headToolStripButton").PerformClick();
 
+            Assert.True(item<ToolStripTextBox>(viewer, "searchToolStripTextBox").Width >= 100);
             item<ToolStripTextBox>(viewer, "searchToolStripTextBox").Text = "login";
             item<ToolStripButton>(viewer, "nextToolStripButton").PerformClick();
             Assert.True(rows(viewer)[1].Selected);

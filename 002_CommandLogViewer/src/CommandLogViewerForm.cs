@@ -83,6 +83,8 @@ namespace CommandLogViewer
         public CommandLogViewerForm()
         {
             this.InitializeComponent();
+            // Mono lays the search box out 1 pixel wide without a minimum width.
+            this.searchToolStripTextBox.TextBox.MinimumSize = new Size(100, 0);
             this.showTimeColumnToolStripMenuItem.Checked = Settings.Default.showTimeColumnToolStripMenuItem_Checked;
             this.showCommonAttributesToolStripMenuItem.Checked = Settings.Default.showCommonAttributesToolStripMenuItem_Checked;
             this.showVoidAttributesToolStripMenuItem.Checked = Settings.Default.showVoidAttributesToolStripMenuItem_Checked;
