@@ -53,18 +53,42 @@ namespace Tests
             {
                 owner.Show();
                 string shownButtons = null;
+                int buttonRows = 0;
                 using (DialogDriver.OnDialog(f => f is FormMessageBox, dialog =>
                 {
                     var found = DialogDriver.All(dialog).OfType<Button>().ToList();
                     shownButtons = string.Join(",", found.Select(b => b.Text));
+                    buttonRows = found.Select(b => b.Top).Distinct().Count();
                     found.First(b => b.Text == press).PerformClick();
                 }))
                 {
                     var result = new FormMessageBox(owner).Show("Save the changes?", "Confirm", buttons, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
                     Assert.Equal(expectedButtons, shownButtons);
+                    Assert.Equal(1, buttonRows);
                     Assert.Equal(expected, result);
                 }
+            }
+        }
+
+        [Fact]
+        public void ALongMessageWrapsWithinTheBoxWidth()
+        {
+            using (var owner = new Form())
+            {
+                owner.Show();
+                Label label = null;
+                using (DialogDriver.OnDialog(f => f is FormMessageBox, dialog =>
+                {
+                    label = DialogDriver.All(dialog).OfType<Label>().Single();
+                    DialogDriver.All(dialog).OfType<Button>().Single().PerformClick();
+                }))
+                {
+                    new FormMessageBox(owner).Show(string.Concat(Enumerable.Repeat("The export failed because the path is too long. ", 10)), "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                }
+                // About 500 characters at most 600 pixels wide take at least four lines.
+                Assert.InRange(label.Width, 1, 600);
+                Assert.True(label.Height >= 4 * label.Font.Height, label.Size.ToString());
             }
         }
     }

@@ -58,6 +58,7 @@ namespace MessageBoxGenerator {
 
             resources.ApplyResources(flowLayoutPanelButtons, "flowLayoutPanelButtons");
             flowLayoutPanelButtons.Name = "flowLayoutPanelButtons";
+            flowLayoutPanelButtons.WrapContents = false;
 
             resources.ApplyResources(this, "$this");
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;

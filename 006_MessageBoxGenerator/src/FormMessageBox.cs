@@ -135,6 +135,12 @@ namespace MessageBoxGenerator {
                 MessageIcon.Location = new System.Drawing.Point(FormMargin, FormMargin);
             }
 
+            // Mono does not wrap an AutoSize label at its MaximumSize, so the wrapped size is set here
+            // (NoPrefix, as the label shows '&' as it is).
+            MessageText.AutoSize = false;
+            MessageText.Size = TextRenderer.MeasureText(MessageText.Text, MessageText.Font,
+                new System.Drawing.Size(MessageText.MaximumSize.Width, 0),
+                TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix);
             int ly = FormMargin;
             if (MessageIcon.Height > MessageText.Height) {
                 // Centres the text beside a taller icon. A 32 px icon and a 13 px label give (32 -
