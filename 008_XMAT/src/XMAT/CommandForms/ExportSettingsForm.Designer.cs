@@ -110,6 +110,7 @@ namespace XMAT.CommandForms
             this.outputDirectoryContentLabel.MaximumSize = new System.Drawing.Size(300, 100);
             this.outputDirectoryContentLabel.MinimumSize = new System.Drawing.Size(300, 0);
             this.outputDirectoryContentLabel.Name = "outputDirectoryContentLabel";
+            this.outputDirectoryContentLabel.UseCompatibleTextRendering = true;
             this.outputDirectoryContentLabel.UseMnemonic = false;
             // 
             // changeDirectoryButton

@@ -36,6 +36,8 @@ namespace XMAT.CommandForms.BasicControls
             this.valueLabel.Margin = new Padding(3);
             // Ampersands in the value are shown literally.
             this.valueLabel.UseMnemonic = false;
+            // Mono draws no text in an auto-sizing bordered label without it.
+            this.valueLabel.UseCompatibleTextRendering = true;
 
             this.panel = new LabeledPanel();
             this.panel.Controls.Add(this.valueLabel);

@@ -29,6 +29,7 @@ namespace XMAT.CommandForms.BasicControls
             this.valueLabel.Padding = new Padding(2, 2, 2, 3);
             this.valueLabel.Margin = new Padding(3);
             this.valueLabel.UseMnemonic = false;
+            this.valueLabel.UseCompatibleTextRendering = true;
 
             this.panel = new LabeledPanel();
             this.panel.Controls.Add(this.valueLabel);
