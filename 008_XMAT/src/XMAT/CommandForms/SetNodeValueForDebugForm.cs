@@ -56,7 +56,7 @@ namespace XMAT.CommandForms {
 			foreach(XmlElement xmlElement in xmlNodeList) {
 				// Tag keeps the XML node, so getTreeNode and getXPathString can map tree nodes
 				// back by reference.
-				var appendTreeNode = new TreeNode() { Text = xmlElement.Name, ForeColor = Color.FromArgb(0xa31515), Tag = xmlElement };
+				var appendTreeNode = new TreeNode() { Text = xmlElement.Name, ForeColor = Color.FromArgb(0xa3, 0x15, 0x15), Tag = xmlElement };
 				treeNodeCollection.Add(appendTreeNode);
 
 				// Attributes are listed before child elements.
