@@ -198,14 +198,20 @@ namespace Tests
                 // The request asks for its one attribute; the value is typed and confirmed with Enter.
                 Assert.Equal("NO", request.Rows[0].Cells[0].Value);
                 request.CurrentCell = request.Rows[0].Cells[3];
-                request.CurrentCell.Value = "1";
-                request.GetType().GetMethod("OnAttributeValueValidated").Invoke(request, null);
+                request.BeginEdit(true);
+                request.EditingControl.Text = "1";
+                var enter = Message.Create(request.EditingControl.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
+                request.EditingControl.PreProcessMessage(ref enter);
                 Assert.True(send.Enabled);
 
                 send.PerformClick();
                 Assert.StartsWith("normalEnd : STS 00, ERRN 0000", DialogDriver.All(form).OfType<Label>().Single(l => l.Name == "responseStatusLabel").Text);
                 Assert.Equal(new[] { "NO=1", "KIND=1", "NAME=FIRST", "FLAG=1", "ADDRESS=192.168.0.10" },
                     reply.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[3].Value));
+                // A value changed again must be confirmed again before it is sent.
+                request.BeginEdit(true);
+                request.EditingControl.Text = "2";
+                Assert.False(send.Enabled);
                 window.Close();
             }
         }

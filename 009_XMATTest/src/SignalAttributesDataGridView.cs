@@ -202,5 +202,30 @@ namespace XMAT_Test {
                 Rows.Remove(lastRow);
             }
         }
+
+        /// <summary>
+        /// Under Mono the Value cell edits through Mono's own DataGridViewTextBoxEditingControl in place of
+        /// CdlAttributesDataGridViewEditingControl, so its Enter and text change are handled here as that control does.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData) {
+            if (keyData == Keys.Return && IsCurrentCellInEditMode && EditingControl is DataGridViewTextBoxEditingControl) {
+                EndEdit();
+                OnAttributeValueValidated();
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
+        }
+
+        protected override void OnEditingControlShowing(DataGridViewEditingControlShowingEventArgs e) {
+            base.OnEditingControlShowing(e);
+            if (e.Control is DataGridViewTextBoxEditingControl) {
+                e.Control.TextChanged -= editingControl_TextChanged;
+                e.Control.TextChanged += editingControl_TextChanged;
+            }
+        }
+
+        private void editingControl_TextChanged(object sender, EventArgs e) {
+            OnAttributeValueChanged();
+        }
     }
 }
