@@ -350,7 +350,7 @@ namespace Tests
 
                     // Breakpoints on (as the test build's debug menu turns them on): the debug form comes up before the
                     // first step; Step stops there; a breakpoint set in its UI tree on an element that can hold one (as
-                    // the UI file marks it) stops there after Continue. Each stop shows the values in 010's XPath test.
+                    // the UI file marks it) stops there after Continue. Each stop shows the values in 010's XPath test, enabled.
                     var choose = (XmlElement)form.CommandFormProcessor.UiXml.SelectSingleNode("//getButton//choose");
                     choose.SetAttribute("debug.breakEnabled", "false");
                     var seen = new List<string>();
@@ -360,7 +360,7 @@ namespace Tests
                         using (new DialogAnswerer(dialog =>
                         {
                             var tree = (TreeView)typeof(DebugForm).GetField("uiTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-                            seen.Add(dialog.Text + " | " + tree.SelectedNode.Text + " | " + Descendants(dialog).OfType<XPathTest.XPathTestForm>().Count());
+                            seen.Add(dialog.Text + " | " + tree.SelectedNode.Text + " | " + Descendants(dialog).OfType<XPathTest.XPathTestForm>().Count(f => f.Enabled));
                             ToolStripItem[] tools = Descendants(dialog).OfType<ToolStrip>().First(t => !(t is MenuStrip)).Items.Cast<ToolStripItem>().ToArray();
                             if (seen.Count == 2)
                             {

@@ -176,6 +176,11 @@ namespace XMAT.CommandProcessors
             // Each showing starts as Continue. Only the Step button sets this before closing, so
             // the caller reads it after the form closes.
             this.IsStepping = false;
+            // Mono's modal loop disables every other Form, the embedded values form included, so it is enabled again.
+            if (this.valuesXPathTestForm != null)
+            {
+                this.valuesXPathTestForm.Enabled = true;
+            }
         }
 
         #endregion
