@@ -297,7 +297,8 @@ namespace XMAT
         private void ExtensionalCharactersMenuItem_DropDownClosed(object sender, EventArgs e)
         {
             // 選択は次回の起動に引き継ぐ
-            Properties.Settings.Default.ExtentionLang = this.ConvertExtensionLangFromResourceToEnum(this.ExtensionalCharactorsComboBox.Text);
+            Util.ExtensionLangController.Lang chosen = this.ConvertExtensionLangFromResourceToEnum(this.ExtensionalCharactorsComboBox.Text);
+            Properties.Settings.Default.ExtentionLang = chosen;
             Properties.Settings.Default.Save();
             // DEBUG:モードの場合は警告を出さない
             if (IsDebugFunctionEnabled)
@@ -309,7 +310,7 @@ namespace XMAT
             }
             // The restart message appears only when the shown label differs from the active
             // setting.
-            if (this.ConvertExtensionLangFromResourceToEnum(this.ExtensionalCharactorsComboBox.Text) != CDLProcessor.ExtentionLang)
+            if (chosen != CDLProcessor.ExtentionLang)
             {
                 MessageDialog.ShowMessage(this, Properties.Resources.MessageRestartApplication, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
             }
