@@ -307,10 +307,17 @@ namespace Tests
             viewer.Show();
             Assert.False(item<ToolStripMenuItem>(viewer, "openToolStripMenuItem").Visible);
             Assert.True(item<ToolStripMenuItem>(viewer, "dumpToolStripMenuItem").Visible);
+            using (answer(file(Path.Combine(this.folder, "separated.xml"))))
+            {
+                item<ToolStripMenuItem>(viewer, "dumpSeparatedMenuItem").PerformClick();
+            }
+            // Checking the other mode ends the separated dump and asks for the new one's file.
             using (answer(file(dumpPath)))
             {
                 item<ToolStripMenuItem>(viewer, "dumpUnseparatedMenuItem").PerformClick();
             }
+            Assert.False(item<ToolStripMenuItem>(viewer, "dumpSeparatedMenuItem").Checked);
+            Assert.True(item<ToolStripMenuItem>(viewer, "dumpUnseparatedMenuItem").Checked);
             this.session();
 
             pumpUntil(() => rows(viewer).Count == 10);

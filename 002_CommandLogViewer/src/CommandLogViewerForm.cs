@@ -634,7 +634,15 @@ namespace CommandLogViewer
                     var pairSignalRecord = ((SignalRecord)pairRecordItem.Tag);
                     var pairSignal = new Signal(pairSignalRecord.Name, pairSignalRecord.ProcessID, pairSignalRecord.SendFpc, pairSignalRecord.FormatID, currentCDLProcessor);
                     pairSignal.SetRequestBytes(pairSignalRecord.GetNoMarkerRawByteList().ToArray());
-                    pairSignal.SetResponseBytes(signalRecord.GetNoMarkerRawByteList().ToArray());
+                    try
+                    {
+                        pairSignal.SetResponseBytes(signalRecord.GetNoMarkerRawByteList().ToArray());
+                    }
+                    catch (Exception)
+                    {
+                        this.dumpUnresolvedRecord(match, signalRecord);
+                        return;
+                    }
                     this.dumpXmlWriter.WriteComment($"{pairRecordItem.SubItems[0].Text} to {item.SubItems[0].Text}");
                     pairSignal.WriteSignalDefinitionElementForSiMAT(this.dumpWithSeparated, this.dumpXmlWriter, ++this.dumpCount);
                 }
@@ -1358,14 +1366,14 @@ namespace CommandLogViewer
         private void dumpUnseparatedMenuItem_CheckedChanged(object sender, EventArgs e)
         {
             this.closeDumpXmlTextWriter();
-            this.dumpSeparatedMenuItem.Checked = false;
+            if (((ToolStripMenuItem)sender).Checked) this.dumpSeparatedMenuItem.Checked = false;
             if (((ToolStripMenuItem)sender).Checked && !this.openDumpXmlTextWriter(false)) this.dumpUnseparatedMenuItem.Checked = false;
         }
 
         private void dumpSeparatedMenuItem_CheckedChanged(object sender, EventArgs e)
         {
             this.closeDumpXmlTextWriter();
-            this.dumpUnseparatedMenuItem.Checked = false;
+            if (((ToolStripMenuItem)sender).Checked) this.dumpUnseparatedMenuItem.Checked = false;
             if (((ToolStripMenuItem)sender).Checked && !this.openDumpXmlTextWriter(true)) this.dumpSeparatedMenuItem.Checked = false;
         }
 
