@@ -70,6 +70,8 @@ namespace Util
                         throw new IOException("Package part path is outside the destination directory: " + part.Uri);
                     }
 
+                    extractFile.Directory.Create();
+
                     var readStream = part.GetStream();
                     // FileMode.Create overwrites any existing file with the same name.
                     using (var fileStream = new FileStream(extractFile.FullName, FileMode.Create))
