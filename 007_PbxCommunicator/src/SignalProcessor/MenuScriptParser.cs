@@ -784,16 +784,16 @@ namespace PbxCommunicator.SignalProcessor
 			// for the 5DIG forms (5 characters).
 			if (value.Length != length)
 				throw new SignalException(string.Format("format error:{0}", value));
-			// Each field only has to parse as a byte. "123045" gives ModuleGroup 12, Unit 3, Group
+			// Each field has to parse as a byte and fit its bit field. "123045" gives ModuleGroup 12, Unit 3, Group
 			// 4 and Level 5.
-			if (!byte.TryParse(value.Substring(0, 2), out this.ModuleGroup) ||
-				!byte.TryParse(value.Substring(2, 1), out this.Unit) ||
-				!byte.TryParse(value.Substring(3, 2), out this.Group))
+			if (!byte.TryParse(value.Substring(0, 2), out this.ModuleGroup) || this.ModuleGroup > 63 ||
+				!byte.TryParse(value.Substring(2, 1), out this.Unit) || this.Unit > 3 ||
+				!byte.TryParse(value.Substring(3, 2), out this.Group) || this.Group > 31)
 				throw new SignalException(string.Format("format error:{0}", value));
 			if (type == AttributeRecord.AttributeTypes.LENS ||
 				type == AttributeRecord.AttributeTypes.LENS_2BYTE)
 			{
-				if (!byte.TryParse(value.Substring(5, 1), out this.Level))
+				if (!byte.TryParse(value.Substring(5, 1), out this.Level) || this.Level > 7)
 					throw new SignalException(string.Format("format error:{0}", value));
 			}
 			else this.Level = 0;
