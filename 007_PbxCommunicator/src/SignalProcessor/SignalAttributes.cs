@@ -40,6 +40,7 @@ namespace PbxCommunicator.SignalProcessor
 		private XmlNode valuesCurrentNode;
 		private readonly XmlElement valuesTopElement;
 		private string signalName;
+		private bool compileEnded;
 
 		public SignalAttributes(string name, CDLRecordList cdlRecords, XmlElement valuesElement, SignalAttributes requestAttributes)
 		{
@@ -567,7 +568,7 @@ namespace PbxCommunicator.SignalProcessor
 					((MacroRecord)CdlRecords[i]).Name == expandRecord.Name)
 				{
 					int startIndex = i + 1;
-					int endIndex = getCDLEndRecordIndex(i, cdlEndIndex);
+					int endIndex = getCDLEndRecordIndex(i, CdlRecords.Count);
 					parseSignal(reader, ref startIndex, ref endIndex);
 					return;
 				}
@@ -600,6 +601,7 @@ namespace PbxCommunicator.SignalProcessor
 				IndexedAttributeRecordList.Clear();
 				IndexedAttributeRecordListWithVoid.Clear();
 				suffixList.Clear();
+				compileEnded = false;
 				// Stops at the first value that is missing; the bytes written up to that point are
 				// still returned.
 				lackedAttributeRecord = compileSignal(writer, ref cdlIndex, ref cdlEndIndex);
@@ -637,6 +639,7 @@ namespace PbxCommunicator.SignalProcessor
 							case compileAttributeRecordResult.endCompileProcess:
 								// The rest of the record list is skipped, the bytes so far are
 								// returned, and no value is reported as missing.
+								compileEnded = true;
 								return null;
 							case compileAttributeRecordResult.valueNotSet:
 								lackedAttribute = new AttributeRecord(ar, getAttributeName(ar.Name));
@@ -665,7 +668,7 @@ namespace PbxCommunicator.SignalProcessor
 				}
 				// The first missing value travels up through every nesting level and stops all
 				// further output.
-				if(lackedAttribute != null)
+				if(lackedAttribute != null || compileEnded)
 				{
 					return lackedAttribute;
 				}
@@ -788,7 +791,7 @@ namespace PbxCommunicator.SignalProcessor
 				valuesCurrentNode.AppendChild(repeatNode);
 				valuesCurrentNode = repeatNode;
 				AttributeRecord att = compileSignal(writer, ref startPosition, ref endPosition);
-				if(att != null)
+				if(att != null || compileEnded)
 				{
 					// Returns without removing the suffix or restoring the XML node; the whole
 					// build stops at this point anyway.
@@ -805,9 +808,13 @@ namespace PbxCommunicator.SignalProcessor
 		private AttributeRecord compileSelectBlock(BinaryWriter writer, ref int cdlIndex, ref int cdlEndIndex)
 		{
 			SelectRecord selectRecord = (SelectRecord)CdlRecords[cdlIndex];
-			string valueStr = GetReferredAttributeRecord(selectRecord.RefAttrName).ParsedValue;
-			// Unlike parsing, the value is always read as decimal, even for hex field types.
-			uint caseValue = ushort.Parse(valueStr);
+			AttributeRecord referredAttribute = GetReferredAttributeRecord(selectRecord.RefAttrName);
+			string valueStr = referredAttribute.ParsedValue;
+			// As in parsing, hex field types are read as hex and all others as decimal.
+			uint caseValue = (referredAttribute.AttributeType == AttributeRecord.AttributeTypes.HEX_WORD ||
+				referredAttribute.AttributeType == AttributeRecord.AttributeTypes.HEX_BYTE ||
+				referredAttribute.AttributeType == AttributeRecord.AttributeTypes.HEX_DWORD)
+				? ushort.Parse(valueStr, NumberStyles.HexNumber) : ushort.Parse(valueStr);
 
 			int blockStartIndex = cdlIndex + 1;
 			int blockEndIndex = getCDLEndRecordIndex(cdlIndex, cdlEndIndex);
@@ -866,7 +873,7 @@ namespace PbxCommunicator.SignalProcessor
 					((MacroRecord)CdlRecords[i]).Name == expandRecord.Name)
 				{
 					int startIndex = i + 1;
-					int endIndex = getCDLEndRecordIndex(i, cdlEndIndex);
+					int endIndex = getCDLEndRecordIndex(i, CdlRecords.Count);
 					return compileSignal(writer, ref startIndex, ref endIndex);
 				}
 			}
