@@ -1849,9 +1849,10 @@ namespace XMAT
             // 再描画
             this.statusStrip.Refresh();
 
-            // Takes the logs table row at order minus 1. The detail path is built from the work
+            // Takes the grid's row at order minus 1, through the binding source, so that a filter or
+            // sort is followed. The detail path is built from the work
             // directory, that row's Order text and its command.
-            object[] items = logDataTable.Rows[currentLogOrder - 1].ItemArray;
+            object[] items = ((DataRowView)bindingSourceLog[currentLogOrder - 1]).Row.ItemArray;
             string rowNo = items.GetValue((int)DgvClmnLog.Order).ToString();
             string command = items.GetValue((int)DgvClmnLog.Command).ToString();
             string filePath 
@@ -2061,6 +2062,7 @@ namespace XMAT
         /// </summary>
         private void CreateCommandParameterTimer(int dueTime, int period)
         {
+            this.DisposeCommandParameterTimer();
             System.Threading.TimerCallback callback
                 = new System.Threading.TimerCallback(CommandParameterTimerCallbackDelegate);
             // The timer fires on a thread-pool thread; HideUnlockCommandParameter marshals the
