@@ -122,9 +122,10 @@ namespace XMAT.CommandForms {
             private static extern int SHGetFolderPath(IntPtr hwndOwner, int nFolder, IntPtr hToken, uint dwFlags, StringBuilder pszPath);
 
             private static string GetFontsFolderPath() {
-                var sb = new System.Text.StringBuilder();
-                // CSIDL_FONTS selects the Windows fonts folder. The result is read from sb without
-                // any size set in advance or any check of the return value.
+                const int MAX_PATH = 260;
+                var sb = new System.Text.StringBuilder(MAX_PATH);
+                // CSIDL_FONTS selects the Windows fonts folder. The result is read from sb, sized
+                // to MAX_PATH in advance, without any check of the return value.
                 const int CSIDL_FONTS = 0x0014;
                 SHGetFolderPath(IntPtr.Zero, CSIDL_FONTS, IntPtr.Zero, 0, sb);
                 return sb.ToString();
