@@ -364,6 +364,7 @@ namespace XMAT.CommandForms
                             // Children of a group are laid out one level deeper; the group's own
                             // content panel is not used.
                             layoutElementsInOnePage(layoutPage, recordPanel, childColumnElement, nestCount + 1);
+                            columnsStackPanel = null;
                             continue;
                         case "grid":
                         case "horizontalGrid":
@@ -395,6 +396,7 @@ namespace XMAT.CommandForms
 
                             layoutPage.ContentStackPanel.Children.Add(
                                 createRowStackPanel(nestCount + 1, gridBorder));
+                            columnsStackPanel = null;
 
                             continue;
                     }
