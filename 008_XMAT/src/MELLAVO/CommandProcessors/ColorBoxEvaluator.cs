@@ -20,10 +20,10 @@ namespace XMAT.CommandProcessors
             : base(controlElement, valueElement, dynamicLimitationElement)
         {
             ShowOptionDescription = controlElement.GetAttribute("showOptionDescription") == "true";
-            // float.Parse uses the current culture, so a decimal separator in these attributes is
-            // read according to the user's locale.
-            BoxWidthFactor = float.Parse(controlElement.GetAttribute("boxWidthFactor"));
-            BoxHeightFactor = float.Parse(controlElement.GetAttribute("boxHeightFactor"));
+            // float.Parse uses the invariant culture, so a decimal separator in these attributes is
+            // always read as a dot regardless of the user's locale.
+            BoxWidthFactor = float.Parse(controlElement.GetAttribute("boxWidthFactor"), CultureInfo.InvariantCulture);
+            BoxHeightFactor = float.Parse(controlElement.GetAttribute("boxHeightFactor"), CultureInfo.InvariantCulture);
         }
 
         private Dictionary<int, Color> valueForeColorDictionary;
