@@ -113,24 +113,26 @@ namespace XMAT.CommandProcessors
                 else
                     return new ValidateResult(Properties.Resources.NotOmissible);
             }
+            DateTime parsed;
             try
             {
-                // Assigning the property writes the formatted attributes even when the range
-                // checks below then reject the date.
-                DateTime = DateTime.ParseExact(value, DateTimeFormat, null);
+                // The date is parsed into a local and only assigned to the property, which
+                // writes the formatted attributes, once the range checks below accept it.
+                parsed = DateTime.ParseExact(value, DateTimeFormat, null);
             }
             catch
             {
                 return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
             }
-            if (dateTime < GetMinDate(sourceElementType))
+            if (parsed < GetMinDate(sourceElementType))
             {
                 return new ValidateResult(Properties.Resources.TooSmallerThanMinimum);
             }
-            if (dateTime> GetMaxDate(sourceElementType))
+            if (parsed > GetMaxDate(sourceElementType))
             {
                 return new ValidateResult(Properties.Resources.TooLargerThanMaximum);
             }
+            DateTime = parsed;
             return new ValidateResult();
         }
 
@@ -444,6 +446,7 @@ namespace XMAT.CommandProcessors
         /// </summary>
         public override string GetCalculatedControlValue(string baseValue, int delta)
         {
+            DateTime current = dateTime;
             if (Validate(baseValue).IsError)
             {
                 return null;
@@ -457,9 +460,12 @@ namespace XMAT.CommandProcessors
             }
             catch
             {
+                DateTime = current;
                 return null;
             }
-            return Validate(result).IsError ? null : result;
+            bool isError = Validate(result).IsError;
+            DateTime = current;
+            return isError ? null : result;
         }
     }
 }
