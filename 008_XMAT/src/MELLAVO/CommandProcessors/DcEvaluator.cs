@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using System.Text.RegularExpressions;
 
@@ -92,6 +93,14 @@ namespace XMAT.CommandProcessors
                     updateCharConversionDictionaryForCompare();
                     break;
                 case "regex":
+                    try
+                    {
+                        new Regex(value ?? string.Empty);
+                    }
+                    catch (ArgumentException)
+                    {
+                        return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
+                    }
                     DynamicLimitationElement.SetAttribute(name, value);
                     updateDynamicRegex();
                     break;
