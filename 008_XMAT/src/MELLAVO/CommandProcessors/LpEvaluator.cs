@@ -71,9 +71,9 @@ namespace XMAT.CommandProcessors
                     throw new ApplicationException(); // PCPro に未定義の style のため、例外を送出。設定ファイルのミス。
             }
 
-            // Last throws when the dynamic list is empty, which can happen when no lp elements
-            // were polled.
-            dynamicMaxValue = validLpDictionary[SourceElementType.DynamicLimitation].Last();
+            // The dynamic list is empty when no lp elements were polled, and then minValue is
+            // used.
+            dynamicMaxValue = validLpDictionary[SourceElementType.DynamicLimitation].DefaultIfEmpty(minValue).Last();
 
             // The valid lists are filled before base.Initialize, so validation that runs during
             // base setup can already use them.
