@@ -95,7 +95,7 @@ namespace XMAT.CommandProcessors
             {
                 // This parse happens during validation, so a successful check also updates
                 // DateTime and the formatted attributes as a side effect.
-                this.DateTime = DateTime.ParseExact(value, this.DateTimeFormat, null);
+                this.DateTime = TimeEvaluator.baseDateTime.Date + DateTime.ParseExact(value, this.DateTimeFormat, null).TimeOfDay;
             }
             catch
             {
@@ -292,7 +292,10 @@ namespace XMAT.CommandProcessors
         public override string GetCalculatedControlValue(string baseValue, int delta)
         {
             // base値が正当な値かどうかチェック
-            if (this.Validate(baseValue).IsError) { return null; }
+            DateTime currentDateTime = this.DateTime;
+            bool isBaseError = this.Validate(baseValue).IsError;
+            this.DateTime = currentDateTime;
+            if (isBaseError) { return null; }
 
             string calculatedValue;
             try
@@ -312,7 +315,9 @@ namespace XMAT.CommandProcessors
             }
 
             // 正当な値かどうか最終チェック
-            if (this.Validate(calculatedValue).IsError) { return null; }
+            bool isCalculatedError = this.Validate(calculatedValue).IsError;
+            this.DateTime = currentDateTime;
+            if (isCalculatedError) { return null; }
 
             return calculatedValue;
         }
