@@ -48,7 +48,7 @@ namespace XMAT
         /// <summary>
         /// XPathNodeIteratorの先頭のノードのフルパスを修得する
         /// </summary>
-        public static string GetNodeFullPath(XPathNodeIterator it) { return GetNodeFullPath(GetNode(it)); }
+        public static string GetNodeFullPath(XPathNodeIterator it) { return it.MoveNext() ? GetNodeFullPath(GetCurrentNode(it)) : string.Empty; }
 
         /// <summary>
         /// 指定した名前に該当する、祖先ノードを取得する
