@@ -21,7 +21,7 @@ namespace XMAT.CommandForms.BasicControls
             : base(controlElement, valueElement, dynamicLimitationElement)
         {
             // Buttons are created only for options visible at construction; ones shown later are
-            // toggled by ShowOption.
+            // toggled, or created if missing, by ShowOption.
             this.groupPanel = new XGroupPanel(false);
             this.headerLabel = new XHeaderLabel();
             this.groupPanel.HeaderPanel.Controls.Add(this.headerLabel);
@@ -112,13 +112,20 @@ namespace XMAT.CommandForms.BasicControls
         {
             this.SelectEvaluator.SetOptionVisible(value, true);
 
+            bool found = false;
             foreach (RadioButton radioButton in this.groupPanel.BodyPanel.Controls)
             {
                 if ((int)radioButton.Tag == value)
                 {
                     radioButton.Visible = true;
+                    found = true;
                     break;
                 }
+            }
+            if (!found)
+            {
+                RadioButton newButton = this.createAndPlaceRadioButton(value, this.SelectEvaluator.GetOptionLabel(value.ToString()));
+                this.registerEventHandlersToRadioButton(newButton);
             }
             this.CorrectSelection();
 
