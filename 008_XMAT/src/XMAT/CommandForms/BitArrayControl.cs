@@ -140,7 +140,7 @@ namespace XMAT.CommandForms
                             attribute.Value = newValue;
                             break;
                         default:
-                            result = evaluator.SetAttribute(attribute.Name, attribute.Value);
+                            result = evaluator.SetAttribute(attribute.Name, newValue);
                             break;
                     }
 
