@@ -87,6 +87,7 @@ namespace XMAT.CommandForms
         /// </summary>
         public void Initialize()
         {
+            this.checkBox.Checked = this.valueElement.GetAttribute("value") != this.OnValue;
             this.checkBox.CheckedChanged += (sender, e) => this.PerformOnChangeProcess();
             this.SetAttribute("value", this.valueElement.GetAttribute("value"));//onValueの階層や可視・不可視の切り替え
         }
