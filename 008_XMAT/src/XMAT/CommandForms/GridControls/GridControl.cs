@@ -423,8 +423,8 @@ namespace XMAT.CommandForms.GridControls
                         return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
                     }
                     // The new minimum must stay within the bounds the control definition allows
-                    // and must not exceed the current maximum. SetRowCount then adjusts the grid
-                    // to the new minimum.
+                    // and must not exceed the current maximum. Rows are added only when the grid
+                    // currently holds fewer than the new minimum.
                     if ( intValue < this.dgv.ControlMinRowCount )
                     {
                         return new ValidateResult(Properties.Resources.Process_AttributeCannnotEnsmallThanUI);
@@ -435,7 +435,10 @@ namespace XMAT.CommandForms.GridControls
                     }
 
                     this.dgv.ValuesMinRowCount = intValue;
-                    this.dgv.SetRowCount(intValue);
+                    if ( this.dgv.RowCount < this.dgv.ValuesMinRowCount )
+                    {
+                        this.dgv.SetRowCount(intValue);
+                    }
                     this.showRowInformation();
                     CommandForm.PerformParentLayout(this);
                     break;
