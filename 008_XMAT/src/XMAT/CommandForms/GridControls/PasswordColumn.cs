@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using XMAT.CommandProcessors;
@@ -60,6 +61,12 @@ namespace XMAT.CommandForms.GridControls
 			// Reading Value returns the real text, so GetCellValue gets the password, not the
 			// mask.
 			return rawValue;
+		}
+
+		protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+		{
+			// The grid draws the formatted value, so it is built from the stored mask, not the real text.
+			return base.GetFormattedValue(base.GetValue(rowIndex), rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
 		}
 
 		protected override bool SetValue(int rowIndex, object value)
