@@ -61,7 +61,7 @@ namespace XMAT.CommandForms
                     {
                         // A period of zero means the panel stays on its image and the tick leaves
                         // it alone.
-                        if (imagePanelControl.blinkingMilliseconds > 0u)
+                        if (imagePanelControl.blinkingMilliseconds > 0u && imagePanelControl.filePath != null)
                         {
                             if (sinceMilliSecond % (imagePanelControl.blinkingMilliseconds * 2u) < imagePanelControl.blinkingMilliseconds)
                             {
@@ -84,7 +84,7 @@ namespace XMAT.CommandForms
 
                     foreach (ImagePanelControl imagePanelControl in this.imagePanelControlList)
                     {
-                        imagePanelControl.BackgroundImage.Dispose();
+                        imagePanelControl.BackgroundImage?.Dispose();
                         imagePanelControl.BackgroundImage = null;
                     }
 
@@ -114,7 +114,12 @@ namespace XMAT.CommandForms
 
             public void ShowBlinkOnImage(ImagePanelControl imagePanelControl)
             {
-                imagePanelControl.BackgroundImage = this.BlinkOnImageDictionary[imagePanelControl.filePath][imagePanelControl.transparentColor];
+                if (imagePanelControl.filePath != null && imagePanelControl.transparentColor != null
+                    && this.BlinkOnImageDictionary.TryGetValue(imagePanelControl.filePath, out var dictionary)
+                    && dictionary.TryGetValue(imagePanelControl.transparentColor, out var image))
+                {
+                    imagePanelControl.BackgroundImage = image;
+                }
             }
 
             /// <summary>
