@@ -251,7 +251,7 @@ namespace XMAT.CommandForms.List
             }
 
 
-            return string.Compare(convertedVal1, convertedVal2);
+            return string.CompareOrdinal(convertedVal1, convertedVal2);
         }
 
         /// <summary>
