@@ -156,6 +156,7 @@ namespace XMAT.CommandForms {
                 appendListupDataPackagePart(packageFile, commandNameString, this.ListupDataXmlFileInfo.FullName, LISTUP_DATA_XML_FILE_NAME, "text/xml");
                 appendListupDataPackagePart(packageFile, commandNameString, this.RegularRecordsTsvFileInfo.FullName, REGULAR_RECORD_TSV_FILE_NAME, "text/plain");
                 appendListupDataPackagePart(packageFile, commandNameString, this.RegularRecordPositionsDatFileInfo.FullName, REGULAR_RECORD_POSITIONS_DAT_FILE_NAME, "application/octet-stream");
+                this.AltRecordsTsvFileInfo?.Refresh();
                 if (this.AltRecordsTsvFileInfo != null && this.AltRecordsTsvFileInfo.Exists) {
                     appendListupDataPackagePart(packageFile, commandNameString, this.AltRecordsTsvFileInfo.FullName, ALT_RECORD_TSV_FILE_NAME, "text/plain");
                     appendListupDataPackagePart(packageFile, commandNameString, this.AltRecordPositionsDatFileInfo.FullName, ALT_RECORD_POSITIONS_DAT_FILE_NAME, "application/octet-stream");
