@@ -391,7 +391,7 @@ namespace XMAT.CommandForms.SequentialNumberGridControls {
             // Existing number elements are dropped first so the XML always holds exactly one
             // element per number in the current range; any colour set on a number is lost whenever
             // min or max changes.
-            foreach (XmlElement numberElement in this.valueElement.SelectNodes("number")) {
+            foreach (XmlElement numberElement in this.valueElement.SelectNodes("number").Cast<XmlElement>().ToList()) {
                 this.valueElement.RemoveChild(numberElement);
             }
 
