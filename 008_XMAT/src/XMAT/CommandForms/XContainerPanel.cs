@@ -64,8 +64,9 @@ namespace XMAT.CommandForms
 		private void XContainerPanel_ControlAdded(object sender, ControlEventArgs e)
 		{
 			this.ChildControlList.Add(e.Control);
-			// Dictionary.Add throws if the same control is added twice while already registered.
-			this.childControlWrapDictionary.Add(e.Control, false);
+			// A wrap value set before the control was added is kept.
+			if (!this.childControlWrapDictionary.ContainsKey(e.Control))
+				this.childControlWrapDictionary.Add(e.Control, false);
 		}
 
 		private void XContainerPanel_ControlRemoved(object sender, ControlEventArgs e)
