@@ -329,6 +329,8 @@ namespace XMAT.CommandForms
             // FirstDisplayedCell can throw, and that exception is ignored.
             if (CurrentCell != null && !CurrentCell.Displayed && Height > ColumnHeadersHeight && Width > RowHeadersWidth + 3)
             {
+                IsDisplayedCellChanging = true;
+
                 try
                 {
                     FirstDisplayedCell = CurrentCell;
