@@ -784,7 +784,7 @@ namespace XMAT.CommandProcessors
                     }
                     catch (Exception ex)
                     {
-                        return new BatchProcessResult(processResult.Type, valueArrayIndex, ex.Message, this.LatestShownMessageIcon);
+                        return new BatchProcessResult(ProcessResultType.EXCEPTION, valueArrayIndex, ex.Message, this.LatestShownMessageIcon);
                     }
 
                     // validate after all successors processed
