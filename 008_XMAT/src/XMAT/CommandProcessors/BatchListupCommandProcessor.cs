@@ -296,7 +296,11 @@ namespace XMAT.CommandProcessors
                 // one being set.
                 if (ValueElementToIndexDictionary[targetValueElement] > ProcessingValuesIndexInSetControlValues)
                 {
-                    return DoProcess(ValueElementToEvaluatorDictionary[targetValueElement].OnChangeProcessElement.ChildNodes, currentNode);
+                    var onChangeProcessElement = ValueElementToEvaluatorDictionary[targetValueElement].OnChangeProcessElement;
+                    if (onChangeProcessElement != null)
+                    {
+                        return DoProcess(onChangeProcessElement.ChildNodes, currentNode);
+                    }
                 }
             }
             return new ProcessResult();
