@@ -2996,6 +2996,7 @@ namespace XMAT.CommandProcessors {
             if (setRequestNode != null) {
                 processResult = DoRecursiveProcessList(setRequestNode.ChildNodes, currentNode);
                 if (processResult.IsNotNormalEnd) {
+                    this.currentSignalStack.Pop();
                     return processResult;
                 }
             }
