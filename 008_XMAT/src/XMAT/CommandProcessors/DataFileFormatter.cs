@@ -567,8 +567,6 @@ namespace XMAT.CommandProcessors
                     case "tab":
                         if (element.GetAttribute("validateAllPages") == "true")
                         {
-                            verticalGridRowRecordFieldPointList.Add(new System.Drawing.Point(columnIndex++, rowIndex));
-                            headerItemCount++;
                             headerItemCount += appendRecordFieldPointList(childNodeList, ref columnIndex, ref rowIndex);
                         }
                         else
@@ -598,6 +596,12 @@ namespace XMAT.CommandProcessors
                         }
                         columnIndex += itemCountInGrid;
                         headerItemCount += itemCountInGrid;
+                        break;
+                    case "horizontalGrid":
+                        foreach (XmlElement childElement in element.SelectSingleNode("columns").SelectNodes("*"))
+                        {
+                            headerItemCount += appendRecordFieldPointList(childElement.SelectNodes("*"), ref columnIndex, ref rowIndex);
+                        }
                         break;
                     case "tableGrid":
                         int itemCountInTableGrid = 0;
