@@ -246,6 +246,10 @@ namespace XMAT.CommandProcessors
 					result = new ValidateResult(result, true);
 					ErrorMessage = result.Message;
 				}
+				else {
+
+					ErrorMessage = null;
+				}
 			}
 
 			return result;
@@ -722,10 +726,10 @@ namespace XMAT.CommandProcessors
 					}
 
 					XmlElement columnNode =
-							(XmlElement) valueElement.SelectSingleNode(
+							(XmlElement) element.SelectSingleNode(
 									string.Format("../../../{0}/*[name()='{1}']",
 											"columns",
-											valueElement.Name));
+											element.Name));
 
 					//	check of displayed status of CanTouch
 					//	if checked status of CanTouch
