@@ -23,8 +23,8 @@ namespace XMAT
             get
             {
                 // List.Sort is not stable, so the parent-index pass does not survive the second
-                // pass; the order comes from SortNodes alone, which compares parent index first
-                // and then node index.
+                // pass; the order comes from SortNodes alone, which compares the index paths from
+                // the root.
                 selectedNodes.Sort(SortNodesByParentNodeIndex);
                 selectedNodes.Sort(SortNodes);
                 // Returns the live list rather than a copy, so callers that change it change the
@@ -520,8 +520,8 @@ namespace XMAT
         /// </returns>
         private bool DeleteBottomNode(TreeNode parentNode, TreeNode selectedBottomNode)
         {
-            // Pre-order walk. Once the node at the same level and index as selectedBottomNode is
-            // seen, every later node is removed together with its subtree.
+            // Pre-order walk. Once selectedBottomNode itself is seen, its descendants are removed,
+            // and every later node is removed together with its subtree.
             bool removeSelectedBottomNode = false;
 
             foreach (TreeNode node in parentNode.Nodes)
@@ -533,11 +533,11 @@ namespace XMAT
                 }
                 else if (node.Level == selectedBottomNode.Level)
                 {
-                    // Matches on Level and Index, not on identity. A node elsewhere with the same
-                    // level and index also triggers the removal.
-                    if (node.Index == selectedBottomNode.Index)
+                    // Matches on identity, so only selectedBottomNode itself triggers the removal.
+                    if (node == selectedBottomNode)
                     {
                         removeSelectedBottomNode = true;
+                        RemoveChildNodesFromSelectedNodes(node);
                     }
                 }
                 else
@@ -590,28 +590,39 @@ namespace XMAT
         {
             int returnValue = 0;
 
-            if (x.Parent != null && y.Parent != null)
+            // Compares the index paths from the root, so the order follows the display order and
+            // an ancestor comes before its descendants.
+            List<int> xPath = GetIndexPath(x);
+            List<int> yPath = GetIndexPath(y);
+            for (int i = 0; i < xPath.Count && i < yPath.Count && returnValue == 0; i++)
             {
-                if (x.Parent.Index == y.Parent.Index)
-                {
-                    if (x.Index < y.Index)
-                    {
-                        returnValue = -1;
-                    }
-                    else if (x.Index > y.Index)
-                    {
-                        returnValue = 1;
-                    }
-                }
-                else
-                {
-                    // Different parents that share the same Index still compare by node Index, so
-                    // nodes under two such parents can interleave.
-                    returnValue = x.Parent.Index < y.Parent.Index ? -1 : 1;
-                }
+                returnValue = xPath[i] < yPath[i] ? -1 : (xPath[i] > yPath[i] ? 1 : 0);
+            }
+            if (returnValue == 0)
+            {
+                returnValue = xPath.Count < yPath.Count ? -1 : (xPath.Count > yPath.Count ? 1 : 0);
             }
 
             return returnValue;
+        }
+
+        private static List<int> GetIndexPath(TreeNode node)
+        {
+            List<int> path = new List<int>();
+            for (; node != null; node = node.Parent)
+            {
+                path.Insert(0, node.Index);
+            }
+            return path;
+        }
+
+        private void RemoveChildNodesFromSelectedNodes(TreeNode parentNode)
+        {
+            foreach (TreeNode node in parentNode.Nodes)
+            {
+                selectedNodes.Remove((LogTreeViewNode)node);
+                RemoveChildNodesFromSelectedNodes(node);
+            }
         }
     }
 }
