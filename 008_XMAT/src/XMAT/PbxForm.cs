@@ -401,8 +401,8 @@ namespace XMAT
                 foreach (ListViewItem pbxItem in this.listViewPbx.Items)
                 {
                     // When updating, the edited entry is skipped so that keeping its own name is
-                    // not reported as a duplicate. This relies on an item being selected.
-                    if (isUpdate)
+                    // not reported as a duplicate. This applies only when an item is selected.
+                    if (isUpdate && (this.listViewPbx.SelectedItems.Count > 0))
                     {
                         // 更新処理では自身は除外
                         if (this.listViewPbx.SelectedItems[0].Equals(pbxItem))
