@@ -124,9 +124,10 @@ namespace XMAT
                             // disposed control would throw, so the update is skipped.
                             if (this.IsDisposed == false)
                             {
-                                pingStatusSubItem.Text = e.Reply.Status.ToString();
+                                pingStatusSubItem.Text = e.Reply != null ? e.Reply.Status.ToString()
+                                    : e.Error != null ? string.Join(" : ", e.Error.GetType().Name, e.Error.Message) : "-";
 
-                                if (e.Reply.Status == IPStatus.Success)
+                                if (e.Reply != null && e.Reply.Status == IPStatus.Success)
                                 {
                                     pingStatusSubItem.ForeColor = Color.Blue;
                                 }
