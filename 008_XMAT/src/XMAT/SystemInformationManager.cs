@@ -655,7 +655,7 @@ namespace XMAT
             {
                 showIssue = true;
             }
-            else if (double.Parse(startIssue) > 1)
+            else if (!string.IsNullOrEmpty(startIssue) && double.Parse(startIssue) > 1)
             {
                 showIssue = true;
             }
