@@ -81,12 +81,14 @@ namespace XMAT
                 {
                     y_compare = "0";
                 }
+
+                compareRet = byte.Parse(x_compare).CompareTo(byte.Parse(y_compare));
             }
-
-
-            // This is a culture-sensitive text comparison even for LoginGrade, so "10" sorts
-            // before "9".
-            compareRet = String.Compare(x_compare, y_compare);
+            else
+            {
+                // Other columns use a culture-sensitive text comparison.
+                compareRet = String.Compare(x_compare, y_compare);
+            }
 
             if (compareRet == 0)
             {
