@@ -58,8 +58,14 @@ namespace XMAT
         public struct NMHDR
         {
             public IntPtr hwnd;
-            public uint IdFrom;
+            private UIntPtr idFrom;
             public uint Code; // NM_ code
+
+            public uint IdFrom
+            {
+                get { return (uint)idFrom; }
+                set { idFrom = (UIntPtr)value; }
+            }
         }
 
         /// <summary>
