@@ -188,9 +188,9 @@ namespace XMAT
                 form.WindowState = FormWindowState.Normal;
             }
 
-            // The coordinates are the work-area offsets computed above, with halves rounded down
-            // by integer division.
-            form.Location = new Point(locationX, locationY);
+            // The coordinates are the work-area offsets computed above, added to the work-area
+            // origin, with halves rounded down by integer division.
+            form.Location = new Point(workArea.X + locationX, workArea.Y + locationY);
             form.Size = new Size(sizeX, sizeY);
         }
     }
