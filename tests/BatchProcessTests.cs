@@ -273,6 +273,13 @@ namespace Tests
                 grid.Rows[1].Cells[0].Value = "4";
                 check.PerformClick();
                 Assert.Equal(new[] { "", "" }, new[] { grid.Rows[0].ErrorText, grid.Rows[1].ErrorText });
+
+                // Behind a comment row, a record's result still selects the record's own row.
+                grid.Rows[0].Cells[0].Value = "//";
+                grid.Rows[1].Cells[0].Value = "100";
+                check.PerformClick();
+                DialogDriver.All(editor).OfType<ListView>().Single(l => l.Name == "resultListView").Items[0].Selected = true;
+                Assert.Equal(1, grid.CurrentCell.RowIndex);
                 editor.Close();
             }
         }

@@ -15,6 +15,7 @@ namespace XMAT
         private readonly BatchCommandProcessor batchCommandProcessor;
         private readonly EditorDataGridView editorDataGridView;
         private readonly List<BatchCommandProcessor.BatchProcessResult> batchProcessResultList;
+        private readonly List<int> batchProcessRowIndexList = new List<int>();
 
         public BatchEditorForm(BatchCommandProcessor batchCommandProcessor)
         {
@@ -258,6 +259,7 @@ namespace XMAT
         {
             // 格納リストを空にする
             this.batchProcessResultList.Clear();
+            this.batchProcessRowIndexList.Clear();
             this.refreshResultListViewItems();
             this.resetResuultCheckBoxString();
 
@@ -377,6 +379,7 @@ namespace XMAT
 
             this.resultListView.Items.Clear();
             this.batchProcessResultList.Clear();
+            this.batchProcessRowIndexList.Clear();
             if (this.resultShowToolStripMenuItem.Checked)
             {
                 // PerformClick rather than setting Checked, because CheckOnClick flips Checked and
@@ -446,6 +449,7 @@ namespace XMAT
                     gridRow.ErrorText = message;
 
                     this.batchProcessResultList.Add(commandResult);
+                    this.batchProcessRowIndexList.Add(gridRow.Index);
 
                     // normalEnd,information,errorのカウントアップ
                     switch (commandResult.ProcessResultType)
@@ -562,10 +566,10 @@ namespace XMAT
                         break;
                 }
 
-                // Columns are the icon, the position in batchProcessResultList, the error field
+                // Columns are the icon, the grid row index of the record, the error field
                 // index (blank if none), the result type and the message.
                 var item = new ListViewItem(string.Empty, imageIndex);
-                item.SubItems.Add(i.ToString());
+                item.SubItems.Add(this.batchProcessRowIndexList[i].ToString());
                 item.SubItems.Add(result.ErrorFieldIndex >= 0 ? result.ErrorFieldIndex.ToString() : string.Empty);
                 item.SubItems.Add(result.ProcessResultType.ToString());
                 item.SubItems.Add(result.Message);
@@ -591,7 +595,7 @@ namespace XMAT
             ListViewItem item = this.resultListView.SelectedItems[0];
 
             int rowIndex;
-            if (!int.TryParse(item.SubItems[1].Text, out rowIndex))
+            if (!int.TryParse(item.SubItems[1].Text, out rowIndex) || rowIndex >= this.editorDataGridView.RowCount)
             {
                 return;
             }
