@@ -36,7 +36,7 @@ namespace XPathTest
 				{
 					currentNode.Expand();
 
-					if( canSetAfterSelectOnHandle )
+					if( canSetAfterSelectOnHandle && currentNode == this )
 					{
 						currentNode.TreeView.SelectedNode = currentNode;
 						currentNode.EnsureVisible();
