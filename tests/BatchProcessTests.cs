@@ -14,7 +14,7 @@ using Timer = System.Windows.Forms.Timer;
 namespace Tests
 {
     /// <summary>
-    /// 008's batch process window (BatchProcessForm driving BatchProcessor) on the DEMO sample data files
+    /// XMAT's batch process window (BatchProcessForm driving BatchProcessor) on the DEMO sample data files
     /// (out/UI/DEMO/DEMO_batch_1.txt: 2 good records; DEMO_batch_2.txt: record on line 8 good, line 9 NO=100),
     /// its log (BatchProcessLogManager) and the log management window (BatchProcessLogViewer).
     /// </summary>
@@ -235,7 +235,7 @@ namespace Tests
             Assert.Empty(nodes);
         }
 
-        // The batch editor, opened on a command's BatchCommandProcessor as 009's test window opens it (nothing in 008
+        // The batch editor, opened on a command's BatchCommandProcessor as XMATTest's test window opens it (nothing in XMAT
         // opens it): open a data file, check it, fix the bad record, check again.
         [Fact]
         public void BatchEditorOpensADataFileAndChecksTheEditedRecord()

@@ -19,7 +19,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The command forms of 008 (assign, list-up, maintenance) built from the sample command folders in out/UI
+    /// The command forms of XMAT (assign, list-up, maintenance) built from the sample command folders in out/UI
     /// (DEMO, LDEMO, MDEMO), logged in to the PBX stand-in (stubs/NativeMethods, profile PBX1, signal ADEMO), and
     /// driven through their controls as the user drives them.
     /// </summary>
@@ -44,7 +44,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Opens a command of out/UI as the main window's ExecuteXmlCommand does. (008 reads the version file, the
+        /// Opens a command of out/UI as the main window's ExecuteXmlCommand does. (XMAT reads the version file, the
         /// schemas and the menu data relative to Application.StartupPath, so the runner runs from out/Bin.)
         /// </summary>
         private static CommandForm Open(string formName, string folder)
@@ -350,7 +350,7 @@ namespace Tests
 
                     // Breakpoints on (as the test build's debug menu turns them on): the debug form comes up before the
                     // first step; Step stops there; a breakpoint set in its UI tree on an element that can hold one (as
-                    // the UI file marks it) stops there after Continue. Each stop shows the values in 010's XPath test, enabled.
+                    // the UI file marks it) stops there after Continue. Each stop shows the values in XPathTest's XPath test, enabled.
                     var choose = (XmlElement)form.CommandFormProcessor.UiXml.SelectSingleNode("//getButton//choose");
                     choose.SetAttribute("debug.breakEnabled", "false");
                     var seen = new List<string>();
@@ -397,7 +397,7 @@ namespace Tests
                     }
                     Assert.Equal("DEBUGGED", Value(form, "/values/controls/name"));
 
-                    // The values, UI and resource XML open in the XPath test window of 010.
+                    // The values, UI and resource XML open in the XPath test window of XPathTest.
                     foreach (string item in new[] { "openValuesXmlWithXPathTestFormMenuItem", "openUiXmlWithXPathTestFormMenuItem", "openResourceXmlWithXPathTestFormMenuItem" })
                     {
                         MenuItem(form.MainMenuStrip.Items, item).PerformClick();
@@ -415,7 +415,7 @@ namespace Tests
             }
         }
 
-        /// <summary>An evaluator of 008 (internal class) on one value element of a values document.</summary>
+        /// <summary>An evaluator of XMAT (internal class) on one value element of a values document.</summary>
         private static Evaluator NewEvaluator(string className, XmlElement element)
         {
             Type type = typeof(Evaluator).Assembly.GetType("XMAT.CommandProcessors." + className);

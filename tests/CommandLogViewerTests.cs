@@ -20,7 +20,7 @@ namespace Tests
 {
     /// <summary>
     /// The command log viewer started as its Main starts it, on command logs that the PBX stand-in writes while
-    /// 007's PBXConnection talks to it. The viewer's modal dialogs are answered from a timer.
+    /// PbxCommunicator's PBXConnection talks to it. The viewer's modal dialogs are answered from a timer.
     /// </summary>
     public sealed class CommandLogViewerTests : IDisposable
     {

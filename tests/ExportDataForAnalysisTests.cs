@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The folders of one run of 003: a standard folder ("SV9500 PCPro(User Mode)" in the working folder, as
+    /// The folders of one run of ExportDataForAnalysis: a standard folder ("SV9500 PCPro(User Mode)" in the working folder, as
     /// ProgramFilesX86 is "" under Mono) with two accounts, the command-interface log "PBX1.txt" in the working
     /// folder, and an install folder named by the registry value OpLogPath with one account and Bin\version.
     /// CollectionFileInfo reads them once (static ctor), so they are set up before the first form.

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The list-up report window of 008, opened on records made here (listupData.xml, records.tsv,
+    /// The list-up report window of XMAT, opened on records made here (listupData.xml, records.tsv,
     /// recordPositions.dat) and driven through its controls.
     /// </summary>
     public class ListupReportFormTests

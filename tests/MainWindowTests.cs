@@ -15,7 +15,7 @@ using XMAT;
 namespace Tests
 {
     /// <summary>
-    /// The main window as its user drives it (008 MainForm), against the PBX stand-in (stubs/NativeMethods, PBX1,
+    /// The main window as its user drives it (XMAT MainForm), against the PBX stand-in (stubs/NativeMethods, PBX1,
     /// users admin and operator), the menu data in out/UI/DB and the MAT command stand-in (stubs/MatCommand).
     /// </summary>
     public class MainWindowTests
@@ -24,7 +24,7 @@ namespace Tests
         // find the PBX "already logged in".
         public MainWindowTests() { NativeMethodWrapper.Disconnect(); }
 
-        /// <summary>The main window with its protected members reachable, as 009's test build reaches them.</summary>
+        /// <summary>The main window with its protected members reachable, as XMATTest's test build reaches them.</summary>
         private sealed class MainWindow : MainForm
         {
             public MainWindow() : base(new string[0]) { }

@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 007's profiles, session, users and login grades, against the PBX stand-in (stubs/NativeMethods), whose
+    /// PbxCommunicator's profiles, session, users and login grades, against the PBX stand-in (stubs/NativeMethods), whose
     /// contents are out/Bin/PbxContents.txt and whose profiles start with PBX1 (out/Bin/PbxProfiles.txt).
     /// </summary>
     public class PbxSessionTests
@@ -96,7 +96,7 @@ namespace Tests
             // An account the PBX doesn't hold is refused and the connection closed.
             connection.SetAccount("nobody", "secret");
             Assert.False(connection.Login(out message));
-            // In English under en-US (007's "en" satellite resources), as 008's texts and the PBX's error messages are.
+            // In English under en-US (PbxCommunicator's "en" satellite resources), as XMAT's texts and the PBX's error messages are.
             Assert.Equal("Failed to connect to the PBX.\nThe user ID or password is incorrect.", message);
             Assert.False(connection.Connected);
 

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>008's resources: each window opens with the texts of its .resx, and the format strings take their arguments.</summary>
+    /// <summary>XMAT's resources: each window opens with the texts of its .resx, and the format strings take their arguments.</summary>
     public class ResourcesTests
     {
         private sealed class MainWindow : MainForm
@@ -103,7 +103,7 @@ namespace Tests
                 var debug = new DebugForm(processor.UiXml, processor.ValuesXml);
                 debug.SetCurrentNode((XmlElement)processor.UiXml.SelectSingleNode("//sendSignal"), processor.ValuesXml.DocumentElement);
                 debug.SetTitle("DEMO", "Breakpoint settings");
-                // The batch editor as 009's test window opens it; the report window without records; the export settings as the log viewer opens them
+                // The batch editor as XMATTest's test window opens it; the report window without records; the export settings as the log viewer opens them
                 // (with an output folder saved, or they open the folder browser at once).
                 object settings = typeof(MainForm).Assembly.GetType("XMAT.Properties.Settings").GetProperty("Default").GetValue(null);
                 settings.GetType().GetProperty("ListupExport_OutputDirectoryPath").SetValue(settings, Path.GetTempPath());

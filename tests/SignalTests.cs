@@ -13,7 +13,7 @@ using static PbxCommunicator.SignalProcessor.Signal;
 namespace Tests
 {
     /// <summary>
-    /// 007's Signal and SignalRecord against the CDL that ships with 007 (out/Bin/CDL), and the command log and
+    /// PbxCommunicator's Signal and SignalRecord against the CDL that ships with PbxCommunicator (out/Bin/CDL), and the command log and
     /// SiMAT signal definitions through the PBX stand-in (stubs/NativeMethods, profile PBX1).
     /// </summary>
     public class SignalTests

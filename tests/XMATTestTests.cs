@@ -20,7 +20,7 @@ using XMAT_Test;
 namespace Tests
 {
     /// <summary>
-    /// 009's test build of the main window (MainForm_Test) as its user drives it: it logs in by itself when shown
+    /// XMATTest's test build of the main window (MainForm_Test) as its user drives it: it logs in by itself when shown
     /// (admin on PBX1 of the PBX stand-in), runs the stock commands of out/UI from its TEST tab, sends a CDL signal
     /// and opens the tools of its Debug menu.
     /// </summary>

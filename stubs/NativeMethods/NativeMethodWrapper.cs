@@ -13,7 +13,7 @@ namespace NativeMethods
 {
     public static class NativeMethodWrapper
     {
-        // The registry value that names the folder of the operation logs (read by 003 and 009 as well).
+        // The registry value that names the folder of the operation logs (read by ExportDataForAnalysis and XMATTest as well).
         private const string OpLogRegistryKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\CALTETIX\IMXMAT\1.0";
         private const string OpLogRegistryValue = "OpLogPath";
 
@@ -53,7 +53,7 @@ namespace NativeMethods
                 List<PbxProfile> profiles = ProfileStore.Read();
                 if (profiles.Any(p => p.Alias == profile.Alias))
                     return false;
-                // 008's PBX settings add a profile without a class: it gets the class that 008 lists.
+                // XMAT's PBX settings add a profile without a class: it gets the class that XMAT lists.
                 if (string.IsNullOrEmpty(profile.ClassName))
                     profile.ClassName = "ICS-NEXT";
                 profiles.Add(profile);
@@ -70,7 +70,7 @@ namespace NativeMethods
                 int index = profiles.FindIndex(p => p.Alias == oldName);
                 if (index < 0 || (profile.Alias != oldName && profiles.Any(p => p.Alias == profile.Alias)))
                     return false;
-                // An update without a class (008's PBX settings) keeps the stored one.
+                // An update without a class (XMAT's PBX settings) keeps the stored one.
                 if (string.IsNullOrEmpty(profile.ClassName))
                     profile.ClassName = profiles[index].ClassName;
                 profiles[index] = profile;
@@ -361,7 +361,7 @@ namespace NativeMethods
                 if (path == null)
                     return false;
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                // The same code page that 009's OpLogWatcherForm reads the file with.
+                // The same code page that XMATTest's OpLogWatcherForm reads the file with.
                 Encoding encoding = Encoding.GetEncoding(CultureInfo.CurrentCulture.Name == "ja-JP" ? 932 : 1252);
                 string text = string.Format("[{0}] {1}\r\n{2}\r\n\r\n",
                     DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture), header, body.Replace("\n", "\r\n"));

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Builds IMX_PBX.DAT from the readable definition IMX_PBX.def (the format is described at the top of
-# that file), in the layout that 007's SignalProcessor/CDLProcessor.cs and CDLRecordList.cs read.
+# that file), in the layout that PbxCommunicator's SignalProcessor/CDLProcessor.cs and CDLRecordList.cs read.
 # Usage: python3 make_imx_pbx.py [IMX_PBX.def [IMX_PBX.DAT]]
 import os
 import struct

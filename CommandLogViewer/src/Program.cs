@@ -7,7 +7,7 @@ namespace CommandLogViewer
     {
         /// <summary>
         /// Without an argument the viewer asks for the CDL mode and a log file; with one it
-        /// follows that log file (as 009 opens it on the live command log).
+        /// follows that log file (as XMATTest opens it on the live command log).
         /// </summary>
         [STAThread]
         static void Main(string[] args)

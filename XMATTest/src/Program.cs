@@ -7,7 +7,7 @@ namespace XMAT_Test
 	{
 		/// <summary>
 		/// The program's start: runs the test build of the main window with the program's
-		/// arguments (read by MainForm's constructor, as in 008).
+		/// arguments (read by MainForm's constructor, as in XMAT).
 		/// </summary>
 		[STAThread]
 		static void Main(string[] args)
