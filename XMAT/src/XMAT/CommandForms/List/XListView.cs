@@ -1,354 +1,405 @@
 using System;
 using System.Collections.Generic;
-using System.Collections;
-using System.Windows.Forms;
 using System.Drawing;
-using Util;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Xml;
 using XMAT.CommandProcessors;
+using Util;
 
 namespace XMAT.CommandForms.List
 {
-    /// <summary>
-    /// Sorts list rows by the typed comparison of the clicked column. The header must be a
-    /// TypedColumnHeader, or the constructor cast throws.
-    /// </summary>
-    class ListViewItemComparer : IComparer
-    {
-        private readonly TypedColumnHeader ColumnHeader;
+	/// <summary>
+	/// List view in details mode that widens its columns to the longest text set so far and can
+	/// refuse a header drag that began before reordering was switched.
+	/// </summary>
+	class XListView : ListView
+	{
+		private const int WM_NOTIFY = 0x004E;
+		private const int WM_HSCROLL = 0x0114;
+		private const int WM_VSCROLL = 0x0115;
+		private const int WM_LBUTTONDOWN = 0x0201;
+		private const int WM_RBUTTONDOWN = 0x0204;
+		/// <summary>
+		/// Header notification codes are negative in the native headers, so they are held here as
+		/// their unsigned 32-bit forms to match NMHDR.Code.
+		/// </summary>
+		private const uint HDN_BEGINDRAG = 0xFFFFFECA;
+		private const uint HDN_ENDDRAG = 0xFFFFFEC9;
 
-        public ListViewItemComparer(ColumnHeader header)
-        {
-            this.ColumnHeader = (TypedColumnHeader)header;
-        }
+		public readonly int? ShowRowIndexFrom;
+		public bool NeedResizeColumnsByCharWidth = true;
 
-        #region IComparer member
+		private readonly XmlAttribute displayRowCountAttribute;
 
-        public int Compare(object x, object y)
-        {
-            ListViewItem item1 = (ListViewItem)x;
-            ListViewItem item2 = (ListViewItem)y;
+		private readonly int columnHeaderHeight;
+		private readonly int itemHeight;
 
-            int target = this.ColumnHeader.Index;
-            int internalResult = this.ColumnHeader.Compare(item1.SubItems[target].Text, item2.SubItems[target].Text);
-            int result = 0;
-            switch (this.ColumnHeader.SortOrder)
-            {
-                // None sorts the same way as Ascending.
-                case SortOrder.None:
-                case SortOrder.Ascending:
-                    result = internalResult;
-                    break;
-                case SortOrder.Descending:
-                    // Negating reverses the order. This is exact only because the comparers shown
-                    // here do not return int.MinValue for normal inputs.
-                    result = -internalResult;
-                    break;
-            }
-            return result;
-        }
+		private readonly ListView listViewForMesureColumnWidths;
+		private readonly Dictionary<string, int> itemMaxWidthDictionary;
+		private readonly Dictionary<string, string> itemMaxWidthTextDictionary;
 
-        #endregion IComparer member
-    }
+		public readonly bool UseHiddenColumn;
 
-    /// <summary>
-    /// Subclasses the native header window of the list view, whose handle is obtained with
-    /// LVM_GETHEADER.
-    /// </summary>
-    class XHeaderControl : NativeWindow
-    {
-        XListView parentListView;
+		XHeaderControl headerCtrl;
 
-        public XHeaderControl(XListView lv)
-        {
-            parentListView = lv;
+		DateTime lastColumnHeaderReorderChangedDateTime;
+		List<DateTime> columnHeaderBeginDragDateTimeList = new List<DateTime>();
+		bool  allowUserToReorderColumns = true;
 
-            IntPtr hWnd = WindowMessage.SendMessage(lv.Handle, 0x101F, IntPtr.Zero, IntPtr.Zero); // LVM_GETHEADER
-            this.AssignHandle(hWnd);
-        }
+		public XListView(XmlElement controlElement, XmlElement valueElement)
+		{
+			displayRowCountAttribute = valueElement.GetAttributeNode("displayRowCount");
 
-        protected override void WndProc(ref Message m)
-        {
+			Font = CommandForm.GetControlFont(this);
 
-            switch (m.Msg)
-            {
-                case 0x0020: // WM_SETCURSOR
-                    // When hidden columns are used, marking SETCURSOR as handled keeps the header
-                    // from showing the column-resize cursor.
-                    if (parentListView.UseHiddenColumn)
-                    {
-                        m.Result = (IntPtr)Convert.ToInt32(true);
-                        return;
-                    }
-                    break;
-            }
+			BorderStyle = BorderStyle.FixedSingle;
+			View = View.Details;
+			GridLines = true;
+			FullRowSelect = true;
+			MultiSelect = false;
+			CheckBoxes = Boolean.Parse(controlElement.GetAttribute("checkBoxes"));
+			AllowColumnReorder = true;
+			DoubleBuffered = true;
 
-            base.WndProc(ref m);
-        }
-    }
+			HeaderStyle = Boolean.Parse(controlElement.GetAttribute("columnClickSort"))
+							? ColumnHeaderStyle.Clickable
+							: ColumnHeaderStyle.None;
 
-    abstract class TypedColumnHeader : ColumnHeader
-    {
-        public bool Hidden { get; set; }
+			int displayRowCount = int.Parse(displayRowCountAttribute.Value);
 
-        public SortOrder SortOrder;
+			// Hidden list view used only to measure widths, so measuring never disturbs the items
+			// or columns the user sees.
+			listViewForMesureColumnWidths = new ListView {
+				Font = Font,
+				View = View,
+				GridLines = GridLines,
+				CheckBoxes = CheckBoxes
+			};
 
-        public TypedColumnHeader()
-        {
-            SortOrder = SortOrder.None;
-        }
+			Disposed += (sender, e) => listViewForMesureColumnWidths.Dispose();
 
-        public virtual string GetDisplayValue(string elementValue)
-        {
-            return elementValue;
-        }
+			// One dummy column and item let the real header height and row height be read before
+			// any data exists; both are removed again.
+			Columns.Add(String.Empty);
+			Items.Add(String.Empty);
+			columnHeaderHeight = Items[0].Bounds.Top;
+			itemHeight = Items[0].Bounds.Height;
+			Items.Clear();
+			Columns.Clear();
 
-        public virtual void DrawListViewSubItem(DrawListViewSubItemEventArgs e)
-        {
-            e.DrawDefault = true;
-        }
+			// The "#" key is always present so the row-index column can be looked up by name even
+			// when it is not shown.
+			itemMaxWidthDictionary =  new Dictionary<string, int> { { "#", 0 } };
+			itemMaxWidthTextDictionary = new Dictionary<string, string> { { "#", String.Empty } };
 
-        /// <summary>
-        /// Colour columns keep their own fore colour, which SetStyle derives from the value, so
-        /// they are never greyed out here.
-        /// </summary>
-        public void SetEnabledStyle(int itemIndex, bool enabled)
-        {
-            if (!(this is ColorBoxColumnHeader))
-            {
-                ListView.Items[itemIndex].SubItems[Index].ForeColor = enabled ? SystemColors.ControlText : SystemColors.GrayText;
-            }
-        }
+			foreach (XmlElement node in valueElement.SelectSingleNode("columns").SelectNodes("*"))
+			{
+				if (node.GetAttribute("hidden") == "true")
+				{
+					UseHiddenColumn = true;
+				}
+				// A repeated column element name throws here, because each name keys the width
+				// dictionaries.
+				itemMaxWidthDictionary.Add(node.Name, 0);
+				itemMaxWidthTextDictionary.Add(node.Name, String.Empty);
+			}
 
-        public abstract int Compare(string displayValue1, string displayValue2);
-    }
+			ShowRowIndexFrom = null;
+			switch (controlElement.GetAttribute("showRowIndex"))
+			{
+				case "from0":
+					ShowRowIndexFrom = 0;
+					break;
+				case "from1":
+				// A missing showRowIndex attribute reads as empty and counts from 1; any other
+				// value shows no index column.
+				case "":
+					ShowRowIndexFrom = 1;
+					break;
+			}
 
-    class NumericColumnHeader : TypedColumnHeader
-    {
-        public NumericColumnHeader()
-        {
-            TextAlign = HorizontalAlignment.Right;
-        }
+			if (ShowRowIndexFrom != null)
+			{
+				Columns.Add(new NumericColumnHeader()
+				{
+					Text = "#",
+					Width = -2,
+					Name = "#"
+				});
+			}
 
-        public override string GetDisplayValue(string elementValue)
-        {
-            return elementValue;
-        }
+			GotFocus += XListView_GotFocus;
 
-        /// <summary>
-        /// Text that does not parse counts as 0, so empty and invalid cells sort together with "0".
-        /// </summary>
-        public override int Compare(string displayValue1, string displayValue2)
-        {
-            int i1;
-            int.TryParse(displayValue1, out i1);
-            int i2;
-            int.TryParse(displayValue2, out i2);
-            return i1 - i2;
-        }
-    }
+			// With a hidden column present, width changes are cancelled so a zero-width column
+			// cannot be dragged open.
+			ColumnWidthChanging += (sender, e) =>
+			{
+				if (UseHiddenColumn)
+				{
+					e.NewWidth = Columns[e.ColumnIndex].Width;
+					e.Cancel = true;
+				}
+			};
+			lastColumnHeaderReorderChangedDateTime = DateTime.MinValue;
+		}
 
-    class MaidColumnHeader : NumericColumnHeader
-    {
-        public override string GetDisplayValue(string elementValue)
-        {
-            // Pads to four digits for display, for example "7" becomes "0007". The numeric sort
-            // still parses "0007" as 7.
-            return elementValue.PadLeft(4, '0');
-        }
-    }
+		public void ResetColumnItemMaxCharWidthDictionary()
+		{
+			foreach (string key in itemMaxWidthDictionary.Keys.ToArray())
+			{
+				itemMaxWidthDictionary[key] = 0;
+				itemMaxWidthTextDictionary[key] = String.Empty;
+			}
+		}
 
-    class StringColumnHeader : TypedColumnHeader
-    {
-        public StringColumnHeader()
-        {
-        }
+		void XListView_GotFocus(object sender, EventArgs e)
+		{
+			if (SelectedItems.Count == 0 && Items.Count > 0)
+			{
+				Items[0].Focused = true;
+				Items[0].Selected = true;
+			}
+		}
 
-        public override string GetDisplayValue(string elementValue)
-        {
-            return elementValue;
-        }
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			headerCtrl = new XHeaderControl(this);
+		}
 
-        public override int Compare(string displayValue1, string displayValue2)
-        {
-            return string.Compare(displayValue1, displayValue2);
-        }
-    }
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			Keys keys = e.KeyData;
+			switch (keys)
+			{
+				case Keys.Control | Keys.Add:
+					// Ctrl+Plus auto-sizes every column, which would reveal hidden ones, so it is
+					// swallowed when any exist.
+					if (UseHiddenColumn) e.Handled = true;
+					break;
+			}
 
-    class SelectColumnHeader : StringColumnHeader
-    {
-        protected readonly IValueConverter ValueConverter;
-        private static readonly string unknownValueFormat = @"Unknown Value : {0}";
+			base.OnKeyDown(e);
+		}
 
-        public SelectColumnHeader(IValueConverter valueConverter)
-        {
-            ValueConverter = valueConverter;
-        }
+		/// <summary>
+		/// Width is tracked in character cells: a wide glyph counts twice, so "AB" plus two wide
+		/// glyphs measures 6.
+		/// </summary>
+		public void SetItemText(int columnIndex, int itemIndex, string text)
+		{
+			Items[itemIndex].SubItems[columnIndex].Text = text;
+			string columnName = Columns[columnIndex].Name;
+			int measureCount = text.Length + CommandProcessor.GetWideGlyphCharCount(text);
+			if (measureCount > itemMaxWidthDictionary[columnName])
+			{
+				itemMaxWidthDictionary[columnName] = measureCount;
+				itemMaxWidthTextDictionary[columnName] = text;
+			}
+		}
 
-        public override string GetDisplayValue(string elementValue)
-        {
-            string displayValue = string.Format(unknownValueFormat, elementValue);
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			switch (keyData)
+			{
+				case Keys.Return:
+				case Keys.Return | Keys.Shift:
+					if (Items.Count == 0)
+					{
+						SendKeys.SendWait("{TAB}");
+					}
+					else
+					{
+						if (FocusedItem == null)
+						{
+							Items[0].Focused = true;
+							Items[0].Selected = true;
+						}
 
-            // Values shown through a SelectValueConverter must parse as int and be a visible
-            // option. Otherwise they show as "Unknown Value : <value>". Other converters are used
-            // directly.
-            SelectValueConverter selectValueConverter = ValueConverter as SelectValueConverter;
-            if (selectValueConverter != null)
-            {
-                int intvalue;
-                if (int.TryParse(elementValue, out intvalue))
-                {
-                    if (selectValueConverter.IsOptionVisible(intvalue))
-                    {
-                        displayValue = ValueConverter.GetDisplayValue(elementValue);
-                    }
-                }
-            }
-            else
-            {
-                displayValue = ValueConverter.GetDisplayValue(elementValue);
-            }
-            
-            return displayValue;
-        }
-    }
+						// Return moves down and Shift+Return up; moving past either end leaves the
+						// list with a Tab.
+						int newIndex = FocusedItem.Index + (keyData == Keys.Return ? 1 : -1);
 
-    class CheckBoxColumnHeader : StringColumnHeader
-    {
-        private string onValue;
-        private string offValue;
+						if (newIndex < 0 || newIndex >= Items.Count)
+						{
+							SendKeys.SendWait("{TAB}");
+						}
+						else
+						{
+							Items[newIndex].Focused = true;
+							Items[newIndex].Selected = true;
+						}
+					}
 
-        public CheckBoxColumnHeader(string onValue, string offValue)
-        {
-            this.onValue = onValue;
-            this.offValue = offValue;
-        }
+					return true;
+			}
 
-        public override string GetDisplayValue(string elementValue)
-        {
-            // Only the exact on value shows as "ON"; every other value, including the off value,
-            // shows as "OFF".
-            return (onValue == elementValue) ? @"ON" : @"OFF";
-        }
-    }
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
 
-    /// <summary>
-    /// Sorts dial codes with a remapped character order.
-    /// </summary>
-    class DcColumnHeader : TypedColumnHeader
-    {
-        public override int Compare(string displayValue1, string displayValue2)
-        {
-            string convertedVal1 = convertDcCharForSort(displayValue1);
-            string convertedVal2 = convertDcCharForSort(displayValue2);
+		public override Size GetPreferredSize(Size proposedSize)
+		{
+			// Every column must be a TypedColumnHeader, or the cast throws.
+			int visibleColCount = Columns.Cast<TypedColumnHeader>().Where(col => !col.Hidden).Count();
 
-            if (convertedVal1.Length < convertedVal2.Length)
-            {
-                convertedVal1.PadRight(convertedVal2.Length, ' ');
-            }
-            else if (convertedVal1.Length > convertedVal2.Length)
-            {
-                convertedVal2.PadRight(convertedVal1.Length, ' ');
-            }
+			if (visibleColCount == 0)
+			{
+				return Size.Empty;
+			}
 
+			// Width is at least the first visible column plus a scroll bar, at most the proposed
+			// width; the 2 pixels per visible column allow for grid lines. Height fits
+			// displayRowCount rows below the header, or more if proposed.
+			Size size = new Size(
+				Math.Max(
+					Columns.Cast<TypedColumnHeader>().Where(col => !col.Hidden).FirstOrDefault().Width + WindowsAPI.VerticalScrollBarWidth,
+					Math.Min(
+						proposedSize.Width,
+						Columns.Cast<ColumnHeader>().Sum(columnHeader => columnHeader.Width) + visibleColCount * 2 + WindowsAPI.VerticalScrollBarWidth
+					)
+				),
+				Math.Max(
+					columnHeaderHeight + WindowsAPI.HorizontalScrollBarHeight + int.Parse(displayRowCountAttribute.Value) * itemHeight,
+					proposedSize.Height
+				)
+			);
 
-            return string.CompareOrdinal(convertedVal1, convertedVal2);
-        }
+			return size;
+		}
 
-        /// <summary>
-        /// Maps '*' to 'A', '#' to 'B' and 'T' to '~' so that digits sort first, then '*' and '#',
-        /// and 'T' sorts after them.
-        /// </summary>
-        private string convertDcCharForSort(string dc)
-        {
-            return new System.Text.StringBuilder(dc)
-                .Replace('*', 'A')
-                .Replace('#', 'B')
-                .Replace('T', '~')
-                .ToString();
-        }
-    }
+		public void ResizeColumnsByCharWidthAsNeeded()
+		{
+			if (!NeedResizeColumnsByCharWidth)
+			{
+				return;
+			}
 
-    class IpAddressColumnHeader : StringColumnHeader
-    {
-        public override string GetDisplayValue(string elementValue)
-        {
-            List<byte> address = SplitIpAddress(elementValue);
+			// Each column's width is the larger of its header text width and its longest tracked
+			// cell text.
+			listViewForMesureColumnWidths.Items.Clear();
+			listViewForMesureColumnWidths.Columns.Clear();
 
-            return string.Format(@"{0,3}.{1,3}.{2,3}.{3,3}", address[0], address[1], address[2], address[3]);
-        }
+			foreach (ColumnHeader columnHeader in Columns)
+			{
+				listViewForMesureColumnWidths.Columns.Add(columnHeader.Text);
+			}
+			listViewForMesureColumnWidths.AutoResizeColumns(ColumnHeaderAutoResizeStyle.HeaderSize);
 
-        private List<byte> SplitIpAddress(string ipAddress)
-        {
-            List<byte> ip = new List<byte>();
-            foreach (string elem in ipAddress.Split(new char[] { '.' }))
-            {
-                // byte.Parse throws on an octet outside 0-255 or on non-numeric text. An address
-                // with other than four parts throws below.
-                ip.Add(byte.Parse(elem));
-            }
-            if (ip.Count != 4)
-                throw new ApplicationException();
-            return ip;
-        }
-    }
+			int[] columnWidths = new int[Columns.Count];
 
-    class IpV6AddressColumnHeader : StringColumnHeader
-    {
-        public override string GetDisplayValue(string elementValue)
-        {
-            string ipV6Address = IpV6AddressConverter.ToString(elementValue);
-            // A value that cannot be converted is shown as empty text.
-            return (ipV6Address == null) ? string.Empty : ipV6Address;
-        }
-    }
+			foreach (ColumnHeader columnHeader in listViewForMesureColumnWidths.Columns)
+			{
+				columnWidths[columnHeader.Index] = columnHeader.Width;
+			}
 
-    class ColorBoxColumnHeader : SelectColumnHeader
-    {
-        private readonly ColorBoxValueConverter colorBoxValueConverter;
+			if (Items.Count > 0)
+			{
+				ListViewItem item = listViewForMesureColumnWidths.Items.Add(String.Empty);
 
-        public ColorBoxColumnHeader(ColorBoxValueConverter colorBoxValueConverter)
-            : base(colorBoxValueConverter)
-        {
-            this.colorBoxValueConverter = colorBoxValueConverter;
-        }
+				// Range(0, n-1) adds n-1 subitems, which with the item's own text makes n cells,
+				// one per column.
+				foreach (int columnIndex in Enumerable.Range(0, columnWidths.Length - 1))
+				{
+					item.SubItems.Add(String.Empty);
+				}
 
-        public override void DrawListViewSubItem(DrawListViewSubItemEventArgs e)
-        {
-            e.DrawBackground();
+				foreach (int columnIndex in Enumerable.Range(0, columnWidths.Length))
+				{
+					item.SubItems[columnIndex].Text = itemMaxWidthTextDictionary[Columns[columnIndex].Name];
+				}
 
-            // 左に少し余白を付ける
-            Rectangle bounds = new Rectangle(e.Bounds.X + 4, e.Bounds.Y, e.Bounds.Width - 4, e.Bounds.Height);
+				if (ShowRowIndexFrom != null)
+				{
+					// The last row holds the largest index, so its text sets the width of the "#"
+					// column.
+					item.SubItems[0].Text = Items[Items.Count - 1].Text;
+				}
 
-            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, bounds, e.SubItem.ForeColor,
-                TextFormatFlags.EndEllipsis | TextFormatFlags.NoClipping | TextFormatFlags.NoPrefix |
-                TextFormatFlags.NoFullWidthCharacterBreak | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
-        }
+				listViewForMesureColumnWidths.AutoResizeColumns(ColumnHeaderAutoResizeStyle.ColumnContent);
 
-        public void SetStyle(ListViewItem.ListViewSubItem subItem, string value)
-        {
-            subItem.BackColor = colorBoxValueConverter.GetBackColor(value);
-            // Without a description, the text is drawn in the background colour, so only the
-            // colour swatch is visible.
-            subItem.ForeColor = !colorBoxValueConverter.IsShowDescription
-                ? subItem.BackColor
-                : colorBoxValueConverter.GetForeColor(value);
-        }
-    }
+				foreach (int columnIndex in Enumerable.Range(0, columnWidths.Length))
+				{
+					columnWidths[columnIndex] = Math.Max(columnWidths[columnIndex], listViewForMesureColumnWidths.Columns[columnIndex].Width);
+				}
+			}
 
-    class PasswordColumnHeader : StringColumnHeader
-    {
-        private readonly int maxBytes;
+			foreach (int columnIndex in Enumerable.Range(0, columnWidths.Length))
+			{
+				var col = (TypedColumnHeader)Columns[columnIndex];
 
-        public PasswordColumnHeader(int maxBytes)
-        {
-            this.maxBytes = maxBytes;
-        }
+				if (!col.Hidden && columnWidths[columnIndex] != col.Width)
+				{
+					Columns[columnIndex].Width = columnWidths[columnIndex];
+				}
+			}
 
-        public override string GetDisplayValue(string elementValue)
-        {
-            // The cell shows the masked form, not the stored value, so sorting this column
-            // compares the masked text.
-            return TextEvaluator.GetMaskedPasswordString(elementValue, maxBytes);
-        }
-    }
+			// The flag clears after one pass; set it again after new text has been added to
+			// measure again.
+			NeedResizeColumnsByCharWidth = false;
+		}
+
+		public void SetAllowUserToReorderColumn(bool value)
+		{
+			allowUserToReorderColumns = value;
+			// The time stamp lets a drag begun before this switch be refused when it ends.
+			lastColumnHeaderReorderChangedDateTime = DateTime.Now;
+		}
+
+		protected override void WndProc(ref Message m)
+		{
+			switch (m.Msg)
+			{
+				case WM_HSCROLL:
+				case WM_VSCROLL:
+					Refresh();
+					break;
+
+				case WM_RBUTTONDOWN:
+				case WM_LBUTTONDOWN:
+					int lParam = m.LParam.ToInt32();
+					// Low word of lParam is x and high word is y; the item under the pointer is
+					// focused and selected before the list handles the click.
+					ListViewItem targetItem = HitTest(lParam & 0xffff, (int)((lParam & 0xffff0000) >> 16)).Item;
+					if (targetItem != null)
+					{
+						targetItem.Focused = true;
+						targetItem.Selected = true;
+					}
+
+					break;
+
+				case WM_NOTIFY:
+					uint code = ((WindowMessage.NMHDR)Marshal.PtrToStructure(m.LParam, typeof(WindowMessage.NMHDR))).Code;
+					switch (code)
+					{
+						case HDN_ENDDRAG:
+							// A drag is refused if reordering is off, or any drag began before the
+							// last switch. The list is cleared in both cases.
+							bool isInValidDrug = !allowUserToReorderColumns
+												|| columnHeaderBeginDragDateTimeList.Any(columnHeaderBeginDragDateTime =>  columnHeaderBeginDragDateTime < lastColumnHeaderReorderChangedDateTime);
+
+							columnHeaderBeginDragDateTimeList.Clear();
+							if (isInValidDrug)
+							{
+								// A nonzero result to HDN_ENDDRAG makes the header keep its old
+								// column order.
+								m.Result = (IntPtr)Convert.ToInt32(true);
+								return;
+							}
+							break;
+
+						case HDN_BEGINDRAG:
+							columnHeaderBeginDragDateTimeList.Add(DateTime.Now);
+							break;
+					}
+
+					break;
+			}
+
+			base.WndProc(ref m);
+		}
+
+	}
 }
