@@ -102,7 +102,7 @@ namespace CommandLogViewer
             // Live dumping is offered only by the constructor that follows a given log file.
             this.dumpToolStripMenuItem.Visible = false;
 
-            //std::any ListViews in the datail data panel.
+            //any ListViews in the datail data panel.
             this.detailListViews = new List<ListView>
             {
                 this.attributesListView,
@@ -277,15 +277,15 @@ namespace CommandLogViewer
             int sepIndex;
             while ((sepIndex = logBuffer.IndexOf("\r\n\r\n", searchBeginIndex)) >= 0)
             {
-                var records = logBuffer.Substring(searchBeginIndex, sepIndex - searchBeginIndex).Split(new[] { "\r\n" }, StringSplitOptions.None);
-                var match = recordHeaderRegex.Match(records[0]);
-                var commandBinaryArray = string.Empty;
+                var recordLines = logBuffer.Substring(searchBeginIndex, sepIndex - searchBeginIndex).Split(new[] { "\r\n" }, StringSplitOptions.None);
+                var match = recordHeaderRegex.Match(recordLines[0]);
+                var commandBinaryData = string.Empty;
                 // Error records carry no byte line, so theirs stays empty.
-                if (match.Groups[4].Value == "Transmitted" || match.Groups[4].Value == "Received") commandBinaryArray = records[1];
+                if (match.Groups[4].Value == "Transmitted" || match.Groups[4].Value == "Received") commandBinaryData = recordLines[1];
                 // Blocks whose first line is not a record header are dropped without a message.
                 if (match.Success) Invoke((MethodInvoker)delegate
                 {
-                    appendRecordsListViewItem(match, commandBinaryArray);
+                    appendRecordsListViewItem(match, commandBinaryData);
                 });
                 searchBeginIndex = sepIndex + "\r\n\r\n".Length;
             }
@@ -296,7 +296,7 @@ namespace CommandLogViewer
             //レコード追加完了後に、tail が、ONになっていたら一番下の行にカーソルを移動する。
             Invoke((MethodInvoker)delegate
             {
-                if (this.tailStripButton.Checked) //backgroundworkder から UI thread へ渡す時は、std::this.Invoke で
+                if (this.tailStripButton.Checked) //backgroundworkder から UI thread へ渡す時は、this.Invoke で
                     selectRecordsListViewItem(this.recordsListView.Items.Count - 1);
             });
         }
@@ -334,13 +334,13 @@ namespace CommandLogViewer
                     {
                         // The line after any header is taken as its byte data, Error headers
                         // included.
-                        string commandBinaryArray = fileStreamReader.ReadLine();
+                        string commandBinaryData = fileStreamReader.ReadLine();
                         switch (operation)
                         {
                             default: break;
-                            case Operations.View: appendRecordsListViewItem(match, commandBinaryArray); break;
+                            case Operations.View: appendRecordsListViewItem(match, commandBinaryData); break;
                             case Operations.Dump:
-                            case Operations.Dump_Seperated: dumpRecord(match, commandBinaryArray); break;
+                            case Operations.Dump_Seperated: dumpRecord(match, commandBinaryData); break;
                         }
                     }
                 }
@@ -653,7 +653,7 @@ namespace CommandLogViewer
         {
             this.messageTextBox.Text = string.Empty;
             // Also nulls currentSignal, which ends any dump pairing in progress.
-            foreach (var detailListViews in this.detailListViews) detailListViews.Items.Clear();
+            foreach (var detailListView in this.detailListViews) detailListView.Items.Clear();
             currentSignal = null;
             copyToolStripMenuItem.Enabled = false;
             copyForSimatToolStripMenuItem.Enabled = false;
@@ -686,21 +686,20 @@ namespace CommandLogViewer
             if (recordsListView.SelectedItems.Count == 1)
             {
                 this.clearDetailData();
-                // Despite its name, this holds whichever row was selected, which may be a
-                // response. The call below swaps the arguments so that displaySignalDetail always
-                // gets (request, response).
-                SignalRecord reqSignalRecord = (SignalRecord)this.recordsListView.SelectedItems[0].Tag;
-                SignalRecord rspSignalRecord = null;
+                // The selected row may be a response. The call below swaps the arguments so that
+                // displaySignalDetail always gets (request, response).
+                SignalRecord selectedSignalRecord = (SignalRecord)this.recordsListView.SelectedItems[0].Tag;
+                SignalRecord pairSignalRecord = null;
 
                 //highlight pair.
-                this.lastPairRecordIndex = getPairSignalRecordIndex(this.recordsListView.SelectedItems[0].Index, reqSignalRecord);
+                this.lastPairRecordIndex = getPairSignalRecordIndex(this.recordsListView.SelectedItems[0].Index, selectedSignalRecord);
                 if (this.lastPairRecordIndex >= 0)
                 {
                     var item = this.recordsListView.Items[this.lastPairRecordIndex];
                     item.BackColor = Color.Orange;
                     foreach (ListViewItem.ListViewSubItem subItem in item.SubItems)
                         subItem.BackColor = item.BackColor;
-                    rspSignalRecord = (SignalRecord)item.Tag;
+                    pairSignalRecord = (SignalRecord)item.Tag;
 
                     //calculate selection elapsed time.
                     var elapsedTimeSpan = getElapsedTimeSpan(this.recordsListView.SelectedItems[0], this.recordsListView.Items[this.lastPairRecordIndex]);
@@ -708,10 +707,10 @@ namespace CommandLogViewer
                         this.selectedItemsElapsedTimeToolStripStatusLabel.Text = $"Selected : {elapsedTimeSpan.ToString()}";
                 }
 
-                if (reqSignalRecord.IsRsp)
-                    this.displaySignalDetail(rspSignalRecord, reqSignalRecord, true);
+                if (selectedSignalRecord.IsRsp)
+                    this.displaySignalDetail(pairSignalRecord, selectedSignalRecord, true);
                 else
-                    this.displaySignalDetail(reqSignalRecord, rspSignalRecord, false);
+                    this.displaySignalDetail(selectedSignalRecord, pairSignalRecord, false);
 
                 lastSelectedListViewItem = recordsListView.SelectedItems[0];
                 // Makes the selected record row the starting point for the next search.
@@ -819,15 +818,15 @@ namespace CommandLogViewer
 
                     #region Displaying Request Attributes
 
-                    byte[] requestStrippedBinaryArray = reqSignalRecord.GetNoMarkerRawByteList().ToArray();
+                    byte[] rawBytes = reqSignalRecord.GetNoMarkerRawByteList().ToArray();
                     // A separate Signal used to measure how many bytes the definition consumes,
                     // before currentSignal is filled for display and copying.
-                    var requestRawBinaryArray = new Signal(reqSignalRecord.Name, reqSignalRecord.ProcessID, reqSignalRecord.SendFpc, reqSignalRecord.FormatID, currentCDLProcessor);
-                    requestRawBinaryArray.SetRequestBytes(requestStrippedBinaryArray);
+                    var measuringSignal = new Signal(reqSignalRecord.Name, reqSignalRecord.ProcessID, reqSignalRecord.SendFpc, reqSignalRecord.FormatID, currentCDLProcessor);
+                    measuringSignal.SetRequestBytes(rawBytes);
                     AttributeRecord lackedOrOverrunAttributeRecord = null;
                     // Returns the bytes the definition accounts for and sets the ref argument to
                     // the first attribute the data could not fill.
-                    var parsedByteListOfWhole = requestRawBinaryArray.Request.GetBytes(out lackedOrOverrunAttributeRecord);
+                    var parsedByteListOfWhole = measuringSignal.Request.GetBytes(out lackedOrOverrunAttributeRecord);
                     if (lackedOrOverrunAttributeRecord != null) //lacked
                     {
                         lackedOrOverrunAttributeRecord = new AttributeRecord(
@@ -852,7 +851,7 @@ namespace CommandLogViewer
                             messageTextBox.Text += $"[Request] overruns {overrunByteArray.Length} byte(s).\r\n";
                         }
                     }
-                    this.currentSignal.SetRequestBytes(requestStrippedBinaryArray);
+                    this.currentSignal.SetRequestBytes(rawBytes);
                     attributesListView.Items.Clear();
                     this.displayAttributesToListView(
                             this.showVoidAttributesToolStripMenuItem.Checked ? this.currentSignal.Request.IndexedAttributeRecordListWithVoid : this.currentSignal.Request.IndexedAttributeRecordList,
@@ -864,9 +863,9 @@ namespace CommandLogViewer
 
                     if (rspSignalRecord != null && rspSignalRecord.IsValid)
                     {
-                        requestStrippedBinaryArray = rspSignalRecord.GetNoMarkerRawByteList().ToArray();
-                        requestRawBinaryArray.SetResponseBytes(requestStrippedBinaryArray);
-                        parsedByteListOfWhole = requestRawBinaryArray.Response.GetBytes(out lackedOrOverrunAttributeRecord);
+                        rawBytes = rspSignalRecord.GetNoMarkerRawByteList().ToArray();
+                        measuringSignal.SetResponseBytes(rawBytes);
+                        parsedByteListOfWhole = measuringSignal.Response.GetBytes(out lackedOrOverrunAttributeRecord);
                         if (lackedOrOverrunAttributeRecord != null) //lacked
                         {
                             lackedOrOverrunAttributeRecord = new AttributeRecord(
@@ -889,7 +888,7 @@ namespace CommandLogViewer
                                 messageTextBox.Text += $"[Response] overruns {overrunByteArray.Length} byte(s).\r\n";
                             }
                         }
-                        this.currentSignal.SetResponseBytes(requestStrippedBinaryArray);
+                        this.currentSignal.SetResponseBytes(rawBytes);
 
                         displayAttributesToListView(
                             this.showVoidAttributesToolStripMenuItem.Checked ? this.currentSignal.Response.IndexedAttributeRecordListWithVoid : this.currentSignal.Response.IndexedAttributeRecordList,
@@ -958,10 +957,10 @@ namespace CommandLogViewer
                         for (; byteIndex < 16; byteIndex++) item.SubItems.Add(string.Empty);
                         break;
                     }
-                    var intByte = byteList[index];
-                    item.SubItems.Add(intByte.ToString("X2"));
+                    var byteValue = byteList[index];
+                    item.SubItems.Add(byteValue.ToString("X2"));
                     // Each byte maps to U+0000..U+00FF; control characters show as ".".
-                    var asciiChar = Convert.ToChar(intByte);
+                    var asciiChar = Convert.ToChar(byteValue);
                     asciiStringList.Add(char.IsControl(asciiChar) ? "." : asciiChar.ToString());
                 }
                 item.SubItems.Add(string.Join(" ", asciiStringList.ToArray()));
@@ -1398,7 +1397,6 @@ namespace CommandLogViewer
                 openCDLFileDialog.Title = "Choose a CDL File.";
                 openCDLFileDialog.FileName = "IMX_PBX.DAT";
                 openCDLFileDialog.Filter = "Command Description Language File(*.dat)|*.dat";
-                var CDLPath = "";
                 var errorMsgPath = ErrorMessagesDirectoryPath;
 
                 if (openCDLFileDialog.ShowDialog() == DialogResult.OK)
@@ -1415,13 +1413,12 @@ namespace CommandLogViewer
                         MessageBox.Show("IMX_PBX.DAT file is not found.");
                         return;
                     }
-                    CDLPath = openCDLFileDialog.FileName;
 
                     var errorMsgDir = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(CDLFile.FullName), "ErrorMessages"));
                     if (errorMsgDir.Exists)
                         errorMsgPath = errorMsgDir.FullName + @"\";
 
-                    currentCDLProcessor = new CDLProcessor(CDLPath, errorMsgPath);
+                    currentCDLProcessor = new CDLProcessor(openCDLFileDialog.FileName, errorMsgPath);
                 }
 
             }

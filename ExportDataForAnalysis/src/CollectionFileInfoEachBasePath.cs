@@ -25,7 +25,7 @@ namespace ExportDataForAnalysis {
 			// SystemX86 folder (drive root removed) is placed under its VirtualStore. Otherwise
 			// the real SystemX86 folder is used. The "- 1" drops the separator before "AppData".
 			// Under Mono SystemX86 is "": the working folder ("<alias>.txt" relative) is used instead.
-			commandInterfaceLogDirectoryInfo = new DirectoryInfo(basePath.Contains("AppData\\Local\\VirtualStore") ? Path.Combine(basePath.Substring(0, basePath.LastIndexOf("AppData\\Local\\VirtualStore") - 1), "AppData\\Local\\VirtualStore", CollectionFileInfo.GetFolderPathFromDriveRoot(path)) : (path.Length > 0 ? path : "."));
+			commandInterfaceLogDirectoryInfo = new DirectoryInfo(basePath.Contains(CollectionFileInfo.VIRTUAL_STORE_PATH) ? Path.Combine(basePath.Substring(0, basePath.LastIndexOf(CollectionFileInfo.VIRTUAL_STORE_PATH) - 1), CollectionFileInfo.VIRTUAL_STORE_PATH, CollectionFileInfo.GetFolderPathFromDriveRoot(path)) : (path.Length > 0 ? path : "."));
 			string imxmatBasePath = Path.Combine(basePath, "IMXMAT");
 			imxmatOpLogDirectoryInfo = getDirectoryInfo(imxmatBasePath, "OpLog");
 			imxmatDataBaseDirectoryInfo = getDirectoryInfo(imxmatBasePath, "Data");

@@ -82,7 +82,7 @@ namespace ExportDataForAnalysis
 			});
 		}
 
-		private void agreeButton_Click(object sender, EventArgs e)
+		private void acceptButton_Click(object sender, EventArgs e)
 		{
 			this.leftTableLayoutPanel.Visible = false;
 			this.rightTableLayoutPanel.Visible = true;
@@ -135,16 +135,16 @@ namespace ExportDataForAnalysis
 				{
 					var baseInfo = (group.Tag as CollectionFileInfoEachBasePath);
 
-					bool atLeastOneReturnExistsChecked = false;
+					bool anyAliasChecked = false;
 					foreach (ListViewItem item in group.Items)
 						if (item.Checked)
 						{
-							atLeastOneReturnExistsChecked = true;
+							anyAliasChecked = true;
 							break;
 						}
 					// A group with no checked alias adds nothing, not even its profile database or
 					// exception logs.
-					if (!atLeastOneReturnExistsChecked)
+					if (!anyAliasChecked)
 						continue;
 
 					if (this.connectionAccountCheckBox.Checked)
@@ -332,7 +332,7 @@ namespace ExportDataForAnalysis
 			resources.ApplyResources(acceptButton, "acceptButton");
 			acceptButton.Name = "acceptButton";
 			acceptButton.UseVisualStyleBackColor = false;
-			acceptButton.Click += new System.EventHandler(this.agreeButton_Click);
+			acceptButton.Click += new System.EventHandler(this.acceptButton_Click);
 			// 
 			// topTableLayoutPanel
 			// 

@@ -170,24 +170,24 @@ namespace MessageBoxGenerator {
             messageButtons[getFocusButtonIndex(defaultButton)].Select();
         }
         private int getFocusButtonIndex(MessageBoxDefaultButton defaultButton) {
-            int fptr = 0;
+            int focusIndex = 0;
             switch (defaultButton) {
                 case MessageBoxDefaultButton.Button1:
-                    fptr = 0;
+                    focusIndex = 0;
                     break;
                 case MessageBoxDefaultButton.Button2:
-                    fptr = 1;
+                    focusIndex = 1;
                     break;
                 case MessageBoxDefaultButton.Button3:
-                    fptr = 2;
+                    focusIndex = 2;
                     break;
             }
             // If the default button is past the last button, focus falls back to the first one.
             // For example, Button3 with OKCancel gives index 0.
-            if (messageButtons.Count <= fptr) {
-                fptr = 0;
+            if (messageButtons.Count <= focusIndex) {
+                focusIndex = 0;
             }
-            return fptr;
+            return focusIndex;
         }
 
         /// <summary>

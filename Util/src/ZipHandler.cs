@@ -55,9 +55,9 @@ namespace Util
 
         public static void Uncompress(FileInfo sourceFileInfo, DirectoryInfo destDirectoryInfo)
         {
-            using (Package writePackage = Package.Open(sourceFileInfo.FullName, System.IO.FileMode.Open))
+            using (Package sourcePackage = Package.Open(sourceFileInfo.FullName, System.IO.FileMode.Open))
             {
-                foreach (var part in writePackage.GetParts())
+                foreach (var part in sourcePackage.GetParts())
                 {
                     // Part URIs are escaped and start with '/', so they are unescaped and the
                     // leading slash is removed to get a path under the destination.

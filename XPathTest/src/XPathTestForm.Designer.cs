@@ -55,8 +55,8 @@ namespace XPathTest
 			System.Windows.Forms.Label xpathLabel = new System.Windows.Forms.Label();
 			System.Windows.Forms.Button evaluateButton = new System.Windows.Forms.Button();
 			System.Windows.Forms.Label resultLabel = new System.Windows.Forms.Label();
-			System.Windows.Forms.ColumnHeader underlineColumnHeader = new System.Windows.Forms.ColumnHeader();
-			System.Windows.Forms.ColumnHeader undefinedColumnHeader = new System.Windows.Forms.ColumnHeader();
+			System.Windows.Forms.ColumnHeader attributeNameColumnHeader = new System.Windows.Forms.ColumnHeader();
+			System.Windows.Forms.ColumnHeader attributeValueColumnHeader = new System.Windows.Forms.ColumnHeader();
 			System.Windows.Forms.ToolStripContainer toolStripContainer = new System.Windows.Forms.ToolStripContainer();
 			System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			System.Windows.Forms.ToolStripMenuItem saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -266,8 +266,8 @@ namespace XPathTest
 			// attributesListView
 			// 
 			this.attributesListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            underlineColumnHeader,
-            undefinedColumnHeader});
+            attributeNameColumnHeader,
+            attributeValueColumnHeader});
 			this.attributesListView.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.attributesListView.FullRowSelect = true;
 			listViewGroup1.Header = "Attributes";
