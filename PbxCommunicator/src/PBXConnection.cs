@@ -96,8 +96,8 @@ namespace PbxCommunicator
         /// <summary>
         /// 分割メニューを送信する場合のシグナル名称
         /// </summary>
-        private string[] spritArgs;
-        public string[] SendSpritArgs { set { this.spritArgs = value; } get { return this.spritArgs; } }
+        private string[] splitArgs;
+        public string[] SendSpritArgs { set { this.splitArgs = value; } get { return this.splitArgs; } }
 
         /// <summary>
         /// PbxCommunicationライブラリがPbxに接続する。
@@ -325,10 +325,10 @@ namespace PbxCommunicator
                 // re-entrancy lets it in while the first signal is still in flight.
                 if (byBackground)
                 {
-                    BackgroundWorker def = new BackgroundWorker();
-                    def.DoWork += new DoWorkEventHandler(this.backGroundWorker_DoWork);
-                    def.RunWorkerAsync(ssard);
-                    while (def.IsBusy)
+                    BackgroundWorker worker = new BackgroundWorker();
+                    worker.DoWork += new DoWorkEventHandler(this.backGroundWorker_DoWork);
+                    worker.RunWorkerAsync(ssard);
+                    while (worker.IsBusy)
                     {
                         Thread.Sleep(1);
                         Application.DoEvents();
@@ -599,11 +599,11 @@ namespace PbxCommunicator
         /// PBXから定義済みのユーザデータをリストアップさせる。
         /// </summary>
         /// <param name="userDataList">ユーザデータリスト</param>
-        public SendResultType ListupUserData(UserDataList userDataList, string dataMemoryTye, out string message)
+        public SendResultType ListupUserData(UserDataList userDataList, string dataMemoryType, out string message)
         {
             #region コマンド名称
             string commandName = "AUID";
-            commandName += dataMemoryTye.Substring(0, 1);
+            commandName += dataMemoryType.Substring(0, 1);
             #endregion
 
             SendResultType ret;
@@ -629,7 +629,7 @@ namespace PbxCommunicator
                     for (int i = 0; i < attrCnt; i++)
                     {
                         #region ユーザデータセット
-                        UserData userData = new UserData(s.Response[string.Format("USER_NAME[{0}]", i)], dataMemoryTye);
+                        UserData userData = new UserData(s.Response[string.Format("USER_NAME[{0}]", i)], dataMemoryType);
 
                         userData.LoginGrade = s.Response[string.Format("GRADE[{0}]", i)];
 
@@ -697,7 +697,7 @@ namespace PbxCommunicator
                     // Error 19 is the duplicate-name case. Those FPCs are collected and checking
                     // goes on. Any other error stops at once, with that node's FPC appended to the
                     // message.
-                    if (s2.Errn == 19)
+                    if (s2.Errn == (ushort)SendResultTypicalErrn.dataIsAlreadyUsed)
                     {
                         doubleRegistrationFpcList.Add(fpc);
                     }
@@ -1003,7 +1003,7 @@ namespace PbxCommunicator
 
             List<string> effectiveStationDigitList = new List<string>();
             // Station digit lengths 1 through 6 are checked, and only the valid ones are listed.
-            for (int i = 1; i <= 6; i++)
+            for (int i = SysData.MIN_STN_DIG; i <= SysData.MAX_STN_DIG; i++)
             {
                 if (d.IsStnLengthValid(i)) { effectiveStationDigitList.Add(i.ToString()); }
             }
@@ -1018,11 +1018,11 @@ namespace PbxCommunicator
 
             return new Dictionary<string, string>
                 {
-                    { "Tenant Number",          string.Format("{0} - {1}", 1, d.MaxTn ) },
-                    { "Attendant Number",       string.Format("{0} - {1}", 1, d.MaxAttn ) },
+                    { "Tenant Number",          string.Format("{0} - {1}", SysData.MinTn, d.MaxTn ) },
+                    { "Attendant Number",       string.Format("{0} - {1}", SysData.MinAttn, d.MaxAttn ) },
                     { "Station Digit",          string.Join(", ", effectiveStationDigitList.ToArray() ) },
-                    { "External Route Number",  string.Format("{0} - {1}", 1, d.MaxExtRt ) },
-                    { "Module Group",           string.Format("{0} - {1}", 0, d.MaxMg ) },
+                    { "External Route Number",  string.Format("{0} - {1}", SysData.MinExtRt, d.MaxExtRt ) },
+                    { "Module Group",           string.Format("{0} - {1}", SysData.MinMg, d.MaxMg ) },
                     { "Effective LP Number",    string.Join(", ", effectiveLpList ) }
                 };
         }
@@ -1164,12 +1164,12 @@ namespace PbxCommunicator
                 {
                     foreach (XmlElement attrElement in reqPartElement.SelectNodes("attribute[@type!='VOID']"))
                     {
-                        XmlAttribute attrPrsedValue = attrElement.GetAttributeNode("parsedValue");
-                        if (attrPrsedValue == null)
+                        XmlAttribute attrParsedValue = attrElement.GetAttributeNode("parsedValue");
+                        if (attrParsedValue == null)
                         {
                             throw new SignalException("separatedIndividualPart/attribute needs @parsedValue");
                         }
-                        s.AppendRequestAttributeRecord(attrElement.GetAttribute("name"), attrPrsedValue.Value);
+                        s.AppendRequestAttributeRecord(attrElement.GetAttribute("name"), attrParsedValue.Value);
                     }
                 }
                 else

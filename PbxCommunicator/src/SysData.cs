@@ -61,8 +61,8 @@ namespace PbxCommunicator
 		/// </summary>
         public SendResultType Read(out string message)
 		{
-            byte d; ushort e;
-            return this.Read(PbxConnection.ConnectedPBX.Fpc, out message, out d, out e, true);
+            byte sts; ushort errn;
+            return this.Read(PbxConnection.ConnectedPBX.Fpc, out message, out sts, out errn, true);
 		}
         public SendResultType Read(byte sendFpc, out string message, out byte sts, out ushort errn, bool readByBackground)
         {
@@ -208,10 +208,10 @@ namespace PbxCommunicator
             // The first two values are not per-processor; the remainder is indexed by
             // PbxProcessors order (sp, cmp, lp0..lp30), so the enum order must match the wire
             // order.
-            List<int> SElpmouts = numList.Skip(2).ToList();
+            List<int> processorMounts = numList.Skip(2).ToList();
             foreach (PbxProcessors p in Enum.GetValues(typeof(PbxProcessors)))
             {
-                int x = SElpmouts[(int)p];
+                int x = processorMounts[(int)p];
                 // Index 0 is bit 0 of the 2-bit field and index 1 is bit 1; Dualed later needs
                 // both set.
                 this.PbxProcessorSystemMounts.Add(p, new List<bool>() { (x & 1) == 1, (x & 2) == 2 });
@@ -450,7 +450,7 @@ namespace PbxCommunicator
 				if((geograInfo[2] & 0x80) == 0x80)
 				{
 					// PBX-SPEC 3.9.4.1.2 プライマリ
-					selfMgcNumber = (int)BitConverter.ToInt32(new List<byte>
+					selfMgcNumber = BitConverter.ToInt32(new List<byte>
 						{ geograInfo[1], (byte)(geograInfo[2] &0x0f), 0x00, 0x00 }.ToArray(), 0);
 				}
 				this.SelfMgcData = new GeographicRedundancyInfomation.MgcData

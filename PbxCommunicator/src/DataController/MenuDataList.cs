@@ -110,16 +110,16 @@ namespace PbxCommunicator.DataController
             result.AddRange(FindAll(
                              delegate(object data)
                              {
-                                 CommandData menuInfo = (CommandData)data;
+                                 CommandData command = (CommandData)data;
 
-                                 if (!string.Equals(menuInfo.MenuId, menuId))
+                                 if (!string.Equals(command.MenuId, menuId))
                                  {
                                      return false;
                                  }
                                  
                                  // Any shared bit passes. For example, UsedApp 0x05 matches
                                  // Windows and BatchProcessor but not Web.
-                                 if ((menuInfo.UsedApp & (byte)usedApp) == 0)
+                                 if ((command.UsedApp & (byte)usedApp) == 0)
                                  {
                                      return false;
                                  }
@@ -135,9 +135,9 @@ namespace PbxCommunicator.DataController
             result.AddRange(FindAll(
                              delegate(object data)
                              {
-                                 CommandData menuInfo = (CommandData)data;
+                                 CommandData command = (CommandData)data;
 
-                                 if ((menuInfo.UsedApp & (byte)usedApp) == 0)
+                                 if ((command.UsedApp & (byte)usedApp) == 0)
                                  {
                                      return false;
                                  }

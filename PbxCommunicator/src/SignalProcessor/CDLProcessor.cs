@@ -9,7 +9,7 @@ namespace PbxCommunicator.SignalProcessor
 	public class CDLProcessor
 	{
 		#region Static Members
-		private static Encoding Encoder = Encoding.GetEncoding("shift_jis");
+		private static Encoding ShiftJisEncoding = Encoding.GetEncoding("shift_jis");
 		#endregion
 		#region Static Method
 		/// <summary>
@@ -66,7 +66,7 @@ namespace PbxCommunicator.SignalProcessor
 			}
 			// Bytes are decoded as Shift_JIS, so multibyte text must not contain a zero byte
 			// mid-character.
-			return new string(Encoder.GetChars(bytes.ToArray()));
+			return new string(ShiftJisEncoding.GetChars(bytes.ToArray()));
 		}
 
 		#region I/F メソッド
@@ -194,7 +194,7 @@ namespace PbxCommunicator.SignalProcessor
 					{
 						// Record index counts 24-byte records from the signal data start.
 						reader.BaseStream.Position = this.CDLHeaderDictionary[CDLHeaderAttributes.SignalDataOffset] +
-							(isRsp ? table.ResponseRecordIndex : table.RequestRecordIndex) * 24;
+							(isRsp ? table.ResponseRecordIndex : table.RequestRecordIndex) * BaseRecord.ByteSize;
 						recordList.ReadRecordList(reader, isRsp ? table.ResponseRecordCount : table.RequestRecordCount, this);
 					}
 					timeout = table.Timeout;

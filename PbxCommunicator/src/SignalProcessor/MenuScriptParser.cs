@@ -197,7 +197,7 @@ namespace PbxCommunicator.SignalProcessor
 					case AttributeTypes.HEX:
 					case AttributeTypes.VOID:
 						{
-							char[] chars = new StringBuilder(value).ToString().ToCharArray();
+							char[] chars = value.ToCharArray();
 							// Odd lengths are rejected before pairing, so chars[i + 1] stays in
 							// range. For example, "0A1" fails here.
 							if (chars.Length % 2 != 0)
@@ -295,40 +295,40 @@ namespace PbxCommunicator.SignalProcessor
 					case AttributeTypes.MAC_ADDRESS:
 					case AttributeTypes.MAC_ADDRESS_LE:
 						{
-							List<byte> remCode = new List<byte>();
+							List<byte> macBytes = new List<byte>();
 							// Every dash-separated part is parsed as a hex byte before the count
 							// is checked. "00-1A-2B-3C-4D-5E" gives 00 1A 2B 3C 4D 5E, and a part
 							// over FF raises OverflowException, which is caught below.
 							var values = value.Split('-');
 							foreach (var v in values)
-								remCode.Add(byte.Parse(v, System.Globalization.NumberStyles.HexNumber));
-							if (remCode.Count != 6)
+								macBytes.Add(byte.Parse(v, System.Globalization.NumberStyles.HexNumber));
+							if (macBytes.Count != 6)
 							{
 								message = "The format of the value is illegal.";
 								return false;
 							}
 							// The LE form stores the six bytes in reverse order.
 							if (this.AttributeType == AttributeTypes.MAC_ADDRESS_LE)
-								remCode.Reverse();
-							this.compiledByteArray = remCode.ToArray();
+								macBytes.Reverse();
+							this.compiledByteArray = macBytes.ToArray();
 							break;
 						}
 					//IPアドレス
 					case AttributeTypes.IP_ADDRESS:
 					case AttributeTypes.IP_ADDRESS_LE:
 						{
-							List<byte> ipcode = new List<byte>();
+							List<byte> ipBytes = new List<byte>();
 							var values = value.Split('.');
 							foreach (var v in values)
-								ipcode.Add(byte.Parse(v));
-							if (ipcode.Count != 4)
+								ipBytes.Add(byte.Parse(v));
+							if (ipBytes.Count != 4)
 							{
 								message = "The format of the value is illegal.";
 								return false;
 							}
 							if (this.AttributeType == AttributeTypes.IP_ADDRESS_LE)
-								ipcode.Reverse();
-							this.compiledByteArray = ipcode.ToArray();
+								ipBytes.Reverse();
+							this.compiledByteArray = ipBytes.ToArray();
 							break;
 						}
 					//IP V6アドレス

@@ -193,14 +193,14 @@ namespace PbxCommunicator.SignalProcessor
 			}
 
 			// パリティチェック
-			byte parity_repack = (byte)(0x7F & datagram[0]);
+			byte parity = (byte)(0x7F & datagram[0]);
 			// The XOR covers every byte between the first and the last; the first byte counts with
 			// its top bit cleared and the last byte is the parity itself.
 			for(int i = 1;i < datagram.Length - 1;i++)
 			{
-				parity_repack ^= datagram[i];
+				parity ^= datagram[i];
 			}
-			if(parity_repack != datagram[datagram.Length - 1])
+			if(parity != datagram[datagram.Length - 1])
 			{
 				return SendResultType.parityCodeError;
 			}
@@ -631,8 +631,7 @@ namespace PbxCommunicator.SignalProcessor
 				{
 					case BaseRecord.RecordTypes.Attribute:
 						AttributeRecord ar = (AttributeRecord)baseRecord;
-						compileAttributeRecordResult tmp = compileAttributeRecord(writer, ar);
-						switch(tmp)
+						switch(compileAttributeRecord(writer, ar))
 						{
 							case compileAttributeRecordResult.continueCompileProcess:
 								break;
