@@ -305,9 +305,9 @@ namespace XMAT_Test
             // All clipboard lines are flattened into one sequence. Extra values are ignored and
             // rows past the end keep their values: with 3 rows and values a, b, only rows 0 and 1
             // change.
-            foreach (List<string> srtValues in ClipboardUtil.GetClipBoardStringList())
+            foreach (List<string> lineValues in ClipboardUtil.GetClipBoardStringList())
             {
-                values.AddRange(srtValues);
+                values.AddRange(lineValues);
             }
             for (int i = 0; i < this.recordRowDataGridView.RowCount && i < values.Count; i++)
             {

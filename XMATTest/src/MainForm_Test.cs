@@ -157,7 +157,7 @@ namespace XMAT_Test {
 			breakpointToolStripMenuItem.CheckOnClick = true;
 			// This sets a static flag, so it affects every CommandProcessor, not just forms opened
 			// afterwards.
-			breakpointToolStripMenuItem.CheckedChanged += (e, af) => {
+			breakpointToolStripMenuItem.CheckedChanged += (sender, e) => {
 				CommandProcessor.BreakpointEnabled = breakpointToolStripMenuItem.Checked;
 			};
 			breakpointToolStripMenuItem.ShortcutKeys = (
@@ -360,7 +360,7 @@ namespace XMAT_Test {
 				// ConnectedPBX is read without a login check. The menu item is only enabled while
 				// logged in.
 				opLogWatcherForm = new OpLogWatcherForm(PbxConnection.ConnectedPBX.PbxName);
-				opLogWatcherForm.FormClosed += (e, af) => {
+				opLogWatcherForm.FormClosed += (sender, e) => {
 					opLogWatcherForm = null;
 				};
 				opLogWatcherForm.Show();
@@ -598,9 +598,9 @@ namespace XMAT_Test {
 		}
 
 		private void UiCommandTypeComboBox_SelectedIndexChanged(object sender, EventArgs e) {
-			object selectedIndex = this.testTabPageContent.UiCommandTypeComboBox.SelectedItem;
+			object selectedType = this.testTabPageContent.UiCommandTypeComboBox.SelectedItem;
 			// Batch options apply only to the Batch_Offline and Batch_Online types.
-			this.testTabPageContent.UiExecuteBatchGroupBox.Enabled = (selectedIndex != null && selectedIndex.ToString().StartsWith("Batch"));
+			this.testTabPageContent.UiExecuteBatchGroupBox.Enabled = (selectedType != null && selectedType.ToString().StartsWith("Batch"));
 		}
 
 		private void cdlProcessComboBox_SelectedIndexChanged(object sender, EventArgs e) {
@@ -695,8 +695,8 @@ namespace XMAT_Test {
 		/// directly with the chosen type.
 		/// </summary>
 		private void UiCommandExecuteButton_Click(object sender, EventArgs e) {
-			object selectedIndex = this.testTabPageContent.UiCommandTypeComboBox.SelectedItem;
-			if (selectedIndex == null) {
+			object selectedType = this.testTabPageContent.UiCommandTypeComboBox.SelectedItem;
+			if (selectedType == null) {
 				return;
 			}
 			object latestExCmdName = this.testTabPageContent.UiCustomCommandNameComboBox.SelectedItem;
@@ -710,7 +710,7 @@ namespace XMAT_Test {
 				Properties.Settings.Default.CustomUILatestExecutedType = latestExCmdType.ToString();
 			}
 			ExecuteType executeType;
-			switch ((uiCommandTypeLabels)Enum.Parse(typeof(uiCommandTypeLabels), selectedIndex.ToString())) {
+			switch ((uiCommandTypeLabels)Enum.Parse(typeof(uiCommandTypeLabels), selectedType.ToString())) {
 				case uiCommandTypeLabels.Assign: executeType = ExecuteType.XML_Assign; break;
 				case uiCommandTypeLabels.Listup: executeType = ExecuteType.XML_Listup; break;
 				case uiCommandTypeLabels.Batch_Offline: { this.executeBatchCommand(false); return; }
@@ -817,8 +817,7 @@ namespace XMAT_Test {
 			if (isOnline) {
 				pbxConn = base.PbxConnection;
 				pbxInfo = new PBXInformation(destFpcNo, true);
-				var sr = pbxInfo.Read(base.PbxConnection, out errMsg, true);
-				if (sr != SendResultType.normalEnd) {
+				if (pbxInfo.Read(base.PbxConnection, out errMsg, true) != SendResultType.normalEnd) {
 					MessageBox.Show(string.Format("Faild in Read Target Node Information.\n{0}", errMsg));
 					return null;
 				}
@@ -837,7 +836,7 @@ namespace XMAT_Test {
 				255,
 				255,
 				63,
-				899,
+				SysData.MAX_EXT_RT_LIMIT,
 				base.PbxConnection.ConnectedPbxInformation.SysData.IsHotelMotel);
 				pbxInfo = pbxConn.ConnectedPbxInformation;
 			}
@@ -1057,8 +1056,7 @@ namespace XMAT_Test {
 		}
 
 		private void MainForm_Test_KeyDown(object sender, KeyEventArgs e) {
-			var keyCode = e.KeyCode;
-			switch (keyCode) {
+			switch (e.KeyCode) {
 				case Keys.Return: {
 						// Return on the tab contents or the tab control moves focus like Tab.
 						if (base.ActiveControl == this.testTabPageContent

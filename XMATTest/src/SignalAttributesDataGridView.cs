@@ -112,12 +112,12 @@ namespace XMAT_Test {
             string attributeValue = string.Empty;
 
             for (int i = 0; i < CurrentCell.RowIndex; i++) {
-                attributeName = Rows[i].Cells[0].FormattedValue.ToString();
-                attributeValue = Rows[i].Cells[3].FormattedValue.ToString();
+                attributeName = Rows[i].Cells[(int)ColumnName.Name].FormattedValue.ToString();
+                attributeValue = Rows[i].Cells[(int)ColumnName.Value].FormattedValue.ToString();
                 signalAttributes[attributeName] = attributeValue;
             }
 
-            attributeName = CurrentRow.Cells[0].FormattedValue.ToString();
+            attributeName = CurrentRow.Cells[(int)ColumnName.Name].FormattedValue.ToString();
             try {
                 attributeValue = CurrentCell.FormattedValue.ToString();
                 signalAttributes[attributeName] = attributeValue;
@@ -157,16 +157,16 @@ namespace XMAT_Test {
             // Earlier input for the same attribute name is pre-filled so the user can confirm it
             // without retyping.
             if (attributeInputHistoryDictionary.ContainsKey(requiredAttribute.Name)) {
-                Rows[newRowIndex].Cells[3].Value = attributeInputHistoryDictionary[requiredAttribute.Name];
+                Rows[newRowIndex].Cells[(int)ColumnName.Value].Value = attributeInputHistoryDictionary[requiredAttribute.Name];
             }
 
-            CdlAttributesDataGridViewTextBoxCell valueCell = (CdlAttributesDataGridViewTextBoxCell)Rows[newRowIndex].Cells[3];
+            CdlAttributesDataGridViewTextBoxCell valueCell = (CdlAttributesDataGridViewTextBoxCell)Rows[newRowIndex].Cells[(int)ColumnName.Value];
             // 属性タイプが文字列(メッセージ名、Privacy-Entry Number、Privacy-PIN Code)の場合、日本語を入力できる
             valueCell.ImeMode = (requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.CHAR ||
                                  requiredAttribute.AttributeType == AttributeRecord.AttributeTypes.LCD_CHAR) ? ImeMode.NoControl : ImeMode.Disable;
 
             // 新しい属性入力欄を選択
-            Rows[RowCount - 1].Cells[3].Selected = true;
+            Rows[RowCount - 1].Cells[(int)ColumnName.Value].Selected = true;
         }
 
         /// <summary>
@@ -198,8 +198,8 @@ namespace XMAT_Test {
         public void OnAttributeValueChanged() {
             valueChangedReportAction(CurrentCell);
             for (int ii = CurrentRow.Index; ii < RowCount - 1;) {
-                DataGridViewRow lastRow = Rows[ii + 1];
-                Rows.Remove(lastRow);
+                DataGridViewRow nextRow = Rows[ii + 1];
+                Rows.Remove(nextRow);
             }
         }
 
