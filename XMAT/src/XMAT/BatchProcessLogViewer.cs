@@ -31,7 +31,7 @@ namespace XMAT
         private LogTreeViewNode rangeEndNode;
 
         private DataTable logDataTable;
-        private DataTable inputVallueLogDataTable;
+        private DataTable inputValueLogDataTable;
 
         private System.Threading.Timer commandParameterTimer;
 
@@ -90,7 +90,7 @@ namespace XMAT
             // DataPropertyName.
             bindingSourceLog.DataSource = logDataTable;
             this.dataGridViewInputValue.DataSource = this.bindingSourceInputValueLog;
-            bindingSourceInputValueLog.DataSource = inputVallueLogDataTable;
+            bindingSourceInputValueLog.DataSource = inputValueLogDataTable;
 
             //「...」ボタンを表示して上位階層に移動可能とする
             this.menuStrip.CanOverflow = true;
@@ -239,7 +239,7 @@ namespace XMAT
         /// </summary>
         private void refreshToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Control currentActivControl = GetActiveControl(this.ActiveControl);
+            Control currentActiveControl = GetActiveControl(this.ActiveControl);
 
             // Rebuilds with the tree, grids and menus disabled. Export and delete are then
             // disabled regardless of what is selected.
@@ -254,7 +254,7 @@ namespace XMAT
             SetDeleteEnabled(false);
 
             // 更新前と同じコントロールにFocusを設定する
-            currentActivControl.Focus();
+            currentActiveControl.Focus();
         }
 
         /// <summary>
@@ -307,13 +307,13 @@ namespace XMAT
         private void treeViewLog_AfterCollapse(object sender, TreeViewEventArgs e)
         {
             // Close時のアイコンに変更
-            e.Node.ImageIndex = e.Node.SelectedImageIndex = 0;
+            e.Node.ImageIndex = e.Node.SelectedImageIndex = (int)LogTreeViewNode.LogNodeImage.FolderClosed;
         }
 
         private void treeViewLog_AfterExpand(object sender, TreeViewEventArgs e)
         {
             // Open時のアイコンに変更
-            e.Node.ImageIndex = e.Node.SelectedImageIndex = 1;
+            e.Node.ImageIndex = e.Node.SelectedImageIndex = (int)LogTreeViewNode.LogNodeImage.FolderOpened;
         }
 
         private void treeViewLog_AfterSelect(object sender, TreeViewEventArgs e)
@@ -416,13 +416,13 @@ namespace XMAT
             // ログ参照画面を開いたタイミングでは適用列有効を判定しないため、ログ読み込み毎にここで判定する
             if (LogManager.VisibleApplyColumn)
             {
-                // Column 9 is DgvClmnLog.Apply. Its visibility is decided on every progress batch
-                // because the manager only knows after reading whether the log has that column.
-                this.dataGridViewLogs.Columns[9].Visible = true;
+                // The Apply column's visibility is decided on every progress batch because the
+                // manager only knows after reading whether the log has that column.
+                this.dataGridViewLogs.Columns[(int)DgvClmnLog.Apply].Visible = true;
             }
             else
             {
-                this.dataGridViewLogs.Columns[9].Visible = false;
+                this.dataGridViewLogs.Columns[(int)DgvClmnLog.Apply].Visible = false;
             }
 
             foreach (string[] items in (List<string[]>)e.UserState)
@@ -519,7 +519,7 @@ namespace XMAT
 
         private void dataGridViewLogs_KeyDown(object sender, KeyEventArgs e)
         {
-            //修正要求18263に対応。Enterキーを認識するように変更
+            // Enterキーを認識する
             if (e.KeyCode == Keys.Return)
             {
                 if (((DataGridView)sender).SelectedRows.Count == 0)
@@ -586,7 +586,7 @@ namespace XMAT
                 // "EXECUTE".
                 if (processTypeCellValue == BatchProcessor.ProcessType.Execute.ToString().ToUpper())
                 {
-                    var rowNo = this.dataGridViewLogs.SelectedRows[0].Cells[0].Value;
+                    var rowNo = this.dataGridViewLogs.SelectedRows[0].Cells[(int)DgvClmnLog.Order].Value;
                     var command = this.dataGridViewLogs.SelectedRows[0].Cells[(int)DgvClmnLog.Command].Value;
                     var paramNo = this.dataGridViewDetailLog.SelectedRows[0].Cells[2].Value;
 
@@ -612,7 +612,7 @@ namespace XMAT
 
         private void dataGridViewDetailLog_KeyDown(object sender, KeyEventArgs e)
         {
-            //修正要求18263に対応。Enterキーを認識するように変更
+            // Enterキーを認識する
             if (e.KeyCode == Keys.Return)
             {
                 if (((DataGridView)sender).SelectedRows.Count == 0)
@@ -933,12 +933,12 @@ namespace XMAT
             logDataTable.Columns.Add(DgvClmnLog.Interval.ToString(), typeof(string));
 
             // Detail log
-            inputVallueLogDataTable = new DataTable();
-            inputVallueLogDataTable.Columns.Add(DgvClmnInputValueLog.IsKey.ToString(), typeof(bool));
-            inputVallueLogDataTable.Columns.Add(DgvClmnInputValueLog.ParamNo.ToString(), typeof(int));
-            inputVallueLogDataTable.Columns.Add(DgvClmnInputValueLog.Name.ToString(), typeof(string));
-            inputVallueLogDataTable.Columns.Add(DgvClmnInputValueLog.InputValue.ToString(), typeof(string));
-            inputVallueLogDataTable.Columns.Add(DgvClmnInputValueLog.ResponseValue.ToString(), typeof(string));
+            inputValueLogDataTable = new DataTable();
+            inputValueLogDataTable.Columns.Add(DgvClmnInputValueLog.IsKey.ToString(), typeof(bool));
+            inputValueLogDataTable.Columns.Add(DgvClmnInputValueLog.ParamNo.ToString(), typeof(int));
+            inputValueLogDataTable.Columns.Add(DgvClmnInputValueLog.Name.ToString(), typeof(string));
+            inputValueLogDataTable.Columns.Add(DgvClmnInputValueLog.InputValue.ToString(), typeof(string));
+            inputValueLogDataTable.Columns.Add(DgvClmnInputValueLog.ResponseValue.ToString(), typeof(string));
         }
 
         /// <summary>
@@ -1033,7 +1033,7 @@ namespace XMAT
                     {
                         this.dataGridViewDetailLog.Enabled = true;
                     }
-                    if (inputVallueLogDataTable.Rows.Count > 0)
+                    if (inputValueLogDataTable.Rows.Count > 0)
                     {
                         this.dataGridViewInputValue.Enabled = true;
                     }
@@ -1214,7 +1214,7 @@ namespace XMAT
 
             // Captured before the confirmation dialog so focus can return to the same control
             // after the refresh. The dialog defaults to No.
-            Control currentActivControl = GetActiveControl(this.ActiveControl);
+            Control currentActiveControl = GetActiveControl(this.ActiveControl);
 
             // 削除確認
             if (MessageBox.Show(this, Properties.Resources.MessageConfirmDeleteLogs, Properties.Resources.DialogTitleQuestion, 
@@ -1264,7 +1264,7 @@ namespace XMAT
             {
                 treeViewLog.SelectedNode = treeViewLog.Nodes[0];
             }
-            currentActivControl.Focus();
+            currentActiveControl.Focus();
         }
 
         /// <summary>
@@ -1447,7 +1447,7 @@ namespace XMAT
         /// </summary>
         private void ClearInputValueLog()
         {
-            inputVallueLogDataTable.Rows.Clear();
+            inputValueLogDataTable.Rows.Clear();
             dataGridViewInputValue.Enabled = false;
         }
 
@@ -1759,13 +1759,13 @@ namespace XMAT
             FileInfo fileInfo = new FileInfo(currentNode.Tag.FilePath);
             // The mutex is keyed by the name of the folder holding the log file together with the
             // work directory's own name.
-            string readLogWorkDirDayOfTheWeek = fileInfo.Directory.Name;
+            string dateFolderName = fileInfo.Directory.Name;
             String readLogWorkDir = LogManager.GetReadLogWorkDir(fileInfo.DirectoryName, Path.GetFileNameWithoutExtension(fileInfo.Name));
 
             DirectoryInfo readLogWorkDirInfo = new DirectoryInfo(readLogWorkDir);
-            String readLogWorkDirOfTargeted = readLogWorkDirInfo.Name;
+            String logName = readLogWorkDirInfo.Name;
 
-            LogManager.WaitShowLogMutex(readLogWorkDirDayOfTheWeek, readLogWorkDirOfTargeted);
+            LogManager.WaitShowLogMutex(dateFolderName, logName);
 
             this.toolStripStatusLabel.Text = Resources.StatusReading;
 
@@ -1910,15 +1910,15 @@ namespace XMAT
             foreach (BatchProcessLogManager.BatchProcLogParam value in values)
             {
                 paramNo++;
-                DataRow dr = inputVallueLogDataTable.NewRow();
+                DataRow dr = inputValueLogDataTable.NewRow();
                 dr[DgvClmnInputValueLog.IsKey.ToString()] = value.IsKey;
                 dr[DgvClmnInputValueLog.ParamNo.ToString()] = paramNo.ToString();
                 dr[DgvClmnInputValueLog.Name.ToString()] = value.Name;
                 dr[DgvClmnInputValueLog.InputValue.ToString()] = value.InputValue;
                 dr[DgvClmnInputValueLog.ResponseValue.ToString()] = value.ResponseValue;
-                inputVallueLogDataTable.Rows.Add(dr);
+                inputValueLogDataTable.Rows.Add(dr);
             }
-            if (inputVallueLogDataTable.Rows.Count > 0)
+            if (inputValueLogDataTable.Rows.Count > 0)
             {
                 this.dataGridViewInputValue.Enabled = true;
             }
@@ -2297,7 +2297,7 @@ namespace XMAT
         /// <param name="text">text(Regular message)</param>
         private void ShowToolTip(DataGridView dataGridView, ToolTipIcon toolTipIcon, string title, string text)
         {
-            const string half4 = "...";
+            const string ellipsis = "...";
             // Clears the earlier text and control association before the new title and icon are
             // applied.
             this.toolTip.RemoveAll();
@@ -2317,8 +2317,8 @@ namespace XMAT
                 toolTipText += string.Format(
                      "{0}{1}{2}",
                      (toolTipText.Length > 0) ? Environment.NewLine : string.Empty,
-                     isLongerThan64 ? value.Substring(0, 64 - half4.Length) : value,
-                     isLongerThan64 ? half4 : string.Empty);
+                     isLongerThan64 ? value.Substring(0, 64 - ellipsis.Length) : value,
+                     isLongerThan64 ? ellipsis : string.Empty);
             }
             Rectangle dataGridViewSurroundingRectangle = dataGridView.RectangleToScreen(dataGridView.GetRowDisplayRectangle(dataGridView.CurrentRow.Index, false));
             Rectangle tabSurroundingRectangle = dataGridView.Parent.RectangleToScreen(dataGridView.Parent.ClientRectangle);

@@ -961,19 +961,19 @@ namespace XMAT
                         // The pause and abort checks are passed into ProcessRecord as delegates so
                         // they can also be honoured inside a record. They are also run once here
                         // before the record starts.
-                        Action action = new Action(() =>
+                        Action doPause = new Action(() =>
                         {
                             DoPause(worker, batchProcessFile);
                         });
-                        action.Invoke();
+                        doPause.Invoke();
 
-                        Func<bool> func = new Func<bool>(() =>
+                        Func<bool> checkAbort = new Func<bool>(() =>
                         {
                             return CheckAbort(worker, batchProcessFile,
                                                 BatchProcessFile.BatchProcessStatus.DataChecking);
                         });
 
-                        if (func.Invoke())
+                        if (checkAbort.Invoke())
                         {
                             // Setting the status directly, without a report, marks the abort for
                             // the test after the loop, which then reports CheckAbort once.
@@ -997,7 +997,7 @@ namespace XMAT
                                                              logManager.GetWritingLogWorkDirPathWith(
                                                                 this.processingOrder, batchProcessFile.BatchCommandProcessor.Name,
                                                                 lineIndex),
-                                                                action, func);
+                                                                doPause, checkAbort);
 
                         // The error flags are OR-ed across records, so one record with a dynamic
                         // or abnormal validation error marks the whole file.
@@ -1089,18 +1089,18 @@ namespace XMAT
                             break;
                         }
 
-                        Action action = new Action(() =>
+                        Action doPause = new Action(() =>
                         {
                             DoPause(worker, batchProcessFile);
                         });
-                        action.Invoke();
+                        doPause.Invoke();
 
-                        Func<bool> func = new Func<bool>(() =>
+                        Func<bool> checkAbort = new Func<bool>(() =>
                         {
                             return CheckAbort(worker, batchProcessFile,BatchProcessFile.BatchProcessStatus.Applying);
                         });
 
-                        if (func.Invoke())
+                        if (checkAbort.Invoke())
                         {
                             batchProcessFile.Status = BatchProcessFile.BatchProcessStatus.ApplyAbort;
                             break;
@@ -1116,7 +1116,7 @@ namespace XMAT
                             getResult = batchProcessFile.BatchCommandProcessor.ProcessRecord(
                                             BatchCommandProcessor.RecordAction.Get, NeedApply, record.ToArray(),
                                             this.logManager.GetWritingLogWorkDirPathWith(this.processingOrder, batchProcessFile.BatchCommandProcessor.Name, lineIndex),
-                                            action, func);
+                                            doPause, checkAbort);
 
                             batchProcessFile.IsDynamicValidatingErrorOccured |= batchProcessFile.BatchCommandProcessor.IsDynamicValidationErrorOccured;
                             batchProcessFile.IsAbnormallyValidatingErrorOccured |= batchProcessFile.BatchCommandProcessor.IsAbnormallyValidationErrorOccured;
@@ -1167,7 +1167,7 @@ namespace XMAT
                             getResult = batchProcessFile.BatchCommandProcessor.ProcessRecord(
                                             batchRecordAction, true, record.ToArray(),
                                             this.logManager.GetWritingLogWorkDirPathWith(this.processingOrder, batchProcessFile.BatchCommandProcessor.Name, lineIndex),
-                                            action, func);
+                                            doPause, checkAbort);
 
                             batchProcessFile.IsDynamicValidatingErrorOccured |= batchProcessFile.BatchCommandProcessor.IsDynamicValidationErrorOccured;
                             batchProcessFile.IsAbnormallyValidatingErrorOccured |= batchProcessFile.BatchCommandProcessor.IsAbnormallyValidationErrorOccured;
@@ -1470,10 +1470,10 @@ namespace XMAT
                     pbxInformation.UsedPbxType, (uint)pbxInformation.SysData.FormatId, pbxConnection.loginAccount.CommandBitmap, showExecuteTypes);
             }
 
-            MenuControllerFilterExecuteType MenuController = new MenuControllerFilterExecuteType(
+            MenuControllerFilterExecuteType menuController = new MenuControllerFilterExecuteType(
                 MainForm.MenuDataController, MainForm.PrereleaseMenuDataController, filterCondition);
 
-            return MenuController.MakeMenuNodes(ref hiddenMenuNode);
+            return menuController.MakeMenuNodes(ref hiddenMenuNode);
         }
 
         /// <summary>
@@ -1498,12 +1498,9 @@ namespace XMAT
         /// </summary>
         public static DirectoryInfo GetXmlCommandDirectoryInfo(MenuNode menuNode)
         {
-            // パスにドライブ名が入っていたら絶対パスを使用し、それ以外は起動パスからの相対パスを使用する
-            string s = menuNode.Tag.Folder;
-            char c = System.IO.Path.VolumeSeparatorChar;
-
             DirectoryInfo xmlCommandsDirInfo;
-            if (s.Contains(c.ToString()))
+            // パスにドライブ名が入っていたら絶対パスを使用し、それ以外は起動パスからの相対パスを使用する
+            if (menuNode.Tag.Folder.Contains(System.IO.Path.VolumeSeparatorChar.ToString()))
             {
                 xmlCommandsDirInfo = new DirectoryInfo(menuNode.Tag.Folder);
             }
@@ -1610,7 +1607,7 @@ namespace XMAT
         /// </summary>
         public static bool IsSupported(PBXInformation pbxInfo)
         {
-            if (SystemInformationManager.GetPbxTypeName(pbxInfo) == "-")
+            if (SystemInformationManager.GetPbxTypeName(pbxInfo) == SystemInformationManager.StrUnknown)
             {
                 // 機種名が取得できない機種はサポートしていない
                 return false;

@@ -484,28 +484,28 @@ namespace XMAT
         {
             // Removes nodes in pre-order until selectedTopNode is met. A false result means it was
             // found and every outer loop should stop.
-            var allOK = true;
+            var startNotFound = true;
 
             foreach (TreeNode node in parentNode.Nodes)
             {
-                if (!allOK)
+                if (!startNotFound)
                 {
                     break;
                 }
 
                 if (node == selectedTopNode)
                 {
-                    allOK = false;
+                    startNotFound = false;
                     break;
                 }
 
                 selectedNodes.Remove((LogTreeViewNode)node);
 
                 //再帰呼び出し
-                allOK = DeleteUpperNode(node, selectedTopNode);
+                startNotFound = DeleteUpperNode(node, selectedTopNode);
             }
 
-            return allOK;
+            return startNotFound;
         }
 
         /// <summary>

@@ -35,8 +35,8 @@ namespace XMAT
         /// </summary>
         public enum LogNodeImage
         {
-            AccountClosed = 0,      ///< 開いていないフォルダ
-            AccountOpened = 1,      ///< 開いているフォルダ
+            FolderClosed = 0,       ///< 開いていないフォルダ
+            FolderOpened = 1,       ///< 開いているフォルダ
             FileNormal = 2,         ///< 正常なファイル
             FileError = 3,          ///< エラーがあるファイル
             FileWarning = 4,        ///< 警告があるファイル
@@ -60,7 +60,7 @@ namespace XMAT
             // error icon.
             if (tag.NodeType == NodeType.Folder)
             {
-                image = LogNodeImage.AccountClosed;
+                image = LogNodeImage.FolderClosed;
             }
             else if (tag.Result.HasError)
             {

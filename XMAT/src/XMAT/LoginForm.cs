@@ -34,7 +34,7 @@ namespace XMAT
                 {
                     // 0x302 is WM_PASTE. Other messages, and pastes that pass the check, fall
                     // through to base.WndProc.
-                    case 0x302:
+                    case WindowMessage.PASTE:
                         /* 貼り付け */
                         string text = Clipboard.GetText();
                         // Shift-JIS is code page 932. A byte count larger than the character count
@@ -664,10 +664,10 @@ namespace XMAT
                 return;
             }
 
-            bool isManual = false;
-            // Failing to connect is reported as an error. isManual set to true means a login from
-            // another machine, which is reported as a warning.
-            if (!NativeMethodWrapper.IsConnected(this.ConnectPbxName, ref isManual))
+            bool isConnected = false;
+            // Failing to connect is reported as an error. isConnected set to true means a login
+            // from another machine, which is reported as a warning.
+            if (!NativeMethodWrapper.IsConnected(this.ConnectPbxName, ref isConnected))
             {
                 /* プロファイルチェック失敗 */
                 this.BackgroundResult.value = false;
@@ -677,7 +677,7 @@ namespace XMAT
             }
 
             /* 他マシンログイン中？ */
-            if (isManual)
+            if (isConnected)
             {
                 /* 同一PBXにログイン中のため、処理を中断 */
                 this.BackgroundResult.value = false;

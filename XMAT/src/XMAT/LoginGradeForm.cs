@@ -197,8 +197,8 @@ namespace XMAT
       if(this.listViewLoginGrade.SelectedItems.Count > 0)
       {
         ListViewItem selectedItem = this.listViewLoginGrade.SelectedItems[0];
-        string grade = selectedItem.SubItems[0].Text;
-        string dataMemoryType = selectedItem.SubItems[1].Text;
+        string grade = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.LoginGrade].Text;
+        string dataMemoryType = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.DataMemory].Text;
         DataController.LoginGradeData loginGradeData = this.LoginGradeDataController.GetLoginGradeData(grade, dataMemoryType);
 
         // AfterCheck is detached while the code sets the checks itself, so loading a row's stored
@@ -261,8 +261,8 @@ namespace XMAT
       if(this.listViewLoginGrade.SelectedItems.Count > 0)
       {
         ListViewItem selectedItem = this.listViewLoginGrade.SelectedItems[0];
-        string grade = selectedItem.SubItems[0].Text;
-        string dataMemoryType = selectedItem.SubItems[1].Text;
+        string grade = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.LoginGrade].Text;
+        string dataMemoryType = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.DataMemory].Text;
 
         // ビットマップを初期化する前に呼ぶと必要な箇所までオール0で初期化されてしまうので
         // 先にビットマップを初期化しておかなければならない
@@ -370,7 +370,7 @@ namespace XMAT
         this.buttonDelete.Enabled = true;
         // Sub-item 2 is the settings column. Black text with StringExist marks a grade that now
         // has settings. Gray with empty text marks one without.
-        selectedItem.SubItems[2].Text = Resources.StringExist;
+        selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.Exist].Text = Resources.StringExist;
         selectedItem.ForeColor = System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black);
         this.listViewLoginGrade.Focus();
 
@@ -455,8 +455,8 @@ namespace XMAT
       if(this.listViewLoginGrade.SelectedItems.Count > 0)
       {
         ListViewItem selectedItem = this.listViewLoginGrade.SelectedItems[0];
-        string grade = selectedItem.SubItems[0].Text;
-        string dataMemoryType = selectedItem.SubItems[1].Text;
+        string grade = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.LoginGrade].Text;
+        string dataMemoryType = selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.DataMemory].Text;
         // InitializeCommandTree enables the delete button only when this same lookup returns data.
         DataController.LoginGradeData data = this.LoginGradeDataController.GetLoginGradeData(grade, dataMemoryType);
 
@@ -540,7 +540,7 @@ namespace XMAT
 
         this.buttonRestore.Enabled = false;
         this.buttonDelete.Enabled = false;
-        selectedItem.SubItems[2].Text = string.Empty;
+        selectedItem.SubItems[(int)LoginGradeListViewSorter.HeaderColumn.Exist].Text = string.Empty;
         selectedItem.ForeColor = System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Gray);
         this.listViewLoginGrade.Focus();
       }

@@ -153,27 +153,27 @@ namespace XMAT
                 switch (_column)
                 {
                     case HeaderColumn.LoginGrade:
-                        itemresultx = itemx.SubItems[1].Text;
-                        itemresulty = itemy.SubItems[1].Text;
+                        itemresultx = itemx.SubItems[(int)HeaderColumn.DataMemory].Text;
+                        itemresulty = itemy.SubItems[(int)HeaderColumn.DataMemory].Text;
                         result = string.Compare(itemresultx, itemresulty);
                         break;
                     case HeaderColumn.DataMemory:
                         // The level is padded here the same way as in the primary comparison, so
                         // ties on the slot number order levels numerically.
-                        itemresultx = string.Format("{0, 2}", itemx.SubItems[0].Text);
-                        itemresulty = string.Format("{0, 2}", itemy.SubItems[0].Text);
+                        itemresultx = string.Format("{0, 2}", itemx.SubItems[(int)HeaderColumn.LoginGrade].Text);
+                        itemresulty = string.Format("{0, 2}", itemy.SubItems[(int)HeaderColumn.LoginGrade].Text);
                         result = string.Compare(itemresultx, itemresulty);
                         break;
                     case HeaderColumn.Exist:
-                        itemresultx = itemx.SubItems[1].Text;
-                        itemresulty = itemy.SubItems[1].Text;
+                        itemresultx = itemx.SubItems[(int)HeaderColumn.DataMemory].Text;
+                        itemresulty = itemy.SubItems[(int)HeaderColumn.DataMemory].Text;
                         result = string.Compare(itemresultx, itemresulty);
                         //結果が0の時はデータ格納番号同士で比較する
                         if(result == 0)
                         {
                             // When both presence and slot number tie, the padded level decides.
-                            itemresultx = string.Format("{0, 2}", itemx.SubItems[0].Text);
-                            itemresulty = string.Format("{0, 2}", itemy.SubItems[0].Text);
+                            itemresultx = string.Format("{0, 2}", itemx.SubItems[(int)HeaderColumn.LoginGrade].Text);
+                            itemresulty = string.Format("{0, 2}", itemy.SubItems[(int)HeaderColumn.LoginGrade].Text);
                             result = string.Compare(itemresultx, itemresulty);
                         }
                         break;

@@ -32,7 +32,7 @@ namespace XMAT
             bool isSuccess = false;
             XmlDocument xmlDocument = new XmlDocument();
             string fileName;
-            bool success = CommandProcessor.LoadAndValidateXmlDocument(
+            bool isValidDocument = CommandProcessor.LoadAndValidateXmlDocument(
                 xmlDocument,
                 requestSignalDefinitionFilePath,
                 Path.Combine(Signal.CdlDirectoryPath, "SignalDefinition.xsd"),
@@ -40,7 +40,7 @@ namespace XMAT
                 out message);
             // On a validation failure the send is skipped, but the log capture and the package are
             // still built, so the caller always gets a result package path.
-            if (!success)
+            if (!isValidDocument)
             {
                 // Prefix the validation message with the file name so the result shows which
                 // definition failed.
@@ -53,7 +53,7 @@ namespace XMAT
             // appends to the log. The stream is opened before the send for the same reason.
             stream.Seek(0, SeekOrigin.End);
 
-            if (success)
+            if (isValidDocument)
             {
                 isSuccess = pbxConnection.SendCommandInterfaces(xmlDocument, out message);
             }
@@ -228,7 +228,7 @@ namespace XMAT
         public void ShowCommandLaunchHistoryContextMenuStrip()
         {
             // 処理キャンセル
-            if (ActivateFormIsDisposed)
+            if (IsActivateFormShown)
             {
                 return;
             }

@@ -60,26 +60,26 @@ namespace XMAT
             foreach (MenuData md in MenuDataController.AllMenuDatas.Filter(""))
             {
                 //メニュー単位のツリーのトップノードを作成
-                MenuNode tmhrpTopNode = new MenuNode(
+                MenuNode topNode = new MenuNode(
                     new MenuNodeTag(NodeType.Menu, ExecuteType.None, "", ""), md.Content, "");
 
                 //指定されたIDを親IDに持つ子ノードを作成する
-                AppendChildNode(md.Id, tmhrpTopNode);
+                AppendChildNode(md.Id, topNode);
 
                 // Submenus are appended before commands, so within a node submenus always come
                 // first.
-                AppendCommandNode(md.Id, tmhrpTopNode);
+                AppendCommandNode(md.Id, topNode);
 
-                if (tmhrpTopNode.Nodes.Count > 0)
+                if (topNode.Nodes.Count > 0)
                 {
                     if (md.IsHidden)
                     {
-                        hiddenMenuNode = tmhrpTopNode;
+                        hiddenMenuNode = topNode;
                     }
                     else
                     {
                         //作成したツリーをノード群に格納
-                        toplevelMenuNodeList.Add(tmhrpTopNode);
+                        toplevelMenuNodeList.Add(topNode);
                     }
                 }
             }
@@ -234,17 +234,17 @@ namespace XMAT
                 if (md.IsHidden == false)
                 {
                     //メニュー単位のツリーのトップノードを作成
-                    TreeNode tmhrpTopNode = new TreeNode(md.Content);
+                    TreeNode topNode = new TreeNode(md.Content);
 
                     //指定されたIDを親IDに持つ子ノードを作成する
-                    AppendChildTreeNode(md.Id, tmhrpTopNode);
+                    AppendChildTreeNode(md.Id, topNode);
 
-                    AppendCommandTreeNode(md.Id, tmhrpTopNode);
+                    AppendCommandTreeNode(md.Id, topNode);
 
-                    if (tmhrpTopNode.Nodes.Count > 0)
+                    if (topNode.Nodes.Count > 0)
                     {
                         //作成したツリーをノード群に格納
-                        toplevelTreeNodeList.Add(tmhrpTopNode);
+                        toplevelTreeNodeList.Add(topNode);
                     }
                 }
             }

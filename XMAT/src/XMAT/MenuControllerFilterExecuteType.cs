@@ -42,7 +42,7 @@ namespace XMAT
 				if (detailData != null)
 				{
 					// A divided detail is always tagged Divided, whatever its own execute type.
-					MenuNodeTag tp = new MenuNodeTag(NodeType.Command, detailData.Divided ? ExecuteType.None : (ExecuteType)detailData.ExecuteType, detailData.Folder, string.Empty);
+					MenuNodeTag tag = new MenuNodeTag(NodeType.Command, detailData.Divided ? ExecuteType.None : (ExecuteType)detailData.ExecuteType, detailData.Folder, string.Empty);
 					string setting = commandData.Content;
 					// A non-empty ChangeContent replaces the command's content in the node text,
 					// shown as "name : setting".
@@ -50,7 +50,7 @@ namespace XMAT
 					{
 						setting = detailData.ChangeContent;
 					}
-					MenuNode node = new MenuNode(tp, string.Format("{0} : {1}", commandData.Name, setting), commandData.Name);
+					MenuNode node = new MenuNode(tag, string.Format("{0} : {1}", commandData.Name, setting), commandData.Name);
 
 					menuNode.Nodes.Add(node);
 				}

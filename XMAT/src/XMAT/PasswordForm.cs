@@ -51,8 +51,7 @@ namespace XMAT
             ClearError();
 
             //入力チェック
-            Boolean converted = IsValidInputValue();
-            if (!converted)
+            if (!IsValidInputValue())
             {
                 MessageDialog.ShowWarning(this, Properties.Resources.MessageInvalidDataExist);
                 return;

@@ -1219,9 +1219,9 @@ namespace XMAT
                 element_num++;
             }
 
-            int shortest_zero_count = 0;
+            int longestZeroRunStart = 0;
             int zeroFieldLength = 0;
-            int element2;
+            int afterRunIndex;
             // zero圧縮処理
             int index1 = 0, index2 = 0, maxLen = 0;
 
@@ -1254,7 +1254,7 @@ namespace XMAT
                 if (maxLen < zeroFieldLength)
                 {
                     maxLen = zeroFieldLength;
-                    shortest_zero_count = index1;
+                    longestZeroRunStart = index1;
                 }
 
                 // "0"が連続する箇所の検索は終了しているので
@@ -1268,24 +1268,24 @@ namespace XMAT
                 return FormatAddressViewStr;
             }
 
-            int i_count = 0;
-            int count3 = 0;
+            int beforeIndex = 0;
+            int afterOffset = 0;
             ArrayList array_Before_Zero_Compression = new ArrayList();
             ArrayList array_After_Zero_Compression = new ArrayList();
 
             // 圧縮対象前
-            while (shortest_zero_count > i_count)
+            while (longestZeroRunStart > beforeIndex)
             {
-                array_Before_Zero_Compression.Add(Ipv6addr_formal_element[i_count]);
-                i_count++;
+                array_Before_Zero_Compression.Add(Ipv6addr_formal_element[beforeIndex]);
+                beforeIndex++;
             }
 
             // 圧縮対象後
-            element2 = shortest_zero_count + maxLen;
-            while ((Ipv6addr_formal_element.Length - element2) > count3)
+            afterRunIndex = longestZeroRunStart + maxLen;
+            while ((Ipv6addr_formal_element.Length - afterRunIndex) > afterOffset)
             {
-                array_After_Zero_Compression.Add(Ipv6addr_formal_element[element2 + count3]);
-                count3++;
+                array_After_Zero_Compression.Add(Ipv6addr_formal_element[afterRunIndex + afterOffset]);
+                afterOffset++;
             }
 
             // IPアドレスを成形

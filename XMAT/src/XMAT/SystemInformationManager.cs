@@ -174,33 +174,33 @@ namespace XMAT
             /// <returns>特殊な回避の支障Version</returns>
             public string GetIrregularSuportVersion(string command, string fid, string device)
             {
-                string historyString = string.Empty;
+                string supportVersion = string.Empty;
 
                 // Find's predicate reads these fields, so they must be set before the search runs.
                 this.searchCommand = command;
                 this.searchFid = fid;
 
                 // Only the first entry with this command and fid is used.
-                IrregularSupportVersionData irregularSupportVersion = this.irregularSupportVersionList.Find(this.findDeligade);
+                IrregularSupportVersionData irregularSupportVersion = this.irregularSupportVersionList.Find(this.isSearchTarget);
 
                 if (irregularSupportVersion != null)
                 {
                     if (irregularSupportVersion.DisplaySupportVersionDict.ContainsKey(device))
                     {
-                        historyString = irregularSupportVersion.DisplaySupportVersionDict[device];
+                        supportVersion = irregularSupportVersion.DisplaySupportVersionDict[device];
                     }
                 }
 
                 // An empty result means there is no special case for this device, and the caller
                 // falls back to the normal range calculation.
-                return historyString;
+                return supportVersion;
             }
 
             /// <summary>
             /// Matches on both command name and fid; the device is checked afterwards against the
             /// entry's dictionary.
             /// </summary>
-            private bool findDeligade(IrregularSupportVersionData supportVersionData)
+            private bool isSearchTarget(IrregularSupportVersionData supportVersionData)
             {
                 return (supportVersionData.CommandName == searchCommand && supportVersionData.UiFid == searchFid);
             }
@@ -383,8 +383,7 @@ namespace XMAT
 
                 #endregion
 
-                var addInfo = new SystemInfo(pbxTypeName, pbxTypeEnumName, releaseType, pbxSubTypeDict, superMcMgModeDict, isEnableHotelMotel, isEnableSrMgc, releaseInfoList);
-                systemInfoList.Add(addInfo);
+                systemInfoList.Add(new SystemInfo(pbxTypeName, pbxTypeEnumName, releaseType, pbxSubTypeDict, superMcMgModeDict, isEnableHotelMotel, isEnableSrMgc, releaseInfoList));
             }
 
             // 特殊な回避の支障Versionを作る
@@ -1127,8 +1126,7 @@ namespace XMAT
     {
         public new void Add(string release, string issue, string formatId)
         {
-            var info = new ReleaseInfo(release, issue, formatId);
-            base.Add(info);
+            base.Add(new ReleaseInfo(release, issue, formatId));
         }
 
         public new void Sort()

@@ -192,8 +192,8 @@ namespace XMAT
 				foreach (UserData data in this.UserDataController.UserArray)
 				{
 					ListViewItem item = new ListViewItem(data.UserId);
-					DataMemoryType noDm = data.IsNDM ? DataMemoryType.NDM : DataMemoryType.LDM;
-					item.SubItems.Add(noDm.ToString());
+					DataMemoryType dataMemoryType = data.IsNDM ? DataMemoryType.NDM : DataMemoryType.LDM;
+					item.SubItems.Add(dataMemoryType.ToString());
 					string loginGrade = data.IsManagerGrade ? Properties.Resources.LoginGradeManager : data.LoginGrade;
 					item.SubItems.Add(loginGrade);
 
@@ -466,7 +466,7 @@ namespace XMAT
 			{
 				// Error number 19 from the exchange is treated as a duplicate user ID, and the
 				// field is marked as it is in local validation.
-				if (sendSignalResult.Errn == 19)
+				if (sendSignalResult.Errn == (ushort)SendResultTypicalErrn.dataIsAlreadyUsed)
 				{
 					// ユーザID重複エラーのハイライト表示
 					this.errorProvider1.SetError(this.textBoxUserId, Properties.Resources.ErrorExist);

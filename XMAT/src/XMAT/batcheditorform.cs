@@ -42,7 +42,7 @@ namespace XMAT
             // only the space the docked panels leave.
             this.editorDataGridView.BringToFront();
 
-            // UaddS : 項目変更時に背景を変更する為、イベント登録
+            // 項目変更時に背景を変更する為、イベント登録
             this.editorDataGridView.CurrentCellChanged += new EventHandler(editorDataGridView_CurrentCellChanged);
 
             // ボタン実行間隔設定部分の初期化
@@ -52,8 +52,8 @@ namespace XMAT
             // 背景色変更処理
             this.editorDataGridView.CellValueChanged += editorDataGridView_CellValueChanged;
 
-            uint? temp = BatchProcessor.GetInterval(this.batchCommandProcessor.Name);
-            decimal intervalDecimal = temp == null ? 0 : temp.Value;
+            uint? interval = BatchProcessor.GetInterval(this.batchCommandProcessor.Name);
+            decimal intervalDecimal = interval == null ? 0 : interval.Value;
             // Assigning a Value above Maximum throws, so a stored interval is clamped. Example:
             // 150000 becomes the designer maximum of 100000. A missing interval (null) becomes 0.
             if (intervalDecimal > intervalNumericUpDown.Maximum)
@@ -261,7 +261,7 @@ namespace XMAT
             this.batchProcessResultList.Clear();
             this.batchProcessRowIndexList.Clear();
             this.refreshResultListViewItems();
-            this.resetResuultCheckBoxString();
+            this.resetResultCheckBoxString();
 
             List<string> dataRow = new List<string>();
 
@@ -292,8 +292,8 @@ namespace XMAT
                 while (true)
                 {
                     // 1レコード分のフィールドを取り込んだリストを取得する
-                    int fieldCount;
-                    dataRow = this.batchCommandProcessor.ReadOneRecordFromBatchDataFile(reader, out fieldCount);
+                    int lineIndex;
+                    dataRow = this.batchCommandProcessor.ReadOneRecordFromBatchDataFile(reader, out lineIndex);
                     // Null ends the read both at end of file and on a bad record, and rows read
                     // before it are kept.
                     if (dataRow == null)
@@ -489,7 +489,7 @@ namespace XMAT
 
             // Reset the labels before appending, otherwise counts from earlier runs pile up as " :
             // 3 : 5".
-            this.resetResuultCheckBoxString();
+            this.resetResultCheckBoxString();
             this.resultNormalEndCheckBox.Text += string.Format(" : {0}", normalEndCount);
             this.resultInformationCheckBox.Text += string.Format(" : {0}", informationCount);
             this.resultErrorCheckBox.Text += string.Format(" : {0}", errorCount);
@@ -503,7 +503,7 @@ namespace XMAT
             }
         }
 
-        private void resetResuultCheckBoxString()
+        private void resetResultCheckBoxString()
         {
             this.resultNormalEndCheckBox.Text = Resources.DataStatusNormalEnd;
             this.resultInformationCheckBox.Text = Resources.DialogTitleInformation;
