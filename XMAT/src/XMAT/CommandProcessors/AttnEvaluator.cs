@@ -36,7 +36,7 @@ namespace XMAT.CommandProcessors
         {
             if (sourceElementType == SourceElementType.Control)
             {
-                return 1;
+                return SysData.MinAttn;
             }
             // Throws if the attn element or its attribute is missing or is not a number.
             return long.Parse(loginPbxAttnElement.GetAttribute("min"));

@@ -480,9 +480,9 @@ namespace XMAT.CommandProcessors
                 {
                     case CommandProcessor.KeyColumns:
                     case CommandProcessor.NonKeyColumns:
-                        foreach (XmlNode gridNode in childNode.SelectNodes("*"))
+                        foreach (XmlNode columnControlNode in childNode.SelectNodes("*"))
                         {
-                            columnControlNodeList.Add(gridNode);
+                            columnControlNodeList.Add(columnControlNode);
                         }
                         break;
                 }
@@ -668,8 +668,8 @@ namespace XMAT.CommandProcessors
                         // enumerator is advanced past the remaining cells (rows × columns − 1),
                         // relying on grid cells being registered contiguously, row by row, in the
                         // evaluator dictionary.
-                        int evalLookInteval = rowValueElementList.Count * rowValueElementList[0].ChildNodes.Count;
-                        for (int i = 1; i < evalLookInteval; i++)
+                        int gridCellCount = rowValueElementList.Count * rowValueElementList[0].ChildNodes.Count;
+                        for (int i = 1; i < gridCellCount; i++)
                         {
                             enumerator.MoveNext();
                         }
@@ -821,16 +821,16 @@ namespace XMAT.CommandProcessors
             // Duplicate key check across the rows of each grid that has key columns. Rows already
             // queued as empty or hidden are skipped. For Get and Del, the check stops at the first
             // grid outside the key controls.
-            foreach (XmlElement gridRowsValueElement in this.gridValueToControlElementDictionary.Keys)
+            foreach (XmlElement gridValueElement in this.gridValueToControlElementDictionary.Keys)
             {
-                if (!XmlUtil.HasAncestorNode(this.gridValueToControlElementDictionary[gridRowsValueElement], "keyControls") && recordAction != RecordAction.Set)
+                if (!XmlUtil.HasAncestorNode(this.gridValueToControlElementDictionary[gridValueElement], "keyControls") && recordAction != RecordAction.Set)
                 {
                     break;
                 }
 
-                if (this.gridValueToControlElementDictionary[gridRowsValueElement].SelectNodes("keyColumns").Count >= 1)
+                if (this.gridValueToControlElementDictionary[gridValueElement].SelectNodes("keyColumns").Count >= 1)
                 {
-                    XmlNodeList rowValueElementList = gridRowsValueElement.SelectNodes(string.Format("{0}/{1}", CommandProcessor.Rows, CommandProcessor.Row));
+                    XmlNodeList rowValueElementList = gridValueElement.SelectNodes(string.Format("{0}/{1}", CommandProcessor.Rows, CommandProcessor.Row));
                     List<List<Evaluator>> validatingRowKeyFieldEvaluatorListList = new List<List<Evaluator>>();
                     foreach (XmlNode rowValueElement in rowValueElementList)
                     {
@@ -1509,10 +1509,10 @@ namespace XMAT.CommandProcessors
             List<Dictionary<string, Dictionary<string, string>>> rowChildValueElementChildAttributeDictionaryList = new List<Dictionary<string, Dictionary<string, string>>>();
             foreach (int rowOrder in rowOrderList)
             {
-                XmlElement rowChildValueElement = (XmlElement)rowsValueElement.ChildNodes[rowOrder];
+                XmlElement rowValueElement = (XmlElement)rowsValueElement.ChildNodes[rowOrder];
                 Dictionary<string, string> rowChildValueElementAttributeDictionary = new Dictionary<string, string>();
                 rowChildValueElementAttributeDictionaryList.Add(rowChildValueElementAttributeDictionary);
-                foreach (XmlAttribute rowChildValueAttribute in rowChildValueElement.Attributes)
+                foreach (XmlAttribute rowChildValueAttribute in rowValueElement.Attributes)
                 {
                     rowChildValueElementAttributeDictionary.Add(rowChildValueAttribute.Name, rowChildValueAttribute.Value);
                 }
@@ -1521,32 +1521,32 @@ namespace XMAT.CommandProcessors
                 Dictionary<string, Dictionary<string, string>> rowChildValueElementChildAttributeDictionary = new Dictionary<string, Dictionary<string, string>>();
                 rowChildValueElementChildAttributeDictionaryList.Add(rowChildValueElementChildAttributeDictionary);
 
-                foreach(XmlElement rowVlaueElement in rowChildValueElement.SelectNodes("*"))
+                foreach(XmlElement cellValueElement in rowValueElement.SelectNodes("*"))
                 {
-                    rowChildValueElementInnerXmlDicctionary.Add(rowVlaueElement.Name, rowVlaueElement.InnerXml);
-                    Dictionary<string, string> d1 = new Dictionary<string, string>();
-                    rowChildValueElementChildAttributeDictionary.Add(rowVlaueElement.Name, d1);
-                    foreach(XmlAttribute attribute in rowVlaueElement.Attributes)
+                    rowChildValueElementInnerXmlDicctionary.Add(cellValueElement.Name, cellValueElement.InnerXml);
+                    Dictionary<string, string> cellAttributes = new Dictionary<string, string>();
+                    rowChildValueElementChildAttributeDictionary.Add(cellValueElement.Name, cellAttributes);
+                    foreach(XmlAttribute attribute in cellValueElement.Attributes)
                     {
-                        d1.Add(attribute.Name, attribute.Value);
+                        cellAttributes.Add(attribute.Name, attribute.Value);
                     }
                 }
             }
             for (int i = 0; i < rowsValueElement.ChildNodes.Count; i++)
             {
-                XmlElement rowChildValueElement = (XmlElement)rowsValueElement.ChildNodes[i];
+                XmlElement rowValueElement = (XmlElement)rowsValueElement.ChildNodes[i];
                 foreach (var pair in rowChildValueElementAttributeDictionaryList[i])
                 {
-                    rowChildValueElement.SetAttribute(pair.Key, pair.Value);
+                    rowValueElement.SetAttribute(pair.Key, pair.Value);
                 }
-                rowChildValueElement.SetAttribute(CommandProcessor.Index, (i + 1).ToString());
+                rowValueElement.SetAttribute(CommandProcessor.Index, (i + 1).ToString());
                 int valueElementIndex = 0;
-                foreach(XmlElement rowVlaueElement in rowChildValueElement.SelectNodes("*"))
+                foreach(XmlElement cellValueElement in rowValueElement.SelectNodes("*"))
                 {
-                    rowVlaueElement.InnerXml = rowChildValueElementInnerXmlDicctionaryList[i][rowVlaueElement.Name];
-                    foreach(var pair in rowChildValueElementChildAttributeDictionaryList[i][rowVlaueElement.Name])
+                    cellValueElement.InnerXml = rowChildValueElementInnerXmlDicctionaryList[i][cellValueElement.Name];
+                    foreach(var pair in rowChildValueElementChildAttributeDictionaryList[i][cellValueElement.Name])
                     {
-                        rowVlaueElement.SetAttribute(pair.Key, pair.Value);
+                        cellValueElement.SetAttribute(pair.Key, pair.Value);
                     }
                     valueElementIndex++;
                 }

@@ -142,7 +142,7 @@ namespace XMAT.CommandProcessors
         /// </summary>
         public override string GetOpLogText()
         {
-            return valueLabelDictionary[int.Parse(Value)].ToString();
+            return valueLabelDictionary[int.Parse(Value)];
         }
 
         /// <summary>

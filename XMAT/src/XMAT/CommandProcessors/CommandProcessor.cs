@@ -376,8 +376,8 @@ namespace XMAT.CommandProcessors {
                 }
                 // The select attribute is an XPath over the generic file. Every match is inserted
                 // where the import stood, keeping their order.
-                foreach (XmlNode node0 in genericDocument.SelectNodes(importElement.GetAttribute("select"))) {
-                    importElement.ParentNode.InsertBefore(this.ResourceXml.ImportNode(node0, true), importElement);
+                foreach (XmlNode selectedNode in genericDocument.SelectNodes(importElement.GetAttribute("select"))) {
+                    importElement.ParentNode.InsertBefore(this.ResourceXml.ImportNode(selectedNode, true), importElement);
                 }
                 importElement.ParentNode.RemoveChild(importElement);
             }
@@ -731,29 +731,29 @@ namespace XMAT.CommandProcessors {
                                 if (parentNode.SelectSingleNode(valueId) != null) {
                                     throw new ControlException(controlElement, Resources.SamePathControlDuplicated);
                                 }
-                                XmlElement valueElement0 = this.ValuesXml.CreateElement(valueId);
-                                CommandProcessor.CopyControlAttributesToValueAttributes(controlChild, valueElement0);
-                                parentNode.AppendChild(valueElement0);
+                                XmlElement rangeValueElement = this.ValuesXml.CreateElement(valueId);
+                                CommandProcessor.CopyControlAttributesToValueAttributes(controlChild, rangeValueElement);
+                                parentNode.AppendChild(rangeValueElement);
 
                                 XmlElement childStart = this.ValuesXml.CreateElement("start");
                                 CommandProcessor.CopyControlAttributesToValueAttributes(controlChild, childStart);
                                 childStart.SetAttribute("controlType", controlChild.Name);
-                                valueElement0.AppendChild(childStart);
+                                rangeValueElement.AppendChild(childStart);
                                 XmlElement childEnd = this.ValuesXml.CreateElement("end");
                                 CommandProcessor.CopyControlAttributesToValueAttributes(controlChild, childEnd);
                                 childEnd.SetAttribute("controlType", controlChild.Name);
-                                valueElement0.AppendChild(childEnd);
+                                rangeValueElement.AppendChild(childEnd);
 
                                 // Without its own label, start and end use the value element's
                                 // name as the label id, so that name must exist in the resource
                                 // labels.
                                 if (!controlChild.HasAttribute("label")) {
-                                    childStart.SetAttribute("label", valueElement0.Name);
-                                    childEnd.SetAttribute("label", valueElement0.Name);
+                                    childStart.SetAttribute("label", rangeValueElement.Name);
+                                    childEnd.SetAttribute("label", rangeValueElement.Name);
                                 }
 
-                                valueElement0.SetAttribute("controlType", controlElement.Name);
-                                appendLabelTextToValueElement(controlElement, valueElement0);
+                                rangeValueElement.SetAttribute("controlType", controlElement.Name);
+                                appendLabelTextToValueElement(controlElement, rangeValueElement);
                                 continue;
                             }
                     }
@@ -1112,12 +1112,12 @@ namespace XMAT.CommandProcessors {
             pbxDataElement.SetAttribute("cloudType", pbxInformation.CloudType);
             // Extension number
             XmlElement tnElement = pbxDataElementOwnerDocument.CreateElement("tn");
-            tnElement.SetAttribute("min", 1.ToString());
+            tnElement.SetAttribute("min", SysData.MinTn.ToString());
             tnElement.SetAttribute("max", sysData.MaxTn.ToString());
             pbxDataElement.AppendChild(tnElement);
             // Extension number for registration
             XmlElement attnElement = pbxDataElementOwnerDocument.CreateElement("attn");
-            attnElement.SetAttribute("min", 1.ToString());
+            attnElement.SetAttribute("min", SysData.MinAttn.ToString());
             attnElement.SetAttribute("max", sysData.MaxAttn.ToString());
             pbxDataElement.AppendChild(attnElement);
             // Phantom number
@@ -1126,18 +1126,18 @@ namespace XMAT.CommandProcessors {
             stnElement.SetAttribute("maxDig", sysData.MaxStnDig.ToString());
             // Tests each digit count from 1 to 6 by passing an all-zero number of that length. For
             // example, dig3Enabled comes from checking "000".
-            for (int i = 1; i <= 6; i++) { // Number of up to 6 digits is supported
+            for (int i = SysData.MIN_STN_DIG; i <= SysData.MAX_STN_DIG; i++) { // Number of up to 6 digits is supported
                 stnElement.SetAttribute(string.Format("dig{0}Enabled", i), sysData.IsStnDigValid(string.Empty.PadLeft(i, '0')).ToString().ToLower());
             }
             pbxDataElement.AppendChild(stnElement);
             // External groups
             XmlElement rtElement = pbxDataElementOwnerDocument.CreateElement("rt");
-            rtElement.SetAttribute("min", 1.ToString());
+            rtElement.SetAttribute("min", SysData.MinExtRt.ToString());
             rtElement.SetAttribute("max", sysData.AdjustedMaxExtRt.ToString());
             pbxDataElement.AppendChild(rtElement);
             // Groups
             XmlElement mgElement = pbxDataElementOwnerDocument.CreateElement("mg");
-            mgElement.SetAttribute("min", 0.ToString());
+            mgElement.SetAttribute("min", SysData.MinMg.ToString());
             mgElement.SetAttribute("max", sysData.AdjustedMaxMg.ToString());
             pbxDataElement.AppendChild(mgElement);
             // PHPBI
@@ -1493,7 +1493,7 @@ namespace XMAT.CommandProcessors {
             string strResult = string.Empty;
             if (result is XPathNodeIterator) {
                 XPathNodeIterator iterator = result as XPathNodeIterator;
-                if ((result as XPathNodeIterator).Count < 1) {
+                if (iterator.Count < 1) {
                     throw new XPathExceptionEx(xpath, Resources.XPath_NodeNotFound);
                 } else if (iterator.Count > 1) {
                     throw new XPathExceptionEx(xpath, Resources.XPath_MultipleNodeFound);
@@ -1728,8 +1728,7 @@ namespace XMAT.CommandProcessors {
             foreach (FileInfo fileInfo in directoryInfo.GetFiles()) {
                 Match match = Regex.Match(fileInfo.Name, pattern);
                 if (match.Success) {
-                    byte fileNameFormatId1 = byte.Parse(match.Groups[1].Value);
-                    xmlFileInfos.Add(fileNameFormatId1, fileInfo);
+                    xmlFileInfos.Add(byte.Parse(match.Groups[1].Value), fileInfo);
                 }
             }
             return xmlFileInfos;
@@ -1906,11 +1905,11 @@ namespace XMAT.CommandProcessors {
         private ProcessResult DoExportElementToDataFileProcess(XmlElement processElement, XmlNode currentNode) {
 
             // Aquisition of node data read target
-            XPathNodeIterator toEvaluateResult = CommandProcessor.EvaluateXPathAsNodeIterator(currentNode, processElement.GetAttribute("from"));
-            if (toEvaluateResult.Count > 1) {
+            XPathNodeIterator fromEvaluateResult = CommandProcessor.EvaluateXPathAsNodeIterator(currentNode, processElement.GetAttribute("from"));
+            if (fromEvaluateResult.Count > 1) {
                 throw new ProcessException(processElement, Resources.XPath_MultipleNodeFound);
             }
-            XmlNode fromNode = XmlUtil.GetNode(toEvaluateResult);
+            XmlNode fromNode = XmlUtil.GetNode(fromEvaluateResult);
             if (fromNode == null) {
                 throw new ProcessException(processElement, string.Format(Resources.Process_AttributeTargetNotFound, "from"));
             }
@@ -1994,9 +1993,9 @@ namespace XMAT.CommandProcessors {
                         }
                     } else {
                         // When the path is specified, even if there is no directory, a file can be saved because it is created automatically.
-                        string filePathString = Path.GetDirectoryName(filePath);
-                        if (!Directory.Exists(filePathString)) {
-                            Directory.CreateDirectory(filePathString);
+                        string directoryPath = Path.GetDirectoryName(filePath);
+                        if (!Directory.Exists(directoryPath)) {
+                            Directory.CreateDirectory(directoryPath);
                         }
                     }
 
@@ -2014,11 +2013,11 @@ namespace XMAT.CommandProcessors {
                                     if (rowElement.GetAttribute("comment") == "true") {
                                         textWriter.Write("//");
                                     }
-                                    List<string> wrtieOutStringList = new List<string>();
+                                    List<string> cellTexts = new List<string>();
                                     foreach (XmlNode columnNode in rowElement.SelectNodes("*")) {
-                                        wrtieOutStringList.Add(columnNode.InnerText);
+                                        cellTexts.Add(columnNode.InnerText);
                                     }
-                                    textWriter.WriteLine(string.Join("\t", wrtieOutStringList));
+                                    textWriter.WriteLine(string.Join("\t", cellTexts));
                                 }
                             }
                         }
@@ -2111,15 +2110,15 @@ namespace XMAT.CommandProcessors {
                 this.ValuesVariablesNode.RemoveChild(old);
             }
             // Add and delete a newly defined value to ValuesXml/variables
-            XmlNode locale = this.ValuesVariablesNode.AppendChild(this.ValuesXml.CreateElement("locals"));
+            XmlNode localsNode = this.ValuesVariablesNode.AppendChild(this.ValuesXml.CreateElement("locals"));
             foreach (XmlElement local in locals) {
-                locale.AppendChild(this.ValuesXml.CreateElement(local.GetAttribute("name"))).InnerText = evaluatedResult[local];
+                localsNode.AppendChild(this.ValuesXml.CreateElement(local.GetAttribute("name"))).InnerText = evaluatedResult[local];
             }
             // Process sub node Perform process
             ProcessResult processResult = DoRecursiveProcessList(processElement.SelectNodes(string.Format("*[name()!='{0}']", "localVariable")), currentNode);
             // Runs only when the children return. If a child throws, these locals stay in place
             // and the outer ones are not restored.
-            this.ValuesVariablesNode.RemoveChild(locale);
+            this.ValuesVariablesNode.RemoveChild(localsNode);
             if (old != null) {
                 this.ValuesVariablesNode.AppendChild(old);
             }
@@ -2161,8 +2160,8 @@ namespace XMAT.CommandProcessors {
             ProcessResult processResult = DoRecursiveProcessList(processElements, currentNode);
 
             // Delete new evaluator from EvaluatorDictionary
-            foreach (XmlElement evaluateValueElement2 in localEvaluatorValuesNode.ChildNodes) {
-                this.EvaluatorDictionary.Remove(evaluateValueElement2);
+            foreach (XmlElement localValueElement in localEvaluatorValuesNode.ChildNodes) {
+                this.EvaluatorDictionary.Remove(localValueElement);
             }
             this.ValuesEvaluatorsNode.RemoveChild(localEvaluatorValuesNode);
             // To return to the original
@@ -2792,49 +2791,49 @@ namespace XMAT.CommandProcessors {
                     return new ProcessResult();
                 }
             }
-            Func<bool> asFunc = null;
+            Func<bool> isConditionMet = null;
             switch (CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("operator"))) {
                 case "lessThan": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult < 0;
                         };
                         break;
                     }
                 case "lessThanOrEqual": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult <= 0;
                         };
                         break;
                     }
                 case "equal": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult == 0;
                         };
                         break;
                     }
                 case "notEqual": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult != 0;
                         };
                         break;
                     }
                 case "greaterThanOrEqual": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult >= 0;
                         };
                         break;
                     }
                 case "greaterThan": {
-                        asFunc = () => {
+                        isConditionMet = () => {
                             return compareResult > 0;
                         };
                         break;
                     }
             }
-            if (asFunc == null) {
+            if (isConditionMet == null) {
                 throw new ProcessException(processElement, string.Format(Resources.Process_InvalidAttributeValue, "operator"));
             }
-            XmlNode thenOrElseNode = processElement.SelectSingleNode(asFunc() ? "then" : "else");
+            XmlNode thenOrElseNode = processElement.SelectSingleNode(isConditionMet() ? "then" : "else");
             if (thenOrElseNode != null) {
                 return DoRecursiveProcessList(thenOrElseNode.ChildNodes, currentNode);
             }
@@ -2876,8 +2875,8 @@ namespace XMAT.CommandProcessors {
         /// or prefix ends normally without writing.
         /// </summary>
         private ProcessResult DoCalcIpV6NetworkAddressProcess(XmlElement processElement, XmlNode currentNode) {
-            string ipAddressPath = CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("ipAddress"));
-            if (IpV6AddressConverter.ToSections(ipAddressPath) == null) {
+            string ipAddress = CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("ipAddress"));
+            if (IpV6AddressConverter.ToSections(ipAddress) == null) {
                 return new ProcessResult();
             }
 
@@ -2885,7 +2884,7 @@ namespace XMAT.CommandProcessors {
             if (!int.TryParse(CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("subnetMask")), out subnetMaskLength)) {
                 return new ProcessResult();
             }
-            byte[] networkBytes = IpV6AddressEvaluator.CalcNetworkAddressBytes(ipAddressPath, subnetMaskLength);
+            byte[] networkBytes = IpV6AddressEvaluator.CalcNetworkAddressBytes(ipAddress, subnetMaskLength);
             PerformDoSetNodeValueProcess(processElement.GetAttribute("outputIpAddress"), string.Format("'{0}'", IpV6AddressConverter.ToString(networkBytes)), currentNode);
             return new ProcessResult();
         }
@@ -2970,9 +2969,9 @@ namespace XMAT.CommandProcessors {
                     ProcessIDs processID = (ProcessIDs)Enum.Parse(typeof(ProcessIDs), processElement.GetAttribute("process"));
                     string sendFpcString = CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("sendFpc"));
                     if (!string.IsNullOrEmpty(sendFpcString)) {
-                        byte sendFpc1;
+                        byte sendFpc;
                         // Format code values above 253 are rejected. An empty value means 0.
-                        if (!byte.TryParse(sendFpcString, out sendFpc1) || sendFpc1 > 253) {
+                        if (!byte.TryParse(sendFpcString, out sendFpc) || sendFpc > FpcEvaluator.MAX_VALUE) {
                             throw new ProcessException(processElement, Resources.Process_IllegalSendFpc);
                         }
                     }
@@ -3157,7 +3156,7 @@ namespace XMAT.CommandProcessors {
         protected static byte EvaluateSendFpc(XmlElement processElement, XmlNode currentNode) {
             string sendFpcString = CommandProcessor.EvaluateXPathAsString(currentNode, processElement.GetAttribute("sendFpc"));
             byte sendFpc = 0;
-            if (byte.TryParse(sendFpcString, out sendFpc) && sendFpc <= 253) {
+            if (byte.TryParse(sendFpcString, out sendFpc) && sendFpc <= FpcEvaluator.MAX_VALUE) {
                 return sendFpc;
             }
             throw new ProcessException(processElement, Resources.Process_IllegalSendFpc);
@@ -3447,16 +3446,16 @@ namespace XMAT.CommandProcessors {
         private void DoWriteTraceProcess(XmlElement processElement, XmlNode currentNode) {
 			if (this.traceFilePath == string.Empty) {
 				// Specify where the trace is saved
-				var saveFileDialog1 = new SaveFileDialog();
-				saveFileDialog1.Title = "Save Trace As";
-				saveFileDialog1.DefaultExt = "txt";
-				saveFileDialog1.Filter = "Text File(*.txt)|*.txt";
-				saveFileDialog1.OverwritePrompt = false;
-				saveFileDialog1.RestoreDirectory = true;
-				if (saveFileDialog1.ShowDialog() != DialogResult.OK) {
+				var traceFileDialog = new SaveFileDialog();
+				traceFileDialog.Title = "Save Trace As";
+				traceFileDialog.DefaultExt = "txt";
+				traceFileDialog.Filter = "Text File(*.txt)|*.txt";
+				traceFileDialog.OverwritePrompt = false;
+				traceFileDialog.RestoreDirectory = true;
+				if (traceFileDialog.ShowDialog() != DialogResult.OK) {
 					return;
 				}
-				this.traceFilePath = saveFileDialog1.FileName;
+				this.traceFilePath = traceFileDialog.FileName;
             }
             if (!CommandProcessor.EvaluateXPathAsBool(currentNode, processElement.GetAttribute("test"))) {
                 return;

@@ -167,7 +167,7 @@ namespace XMAT.CommandProcessors
                         break;
                     case "grid":
                         // int.Parse throws if maxRowCount is missing or not a number.
-                        int maxColumnIndex = int.Parse(element.GetAttribute("maxRowCount"));
+                        int maxRowCount = int.Parse(element.GetAttribute("maxRowCount"));
                         XmlNodeList gridColumnNodeList = element.SelectNodes(String.Format("{0}/*", "columns"));
 
                         int? rowIndexPlus = null;
@@ -189,7 +189,7 @@ namespace XMAT.CommandProcessors
                             // Every grid row reuses the same starting column and takes its own
                             // header row; only the last row's count is kept, since all rows have
                             // the same columns.
-                            for (int r = 1; r <= maxColumnIndex; r++)
+                            for (int r = 1; r <= maxRowCount; r++)
                             {
                                 if (rowIndexPlus != null)
                                 {
@@ -209,7 +209,7 @@ namespace XMAT.CommandProcessors
                             // All grid rows share one header row and are laid out side by side,
                             // each advancing columnIndex through the ref parameter.
                             mutableRowIndex = rowIndex + 1;
-                            for (int r = 1; r <= maxColumnIndex; r++)
+                            for (int r = 1; r <= maxRowCount; r++)
                             {
                                 if (rowIndexPlus != null)
                                 {
@@ -226,18 +226,18 @@ namespace XMAT.CommandProcessors
                         mutableColumnIndex = columnIndex;
                         // Column labels go one row below this control and their value labels a
                         // further row down, so each horizontal grid uses two header rows.
-                        int mutableColumnIndexRight = rowIndex + 1;
-                        int mutableRowIndexDown = mutableColumnIndexRight + 1;
+                        int labelRowIndex = rowIndex + 1;
+                        int valueRowIndex = labelRowIndex + 1;
 
                         foreach (XmlElement childElement in element.SelectSingleNode("columns").SelectNodes("*"))
                         {
                             // ラベル作成
-                            AppendHeaderFieldData(childElement.ParentNode.SelectNodes(childElement.Name), ref mutableColumnIndex, ref mutableColumnIndexRight, labelSuffix);
+                            AppendHeaderFieldData(childElement.ParentNode.SelectNodes(childElement.Name), ref mutableColumnIndex, ref labelRowIndex, labelSuffix);
                             // Each column label is followed by rowCount - 1 blank cells, so it
                             // sits above its rowCount value columns.
                             mutableColumnIndex += (rowCount - 1);
                             // 要素値作成
-                            int itemCountInGrid = AppendHeaderFieldData(childElement.SelectNodes("*"), ref columnIndex, ref mutableRowIndexDown, labelSuffix);
+                            int itemCountInGrid = AppendHeaderFieldData(childElement.SelectNodes("*"), ref columnIndex, ref valueRowIndex, labelSuffix);
                             headerItemCount += itemCountInGrid;
                         }
                         break;
@@ -582,13 +582,13 @@ namespace XMAT.CommandProcessors
                         headerItemCount += 2;
                         break;
                     case "grid":
-                        int maxColumnIndex = int.Parse(element.GetAttribute("maxRowCount"));
+                        int maxRowCount = int.Parse(element.GetAttribute("maxRowCount"));
                         XmlNodeList gridColumnNodeList = element.SelectNodes(String.Format("{0}/*", "columns"));
 
                         int itemCountInGrid = 0;
                         // Each grid row occupies its own line at the same columns; the columns
                         // advance once by one row's width.
-                        for (int r = 0; r < maxColumnIndex; r++)
+                        for (int r = 0; r < maxRowCount; r++)
                         {
                             int mutableColumnIndex = columnIndex;
                             int mutableRowIndex = rowIndex + r;
@@ -722,7 +722,7 @@ namespace XMAT.CommandProcessors
                         columnIndex += 2;
                         break;
                     case "grid":
-                        int maxColumnIndex = int.Parse(element.GetAttribute("maxRowCount"));
+                        int maxRowCount = int.Parse(element.GetAttribute("maxRowCount"));
                         XmlNodeList gridColumnNodeList = element.SelectNodes(String.Format("{0}/*", "columns"));
 
                         int? rowIndexPlus = null;
@@ -741,7 +741,7 @@ namespace XMAT.CommandProcessors
                         if (IsDataFormatVerticalGridRow)
                         {
                             int itemCountInGrid = 0;
-                            for (int r = 1; r <= maxColumnIndex; r++)
+                            for (int r = 1; r <= maxRowCount; r++)
                             {
                                 if (rowIndexPlus != null)
                                 {
@@ -759,7 +759,7 @@ namespace XMAT.CommandProcessors
                         else
                         {
                             mutableRowIndex = rowIndex;
-                            for (int r = 1; r <= maxColumnIndex; r++)
+                            for (int r = 1; r <= maxRowCount; r++)
                             {
                                 if (rowIndexPlus != null)
                                 {
@@ -775,7 +775,7 @@ namespace XMAT.CommandProcessors
 
                         foreach (XmlElement childElement in element.SelectSingleNode("columns").SelectNodes("*"))
                         {
-                            string columnHeaderSuffix = childElement.GetAttribute("shortNameLabelText") + "/";
+                            string columnHeaderPrefix = childElement.GetAttribute("shortNameLabelText") + "/";
                             XmlNodeList labelRecordList = childElement.SelectNodes("*");
 
                             foreach (XmlElement childChildElement in labelRecordList)
@@ -783,7 +783,7 @@ namespace XMAT.CommandProcessors
                                 // The column's short label is prefixed onto each child label
                                 // temporarily so the headers read "column/child"; the attributes
                                 // are changed in the shared XML document.
-                                childChildElement.SetAttribute("shortNameLabelText", columnHeaderSuffix + childChildElement.GetAttribute("shortNameLabelText"));
+                                childChildElement.SetAttribute("shortNameLabelText", columnHeaderPrefix + childChildElement.GetAttribute("shortNameLabelText"));
                             }
 
                             int itemCountInGrid = AppendHeaderFieldData(labelRecordList, ref columnIndex, ref mutableRowIndex, labelSuffix);
@@ -793,7 +793,7 @@ namespace XMAT.CommandProcessors
                             {   // 登録したヘッダ名のラベルを元に戻す
                                 // Strips the prefix again so the XML is left as it was; this
                                 // relies on the prefix still being at the start of the attribute.
-                                childChildElement.SetAttribute("shortNameLabelText", childChildElement.GetAttribute("shortNameLabelText").Substring(columnHeaderSuffix.Length));
+                                childChildElement.SetAttribute("shortNameLabelText", childChildElement.GetAttribute("shortNameLabelText").Substring(columnHeaderPrefix.Length));
                             }
                         }
                         break;

@@ -23,38 +23,38 @@ namespace XMAT.CommandProcessors
         /// </summary>
         public static string GetDisplayFormat(bool showDay, bool showDayOfWeek = true)
         {
-            string DAY_FORMAT;
+            string format;
             if (Thread.CurrentThread.CurrentCulture.Name == "ja-JP")
             {
                 if (showDay)
                 {
-                    DAY_FORMAT = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
+                    format = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
                     if (showDayOfWeek)
                     {
-                        DAY_FORMAT += "(ddd)";
+                        format += "(ddd)";
                     }
                 }
                 else
                 {
-                    DAY_FORMAT = "yyyy/MM";
+                    format = "yyyy/MM";
                 }
             }
             else
             {
                 if (showDay)
                 {
-                    DAY_FORMAT = "MM/dd/yyyy";
+                    format = "MM/dd/yyyy";
                     if (showDayOfWeek)
                     {
-                        DAY_FORMAT += " - ddd";
+                        format += " - ddd";
                     }
                 }
                 else
                 {
-                    DAY_FORMAT = "MM/yyyy";
+                    format = "MM/yyyy";
                 }
             }
-            return DAY_FORMAT;
+            return format;
         }
         public DateTime DateTime
         {
@@ -163,8 +163,8 @@ namespace XMAT.CommandProcessors
         /// </summary>
         protected ValidateResult SetPartialValue(string name, string value)
         {
-            int element;
-            if (!int.TryParse(value, out element))
+            int partValue;
+            if (!int.TryParse(value, out partValue))
             {
                 return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
             }
@@ -176,10 +176,10 @@ namespace XMAT.CommandProcessors
             switch (name)
             {
                 case "year":
-                    year = element;
+                    year = partValue;
                     break;
                 case "upperYear":
-                    upperYear = element;
+                    upperYear = partValue;
                     if (upperYear < 0 || upperYear > 99)
                     {
                         return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
@@ -187,7 +187,7 @@ namespace XMAT.CommandProcessors
                     year = int.Parse(string.Format("{0:D2}{1:D2}", upperYear, lowerYear));
                     break;
                 case "lowerYear":
-                    lowerYear = element;
+                    lowerYear = partValue;
                     if (lowerYear < 0 || lowerYear > 99)
                     {
                         return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
@@ -195,10 +195,10 @@ namespace XMAT.CommandProcessors
                     year = int.Parse(string.Format("{0:D2}{1:D2}", upperYear, lowerYear));
                     break;
                 case "month":
-                    month = element;
+                    month = partValue;
                     break;
                 case "day":
-                    day = element;
+                    day = partValue;
                     break;
             }
             try

@@ -502,7 +502,7 @@ namespace XMAT.CommandProcessors
 				return null;
 			}
 
-			if (fpc > 253) {
+			if (fpc > FpcEvaluator.MAX_VALUE) {
 
 				return null;
 			}
@@ -593,19 +593,19 @@ namespace XMAT.CommandProcessors
 				if (parentNode.Name == "row") {
 
 					// row, rows, then the grid element that holds both "rows" and "columns".
-					XmlElement colsNode = (XmlElement) node.ParentNode.ParentNode.ParentNode;
-					XmlElement columnNode = colsNode.SelectSingleNode(
+					XmlElement gridNode = (XmlElement) node.ParentNode.ParentNode.ParentNode;
+					XmlElement columnNode = gridNode.SelectSingleNode(
 							string.Format("{0}/{1}", "columns", node.Name)) as XmlElement;
 
 					//	switch gridStyle
-					switch (colsNode.GetAttribute("controlType")) {
+					switch (gridNode.GetAttribute("controlType")) {
 					case "grid":
 
 						//	{shortNameLabelText | regularNameLabelText} of grid column
 						text_element = columnNode.GetAttribute(LabelTextAttributeName);
 
 						//	switch showRowIndex
-						switch (colsNode.GetAttribute("showRowIndex")) {
+						switch (gridNode.GetAttribute("showRowIndex")) {
 
 						// Row index attributes are taken as 1-based, so "from0" prints one less,
 						// e.g. index "3" gives "[2]".

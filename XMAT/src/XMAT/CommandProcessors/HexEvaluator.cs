@@ -373,13 +373,13 @@ namespace XMAT.CommandProcessors
 		{
 			// The tip shows the padded maximum as is and pads the minimum to the same width, e.g.
 			// "00 - FF".
-			string format = getPaddedHexString(GetMaxValue(SourceElementType.DynamicLimitation));
+			string paddedMax = getPaddedHexString(GetMaxValue(SourceElementType.DynamicLimitation));
 
 			return string.Format(
 					"{0} : {1} - {2}",
 					Resources.ToolTipRange,
-					GetMinValue(SourceElementType.DynamicLimitation).ToString("X").PadLeft(format.Length, '0'),
-					format);
+					GetMinValue(SourceElementType.DynamicLimitation).ToString("X").PadLeft(paddedMax.Length, '0'),
+					paddedMax);
 		}
 
 		public override int MaxLength
@@ -401,9 +401,9 @@ namespace XMAT.CommandProcessors
 		public override int CompareTo(object other)
 		{
 			// Throws on an empty value, which Validate allows for an omissible control.
-			uint dataHexValue = uint.Parse(Value, NumberStyles.HexNumber);
-			uint controlHexValue = uint.Parse(((HexEvaluator) other).Value, NumberStyles.HexNumber);
-			return dataHexValue.CompareTo(controlHexValue);
+			uint thisValue = uint.Parse(Value, NumberStyles.HexNumber);
+			uint otherValue = uint.Parse(((HexEvaluator) other).Value, NumberStyles.HexNumber);
+			return thisValue.CompareTo(otherValue);
 		}
 
 		public override string GetNormalizedValue(string rawValue)

@@ -176,8 +176,8 @@ namespace XMAT.CommandProcessors
         public override int CompareTo(object other)
         {
             // An unparsable or empty value compares as the all-zero address.
-            var thisBytes = Util.IpV6AddressConverter.ToBytes(this.Value) ?? new byte[16];
-            var otherBytes = Util.IpV6AddressConverter.ToBytes(((IpV6AddressEvaluator)other).Value) ?? new byte[16];
+            var thisBytes = Util.IpV6AddressConverter.ToBytes(this.Value) ?? new byte[2 * SECTION_COUNT];
+            var otherBytes = Util.IpV6AddressConverter.ToBytes(((IpV6AddressEvaluator)other).Value) ?? new byte[2 * SECTION_COUNT];
             var compareResult = 0;
             // Bytes are compared in order and the first differing byte decides, which gives
             // numeric order for the address.
@@ -215,7 +215,7 @@ namespace XMAT.CommandProcessors
             // ::ffff + 1 gives ::1:0.
             foreach (var nrOfOperation in Enumerable.Range(0, Math.Abs(delta)))
             {
-                foreach (var sectionIndex in Enumerable.Range(0, 8).Reverse())
+                foreach (var sectionIndex in Enumerable.Range(0, SECTION_COUNT).Reverse())
                 {
                     if (delta >= 0)
                     {
@@ -223,7 +223,7 @@ namespace XMAT.CommandProcessors
                         // at 0xffff, the value stays as it is instead of wrapping.
                         if (sections[sectionIndex] == 0xffff) { continue; }
                         ++sections[sectionIndex];
-                        for (var resetSectionIndex = sectionIndex + 1; resetSectionIndex < 8; ++resetSectionIndex)
+                        for (var resetSectionIndex = sectionIndex + 1; resetSectionIndex < SECTION_COUNT; ++resetSectionIndex)
                         {
                             sections[resetSectionIndex] = 0;
                         }
@@ -233,7 +233,7 @@ namespace XMAT.CommandProcessors
                     // sections become 0xffff; :: stays ::.
                     if (sections[sectionIndex] == 0) { continue; }
                     --sections[sectionIndex];
-                    for (var resetSectionIndex = sectionIndex + 1; resetSectionIndex < 8; ++resetSectionIndex)
+                    for (var resetSectionIndex = sectionIndex + 1; resetSectionIndex < SECTION_COUNT; ++resetSectionIndex)
                     {
                         sections[resetSectionIndex] = 0xffff;
                     }

@@ -233,9 +233,7 @@ namespace XMAT.CommandProcessors
             }
             if (this.Mg != null)
             {
-                Int32? mgValue = (this.Mg == null ? null : new Int32?((Int32)(Byte)this.Mg));
-                Int32 maxMg = GetMaxMg(SourceElementType.DynamicLimitation);
-                if (mgValue > maxMg)
+                if (this.Mg.Value > GetMaxMg(SourceElementType.DynamicLimitation))
                 {
                     return new ValidateResult(new ValidateResult(Properties.Resources.LensMgIsTooLargerThanMaximum), true);
                 }
@@ -468,7 +466,7 @@ namespace XMAT.CommandProcessors
             }
             // The value is packed into bits: MG in bits 10 and up, unit in bits 9-8, group in bits
             // 7-3, level in bits 2-0. For example, "031055" gives 3<<10 | 1<<8 | 5<<3 | 5 = 3373.
-            Int64 num = (((Int64.Parse(baseValue.Substring(0, 2)) << ((Int32)10)) | (Int64.Parse(baseValue.Substring(2, 1)) << ((Int32)8))) | (Int64.Parse(baseValue.Substring(3, 2)) << ((Int32)3)));
+            Int64 num = (((Int64.Parse(baseValue.Substring(0, 2)) << 10) | (Int64.Parse(baseValue.Substring(2, 1)) << 8)) | (Int64.Parse(baseValue.Substring(3, 2)) << 3));
             if (!this.ExcludeLevel)
             {
                 num |= Int64.Parse(baseValue.Substring(5, 1));
@@ -485,10 +483,10 @@ namespace XMAT.CommandProcessors
             // Level values 0-7 fill the 3 bits exactly, so stepping carries from level into group,
             // from group into unit and from unit into MG. Validate then rejects anything above the
             // dynamic MG maximum.
-            String str = String.Format("{0:D2}{1:D1}{2:D2}", num >> 10, (num & 0x300L) >> 8, (num & 0xf8L) >> ((Int32)3));
+            String str = String.Format("{0:D2}{1:D1}{2:D2}", num >> 10, (num & 0x300L) >> 8, (num & 0xf8L) >> 3);
             if (!this.ExcludeLevel)
             {
-                str = String.Format("{0}{1:D}", str, (num & 7L) >> 0);
+                str = String.Format("{0}{1:D}", str, num & 7L);
             }
             if (this.Validate(str).IsError)
             {

@@ -106,8 +106,7 @@ namespace XMAT.CommandProcessors
                 case "addressOctet4":
                 case "addressOctet5":
                 case "addressOctet6":
-                    ValidateResult validateResult = this.SetPartialValue(name, value);
-                    return validateResult;
+                    return this.SetPartialValue(name, value);
 
                 default:
                     return base.SetAttribute(name, value);
@@ -232,8 +231,8 @@ namespace XMAT.CommandProcessors
             {
                 // The new octet stands in at its own position, and the stored attributes fill the
                 // others. Index is 1-based in the name and 0-based here.
-                Byte? byteOctct = (i == index - 1 ? byteValue : getAddressOctetAttribute(i));
-                if (byteOctct == null)
+                Byte? octet = (i == index - 1 ? byteValue : getAddressOctetAttribute(i));
+                if (octet == null)
                 {
                     stringBuilder = null;
                     break;
@@ -243,7 +242,7 @@ namespace XMAT.CommandProcessors
                 {
                     stringBuilder.Append("-");
                 }
-                stringBuilder.Append(String.Format("{0:X2}", byteOctct));
+                stringBuilder.Append(String.Format("{0:X2}", octet));
             }
 
             if (stringBuilder != null)

@@ -243,7 +243,7 @@ namespace XMAT.CommandProcessors
         {
             List<string> valueList = new List<string>();
 
-            foreach (string @string in valueLabelDictionary.Values) { valueList.Add(@string); }
+            foreach (string label in valueLabelDictionary.Values) { valueList.Add(label); }
             return valueList;
         }
 

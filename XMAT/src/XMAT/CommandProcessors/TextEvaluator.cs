@@ -61,7 +61,6 @@ namespace XMAT.CommandProcessors
             {
                 case "minBytes":
                     int minValue;
-                    int temp;
 
                     if (!int.TryParse(value, out minValue))
                     {
@@ -76,11 +75,9 @@ namespace XMAT.CommandProcessors
                     }
 
                     // UI定義の最小バイト数を取得
-                    temp = this.GetMinBytes(SourceElementType.Control);
-
                     // The dynamic minimum may only be raised above the UI-defined minimum, never
                     // lowered below it.
-                    if (minValue < temp)
+                    if (minValue < this.GetMinBytes(SourceElementType.Control))
                     {
                         return new ValidateResult(XMAT.Properties.Resources.Process_AttributeCannnotEnsmallThanUI);
                     }

@@ -103,20 +103,20 @@ namespace XMAT.CommandProcessors
             var timespan = toDateTime.Value - fromDateTime.Value;
             ValueElement.SetAttribute("millisecond", timespan.TotalMilliseconds.ToString());
 
-            var format = int.Parse(ValueElement.GetAttribute("decimalPlaces"));
+            var decimalPlaces = int.Parse(ValueElement.GetAttribute("decimalPlaces"));
             // TimeSpan.ToString gives "[-][d.]hh:mm:ss[.fffffff]", for example
             // "1.02:03:04.5000000"; group 1 holds the part before the fraction and group 3 holds
             // the fraction digits.
             var match = Regex.Match(timespan.ToString(), @"\A(-?(\d+\.)?\d{2}:\d{2}:\d{2})\.?(\d+)?\Z");
             var sb = new StringBuilder(match.Groups[1].Value);
 
-            if (0 < format)
+            if (0 < decimalPlaces)
             {
                 sb.Append(".");
                 // The fraction is padded or cut to decimalPlaces digits with no rounding: with 2
                 // places, ".5000000" gives ".50", and a whole-second span gives ".00".
                 sb.Append((match.Groups.Count == 4 ? match.Groups[3].Value : string.Empty)
-                    .PadRight(format, '0').Substring(0, format));
+                    .PadRight(decimalPlaces, '0').Substring(0, decimalPlaces));
             }
 
             Value = sb.ToString();
