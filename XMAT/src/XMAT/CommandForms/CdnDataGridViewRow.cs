@@ -100,7 +100,7 @@ namespace XMAT.CommandForms
         {
             // Column 2 is the data cell; its style is refreshed to show the read-only state.
             ReadOnly = !value;
-            ((CdnGridControlDGV)DataGridView).SetCellStyle(2, Index, false);
+            ((CdnGridControlDGV)DataGridView).SetCellStyle((int)CdnGridControlDGV.ColumnNames.DATA, Index, false);
         }
 
         public bool IsVisibleToAncestorContainer
@@ -122,7 +122,7 @@ namespace XMAT.CommandForms
         {
             get
             {
-                return (DataGridViewTextBoxCell)Cells[0];
+                return (DataGridViewTextBoxCell)Cells[(int)CdnGridControlDGV.ColumnNames.CDN];
             }
         }
         /// <summary>
@@ -132,7 +132,7 @@ namespace XMAT.CommandForms
         {
             get
             {
-                return (DataGridViewTextBoxCell)Cells[1];
+                return (DataGridViewTextBoxCell)Cells[(int)CdnGridControlDGV.ColumnNames.FUNC];
             }
         }
         /// <summary>
@@ -142,7 +142,7 @@ namespace XMAT.CommandForms
         {
             get
             {
-                return (DataGridViewTextBoxCell)Cells[2];
+                return (DataGridViewTextBoxCell)Cells[(int)CdnGridControlDGV.ColumnNames.DATA];
             }
         }
 
@@ -234,7 +234,7 @@ namespace XMAT.CommandForms
         private void SetCellErrorMessage(string errorMessage)
         {
             Evaluator.ErrorMessage = errorMessage;
-            ((CdnGridControlDGV)DataGridView).SetCellStyle(2, Index, this == DataGridView.CurrentRow);
+            ((CdnGridControlDGV)DataGridView).SetCellStyle((int)CdnGridControlDGV.ColumnNames.DATA, Index, this == DataGridView.CurrentRow);
         }
 
         public void ClearDataCellErrorMessage()

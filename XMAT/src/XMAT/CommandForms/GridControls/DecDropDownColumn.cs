@@ -128,14 +128,14 @@ namespace XMAT.CommandForms.GridControls
 		{
 			this.evaluator = ((IGridColumn)this.OwningColumn).CreateCellEvaluator(this.RowIndex);
 
-			var option = (DecEvaluator)evaluator;
+			var decEvaluator = (DecEvaluator)evaluator;
 
 			// With no default the evaluator takes the dynamic minimum so the cell never starts
 			// empty.
-			if (!option.HasDefaultValue)
-				option.SetValue(option.GetMinValue(SourceElementType.DynamicLimitation).ToString());
+			if (!decEvaluator.HasDefaultValue)
+				decEvaluator.SetValue(decEvaluator.GetMinValue(SourceElementType.DynamicLimitation).ToString());
 
-			this.Value = option.GetDisplayValue();
+			this.Value = decEvaluator.GetDisplayValue();
 		}
 	}
 }

@@ -28,8 +28,7 @@ namespace XMAT.CommandForms.GridControls
             // needs the grid.
             if (DataGridView == null) return;
 
-            Keys k = e.KeyData;
-            switch (k)
+            switch (e.KeyData)
             {
                 case Keys.Escape:
                     // Escape commits the edit through EndEdit instead of cancelling it, and the

@@ -56,7 +56,8 @@ namespace XMAT.CommandForms.GridControls
             // leaves it off.
             this.Wrap = valueElement.GetAttribute("wrap") == "always";
             this.IsHeightExpandable = valueElement.GetAttribute("expandable") == "true";
-            // Key or Option is fixed at construction and exposed unchanged through ControlClass.
+            // KeyControl or NonKeyControl is fixed at construction and exposed unchanged through
+            // ControlClass.
             this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             // This may be null. doRowOperationButtonClickedProcess then does nothing and returns
@@ -112,8 +113,7 @@ namespace XMAT.CommandForms.GridControls
             // minRowCount is required on the control element: int.Parse throws if it is missing or
             // not an integer. The grid starts with exactly that many rows, after the grid and
             // button strips have been added.
-            int rowMinCountByAttribue = int.Parse(this.ControlElement.GetAttribute("minRowCount"));
-            this.dgv.SetRowCount(rowMinCountByAttribue);
+            this.dgv.SetRowCount(int.Parse(this.ControlElement.GetAttribute("minRowCount")));
         }
         
         /// <summary>
@@ -665,10 +665,10 @@ namespace XMAT.CommandForms.GridControls
         public List<XmlElement> GetColumnControlElementList()
         {
             List<XmlElement> controlElementList = new List<XmlElement>();
-            XmlNode keyOptionsElemnet = this.controlElement.SelectSingleNode("keyColumns");
-            if (keyOptionsElemnet != null)
+            XmlNode columnsElement = this.controlElement.SelectSingleNode("keyColumns");
+            if (columnsElement != null)
             {
-                foreach (XmlNode node in keyOptionsElemnet)
+                foreach (XmlNode node in columnsElement)
                 {
                     if (node.NodeType == XmlNodeType.Element)
                     {
@@ -677,10 +677,10 @@ namespace XMAT.CommandForms.GridControls
                 }
             }
 
-            keyOptionsElemnet = this.controlElement.SelectSingleNode("nonKeyColumns");
-            if (keyOptionsElemnet != null)
+            columnsElement = this.controlElement.SelectSingleNode("nonKeyColumns");
+            if (columnsElement != null)
             {
-                foreach (XmlNode node in keyOptionsElemnet)
+                foreach (XmlNode node in columnsElement)
                 {
                     if (node.NodeType == XmlNodeType.Element)
                     {
@@ -857,8 +857,7 @@ namespace XMAT.CommandForms.GridControls
             // A value of -1 means no row-number column. "from0" and "from1" set the first number
             // written to the log.
             int rowIndex = -1; // 行番号を生成する場合の初期値
-            string showRowIndexValue = ControlElement.GetAttribute("showRowIndex");
-            switch(showRowIndexValue)
+            switch(ControlElement.GetAttribute("showRowIndex"))
             {
                 case "from0":
                     rowIndex = 0;break;
@@ -1089,8 +1088,8 @@ namespace XMAT.CommandForms.GridControls
                     // The grid reports how much of the spare height it can actually use. Growth
                     // happens only if the new height is above the current one.
                     int dgvHeight = dgv.GetPreferredSize(new Size(dgvRectangle.Width, addHeight + dgvRectangle.Height)).Height;
-                    int moveHieght = dgvHeight - dgvRectangle.Height;
-                    if ( moveHieght > 0)
+                    int moveHeight = dgvHeight - dgvRectangle.Height;
+                    if ( moveHeight > 0)
                     {
                         controlRectangleDictionary[dgv] = new Rectangle(dgvRectangle.X, dgvRectangle.Y, dgvRectangle.Width, dgvHeight);
                         if (customButtonsPanel != null)
@@ -1098,7 +1097,7 @@ namespace XMAT.CommandForms.GridControls
                             // The custom buttons move down by the same amount the grid grew, so
                             // they stay below it. The button strip stays where it is.
                             controlRectangleDictionary[customButtonsPanel] = new Rectangle(customButtonsPanelRectangle.X
-                                                                                          ,customButtonsPanelRectangle.Y + moveHieght
+                                                                                          ,customButtonsPanelRectangle.Y + moveHeight
                                                                                           ,customButtonsPanelRectangle.Width
                                                                                           ,customButtonsPanelRectangle.Height);
                         }

@@ -743,8 +743,7 @@ namespace XMAT.CommandForms.GridControls
                 }
                 column.Visible = bool.Parse(valueElement.GetAttribute("visible"));
 
-                FontStyle fontStyle = CommandForms.CommandForm.LabelFontStyle;
-                column.HeaderCell.Style.Font = CommandForms.CommandForm.GetControlFont(this, fontStyle);
+                column.HeaderCell.Style.Font = CommandForms.CommandForm.GetControlFont(this, CommandForms.CommandForm.LabelFontStyle);
 
                 this.Columns.Add(column);
             }
@@ -1252,17 +1251,17 @@ namespace XMAT.CommandForms.GridControls
                     bool rowEquals = true;
                     foreach (DataGridViewColumn column in keyColumns)
                     {
-                        Evaluator thisEvaluator = GetCellEvaluator(column.Index, upperRow);
-                        Evaluator examEvaluator = GetCellEvaluator(column.Index, thisRow.Index);
+                        Evaluator upperRowEvaluator = GetCellEvaluator(column.Index, upperRow);
+                        Evaluator thisRowEvaluator = GetCellEvaluator(column.Index, thisRow.Index);
                         // A key column that is empty in both rows counts as equal. Two rows whose
                         // key columns are all empty are therefore reported as duplicates.
-                        if (thisEvaluator.IsValueEmpty && examEvaluator.IsValueEmpty)
+                        if (upperRowEvaluator.IsValueEmpty && thisRowEvaluator.IsValueEmpty)
                         {
                             continue;//どちらも空なら該当列は無視。
                         }
-                        else if ((thisEvaluator.IsValueEmpty && !examEvaluator.IsValueEmpty) ||
-                                 (!thisEvaluator.IsValueEmpty && examEvaluator.IsValueEmpty) ||
-                                thisEvaluator.CompareTo(examEvaluator) != 0)
+                        else if ((upperRowEvaluator.IsValueEmpty && !thisRowEvaluator.IsValueEmpty) ||
+                                 (!upperRowEvaluator.IsValueEmpty && thisRowEvaluator.IsValueEmpty) ||
+                                upperRowEvaluator.CompareTo(thisRowEvaluator) != 0)
                         {
                             rowEquals = false;
                             break;
@@ -1372,17 +1371,17 @@ namespace XMAT.CommandForms.GridControls
                     }
 
                     //制限の変更はComboBoxの場合すぐには反映出来ないので再生成し、先頭を値とする。
-                    var decDrpDownColumn = column as DecDropDownColumn;
-                    if (decDrpDownColumn != null)
+                    var decDropDownColumn = column as DecDropDownColumn;
+                    if (decDropDownColumn != null)
                     {
                         // A new restriction changes the combo box items. Every row is reset to the
                         // first item so no row keeps a value outside the new list.
-                        decDrpDownColumn.RefleshComboBoxItems();
-                        string firstValue = decDrpDownColumn.Items[0].ToString();
+                        decDropDownColumn.RefleshComboBoxItems();
+                        string firstValue = decDropDownColumn.Items[0].ToString();
                         for (int rowIndex = 0; rowIndex < this.RowCount; rowIndex++)
                         {
-                            decDrpDownColumn.GetCellEvaluator(rowIndex).SetValue(firstValue);
-                            decDrpDownColumn.SetCellValue(rowIndex, firstValue);
+                            decDropDownColumn.GetCellEvaluator(rowIndex).SetValue(firstValue);
+                            decDropDownColumn.SetCellValue(rowIndex, firstValue);
                         }
                     }
 
@@ -1552,9 +1551,9 @@ namespace XMAT.CommandForms.GridControls
                 }
                 else
                 {
-                    List<int> list2 = new List<int>();
-                    list2.Add(i);//グループ内の元位置順は移動前の昇順で格納する。
-                    targetValueLookup.Add(targetValue, list2);
+                    List<int> groupRowIndexList = new List<int>();
+                    groupRowIndexList.Add(i);//グループ内の元位置順は移動前の昇順で格納する。
+                    targetValueLookup.Add(targetValue, groupRowIndexList);
                 }
             }
 
@@ -1795,7 +1794,7 @@ namespace XMAT.CommandForms.GridControls
         {
             // Only WM_KEYDOWN and WM_SYSKEYDOWN are handled here. Other messages go to the base
             // handler.
-            if (msg.Msg != 0x100 && msg.Msg != 0x0104)//WM_KEYDOWN、WM_SYSKEYDOWNから呼ばれていることを確認。
+            if (msg.Msg != (int)WindowsAPI.WindowMessages.WM_KEYDOWN && msg.Msg != (int)WindowsAPI.WindowMessages.WM_SYSKEYDOWN)//WM_KEYDOWN、WM_SYSKEYDOWNから呼ばれていることを確認。
             {
                 return base.ProcessCmdKey(ref msg, keyData);
             }

@@ -17,7 +17,7 @@ namespace XMAT.CommandForms.GridControls
 	{
 		protected readonly XmlElement controlElement;
 		protected readonly XmlElement valueElement;
-		protected readonly SelectValueConverter SelectValueConterter;
+		protected readonly SelectValueConverter SelectValueConverter;
 
 		public SelectColumn(XmlElement controlElement, XmlElement valueElement)
 		{
@@ -26,7 +26,7 @@ namespace XMAT.CommandForms.GridControls
 			Name = controlElement.GetAttribute("id");
 			SortMode = DataGridViewColumnSortMode.NotSortable;
 
-            SelectValueConterter = new SelectValueConverter(controlElement, valueElement);
+            this.SelectValueConverter = new SelectValueConverter(controlElement, valueElement);
 
 			CellTemplate = new SelectCell()
 			{
@@ -48,7 +48,7 @@ namespace XMAT.CommandForms.GridControls
 				float maxWidth = 0.0f;
 
                 Items.Clear();
-                List<string> displayValueList = SelectValueConterter.GetVisibleDisplayValueList();
+                List<string> displayValueList = this.SelectValueConverter.GetVisibleDisplayValueList();
                 foreach (string item in displayValueList)
                 {
                     Items.Add(item);
@@ -66,13 +66,13 @@ namespace XMAT.CommandForms.GridControls
 		{
             // Throws if the edited value is null.
             string str = DataGridView[Index, rowIndex].EditedFormattedValue.ToString();
-            return SelectValueConterter.GetRawValue(str).ToString();
+            return this.SelectValueConverter.GetRawValue(str).ToString();
         }
 
 		public virtual void SetCellValue(int rowIndex, string label)
 		{
             // A negative raw value means the label matches no option.
-            if (SelectValueConterter.GetRawValue(label) < 0)
+            if (this.SelectValueConverter.GetRawValue(label) < 0)
             {
                 throw new ApplicationException(Properties.Resources.Select_CorrespondOptionNotFound);
             }

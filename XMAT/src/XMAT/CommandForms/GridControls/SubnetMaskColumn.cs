@@ -58,8 +58,7 @@ namespace XMAT.CommandForms.GridControls
             {
                 if (label == option.Label)
                 {
-                    int res = option.MaskBit;
-                    return res.ToString();
+                    return option.MaskBit.ToString();
                 }
             }
             throw new ApplicationException();

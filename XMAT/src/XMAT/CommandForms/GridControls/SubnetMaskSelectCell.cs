@@ -9,12 +9,12 @@ namespace XMAT.CommandForms.GridControls
         public override void Initialize()
         {
             evaluator = ((IGridColumn)OwningColumn).CreateCellEvaluator(RowIndex);
-            SubnetMaskEvaluator selectEvaluator = (SubnetMaskEvaluator)evaluator;
+            SubnetMaskEvaluator subnetMaskEvaluator = (SubnetMaskEvaluator)evaluator;
 
             // The option list is refreshed before the display value is read so the value maps onto
             // the current options.
-            selectEvaluator.RefreshOptionList();
-            Value = selectEvaluator.GetDisplayValue();
+            subnetMaskEvaluator.RefreshOptionList();
+            Value = subnetMaskEvaluator.GetDisplayValue();
         }
     }
 }

@@ -992,16 +992,16 @@ namespace XMAT.CommandForms.List
                     switch (name)
                     {
                         case "visible":
-                            bool flag;
-                            if (!bool.TryParse(value, out flag))
+                            bool visible;
+                            if (!bool.TryParse(value, out visible))
                                 return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
-                            Visible = flag;
+                            Visible = visible;
                             break;
                         case "enabled":
-                            bool flag2;
-                            if (!bool.TryParse(value, out flag2))
+                            bool enabled;
+                            if (!bool.TryParse(value, out enabled))
                                 return new ValidateResult(Properties.Resources.InvalidCharacterOrFormat);
-                            SetEnabled(flag2);
+                            SetEnabled(enabled);
                             break;
                         case "displayRowCount":
                             var displayRowCount = 0;
@@ -1079,7 +1079,7 @@ namespace XMAT.CommandForms.List
                                 }
                         }
 
-                        var cell = new List<List<string>>();
+                        var rowValueList = new List<List<string>>();
 
                         foreach (ListViewItem lvi in listView.Items)
                         {
@@ -1096,10 +1096,10 @@ namespace XMAT.CommandForms.List
                                                 row.Add(it.Text);
                                 }
 
-                                cell.Add(row);
+                                rowValueList.Add(row);
                         }
 
-                        CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, align, header, cell);
+                        CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, align, header, rowValueList);
                 }
 
                 public void Initialize()

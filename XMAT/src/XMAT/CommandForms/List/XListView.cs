@@ -171,8 +171,7 @@ namespace XMAT.CommandForms.List
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			Keys keys = e.KeyData;
-			switch (keys)
+			switch (e.KeyData)
 			{
 				case Keys.Control | Keys.Add:
 					// Ctrl+Plus auto-sizes every column, which would reveal hidden ones, so it is
@@ -252,7 +251,7 @@ namespace XMAT.CommandForms.List
 			// Width is at least the first visible column plus a scroll bar, at most the proposed
 			// width; the 2 pixels per visible column allow for grid lines. Height fits
 			// displayRowCount rows below the header, or more if proposed.
-			Size size = new Size(
+			return new Size(
 				Math.Max(
 					Columns.Cast<TypedColumnHeader>().Where(col => !col.Hidden).FirstOrDefault().Width + WindowsAPI.VerticalScrollBarWidth,
 					Math.Min(
@@ -265,8 +264,6 @@ namespace XMAT.CommandForms.List
 					proposedSize.Height
 				)
 			);
-
-			return size;
 		}
 
 		public void ResizeColumnsByCharWidthAsNeeded()
@@ -377,11 +374,11 @@ namespace XMAT.CommandForms.List
 						case HDN_ENDDRAG:
 							// A drag is refused if reordering is off, or any drag began before the
 							// last switch. The list is cleared in both cases.
-							bool isInValidDrug = !allowUserToReorderColumns
+							bool isInvalidDrag = !allowUserToReorderColumns
 												|| columnHeaderBeginDragDateTimeList.Any(columnHeaderBeginDragDateTime =>  columnHeaderBeginDragDateTime < lastColumnHeaderReorderChangedDateTime);
 
 							columnHeaderBeginDragDateTimeList.Clear();
-							if (isInValidDrug)
+							if (isInvalidDrag)
 							{
 								// A nonzero result to HDN_ENDDRAG makes the header keep its old
 								// column order.

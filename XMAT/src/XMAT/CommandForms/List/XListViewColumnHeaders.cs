@@ -62,7 +62,7 @@ namespace XMAT.CommandForms.List
         {
             parentListView = lv;
 
-            IntPtr hWnd = WindowMessage.SendMessage(lv.Handle, 0x101F, IntPtr.Zero, IntPtr.Zero); // LVM_GETHEADER
+            IntPtr hWnd = WindowMessage.SendMessage(lv.Handle, WindowMessage.LVM_GETHEADER, IntPtr.Zero, IntPtr.Zero);
             this.AssignHandle(hWnd);
         }
 
@@ -71,7 +71,7 @@ namespace XMAT.CommandForms.List
 
             switch (m.Msg)
             {
-                case 0x0020: // WM_SETCURSOR
+                case WindowMessage.SETCURSOR:
                     // When hidden columns are used, marking SETCURSOR as handled keeps the header
                     // from showing the column-resize cursor.
                     if (parentListView.UseHiddenColumn)

@@ -30,8 +30,8 @@ namespace XMAT.CommandForms.RangeControls
         {
             this.controlElement = controlElement;
             this.valueElement = valueElement;
-            // Key controls are classed as Setting and all others as SubSetting. The class is fixed
-            // here and never changes afterwards.
+            // Key controls are classed as KeyControl and all others as NonKeyControl. The class is
+            // fixed here and never changes afterwards.
             this.controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
             this.AutoSize = true;

@@ -403,11 +403,11 @@ namespace XMAT.CommandForms.SequentialNumberGridControls {
             int minValue = this.minNumber;
             int maxValue = this.maxNumber;
             int cellWidth;
-            using(Graphics gra = dgv.CreateGraphics()) {
+            using(Graphics graphics = dgv.CreateGraphics()) {
                 // The width is measured on the maximum with one extra digit appended, which leaves
                 // room for padding; with a minimum that is wider as text, such as a large negative
                 // number, the cell may be too narrow.
-                cellWidth = (int)Math.Ceiling(gra.MeasureString((maxValue.ToString() + "1"), this.Font).Width);
+                cellWidth = (int)Math.Ceiling(graphics.MeasureString((maxValue.ToString() + "1"), this.Font).Width);
             }
             foreach (var obj in this.dgv.Columns) { ((DataGridViewColumn)obj).Width = cellWidth; }
 
@@ -435,8 +435,8 @@ namespace XMAT.CommandForms.SequentialNumberGridControls {
                 int columnIndex = i % this.ColumnCount;
                 if (columnIndex == 0) { this.dgv.Rows.Add(); }
 
-                int rowInex = i / this.ColumnCount;
-                var cell = this.dgv.Rows[rowInex].Cells[columnIndex];
+                int rowIndex = i / this.ColumnCount;
+                var cell = this.dgv.Rows[rowIndex].Cells[columnIndex];
                 cell.Value = value;
                 // The tag links the cell to its number element; click handling, focusing and
                 // styling find the element through it.

@@ -45,10 +45,10 @@ namespace XMAT.CommandForms.SequentialNumberGridControls {
 
                 // The tooltip is placed just below the cell, with the position relative to the
                 // owning control.
-                var future = cell.AccessibilityObject.Bounds;
-                int lef = future.X - this.Parent.AccessibilityObject.Bounds.X;
-                int top = future.Y - this.Parent.AccessibilityObject.Bounds.Y + future.Height;
-                this.CommandForm.ShowToolTip(parent, string.Join(Environment.NewLine, toolTipStrings), string.Empty, new Point(lef, top));
+                var cellBounds = cell.AccessibilityObject.Bounds;
+                int left = cellBounds.X - this.Parent.AccessibilityObject.Bounds.X;
+                int top = cellBounds.Y - this.Parent.AccessibilityObject.Bounds.Y + cellBounds.Height;
+                this.CommandForm.ShowToolTip(parent, string.Join(Environment.NewLine, toolTipStrings), string.Empty, new Point(left, top));
                 return;
             }
             catch (NullReferenceException) {
