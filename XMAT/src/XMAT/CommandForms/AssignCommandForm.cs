@@ -150,7 +150,7 @@ namespace XMAT.CommandForms
         /// <summary>
         /// Disables every non-key control regardless of its enabled attributes.
         /// </summary>
-        private void disableNonControlsPanel()
+        private void disableNonKeyControlsPanel()
         {
             foreach (IControl xControl in ControlDictionary.Values)
             {
@@ -234,7 +234,7 @@ namespace XMAT.CommandForms
                         }
                         else
                         {
-                            disableNonControlsPanel();
+                            disableNonKeyControlsPanel();
                             SetCommonButtonVisible("setButton", false);
                         }
 

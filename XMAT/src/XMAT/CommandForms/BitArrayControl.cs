@@ -309,7 +309,7 @@ namespace XMAT.CommandForms
             List<string> columnHeaderList = new List<string>();
 
             // チェックボックスをテーブル形式にして ON / OFF 表示する
-            List<bool> isEmptyList = new List<bool>();
+            List<bool> isRightAlignedList = new List<bool>();
 
             // A single row holds the ON/OFF state of every visible bit. Hidden columns are left
             // out of the log.
@@ -320,13 +320,13 @@ namespace XMAT.CommandForms
                 if (!c.Visible) { continue; }
 
                 columnHeaderList.Add(c.HeaderText);
-                isEmptyList.Add(false);
+                isRightAlignedList.Add(false);
 
                 // "ON " carries a trailing space so it has the same width as "OFF".
                 twoDimentionalCellList[0].Add(checkBoxEvaluatorList[c.Index].GetDisplayValue() == "1" ? "ON " : "OFF");
             }
 
-            CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, isEmptyList, columnHeaderList, twoDimentionalCellList);
+            CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, isRightAlignedList, columnHeaderList, twoDimentionalCellList);
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace XMAT.CommandForms
 
         protected abstract void ButtonControl_Click(object sender, EventArgs e);
 
-        #region ICampUiControlメンバ
+        #region IControl メンバ
 
         /// <summary>
         /// コントロールの属性が「key」か「nonKey」かを返却する

@@ -56,9 +56,9 @@ namespace XMAT.CommandForms
         private XGroupPanel createQuickGroupPanel()
         {
             quickEditGroupPanel = new XGroupPanel();
-            var qL = new XHeaderLabel();
-            qL.Text = string.Format("[{0}]", Properties.Resources.QuickEdit);
-            quickEditGroupPanel.HeaderPanel.Controls.Add(qL);
+            var quickEditTitleLabel = new XHeaderLabel();
+            quickEditTitleLabel.Text = string.Format("[{0}]", Properties.Resources.QuickEdit);
+            quickEditGroupPanel.HeaderPanel.Controls.Add(quickEditTitleLabel);
 
             var panelCdn = new LabeledPanel();
             panelCdn.SetLabelText(CdnGridControlDGV.ColumnNames.CDN.ToString());
@@ -553,9 +553,9 @@ namespace XMAT.CommandForms
         public void ShowLastToolTip()
         {
             if (quickEditGroupPanel.ContainsFocus)  { return; }
-            // Column 2 is taken to be the data column; tooltips are shown again only for that
-            // column, and never while focus is inside the quick-edit strip.
-            if ((dgv.CurrentCell == null) || (dgv.CurrentCell.ColumnIndex != 2)) { return; }
+            // Tooltips are shown again only for the DATA column, and never while focus is inside
+            // the quick-edit strip.
+            if ((dgv.CurrentCell == null) || (dgv.CurrentCell.ColumnIndex != (int)CdnGridControlDGV.ColumnNames.DATA)) { return; }
             dgv.ShowCellToolTip(dgv.CurrentCell);
         }
 
@@ -590,15 +590,15 @@ namespace XMAT.CommandForms
 
             // Each panel is at least as wide as the ones above it, so the stacked layout never
             // narrows.
-            var guideRect = new Rectangle(
+            var quickEditRect = new Rectangle(
                 new Point(Padding.Left + quickEditGroupPanel.Margin.Left, titleRect.Bottom + titleLabel.Margin.Bottom + quickEditGroupPanel.Margin.Top),
                 quickEditGroupPanel.GetPreferredSize(new Size(Math.Max(titleRect.Width, w - quickEditGroupPanel.Margin.Horizontal), 0))
             );
-            dic.Add(quickEditGroupPanel, guideRect);
+            dic.Add(quickEditGroupPanel, quickEditRect);
 
             var dgvRect = new Rectangle(
-                new Point(Padding.Left + dgv.Margin.Left, guideRect.Bottom + quickEditGroupPanel.Margin.Bottom + dgv.Margin.Top),
-                dgv.GetPreferredSize(new Size(Math.Max(titleRect.Width, Math.Max(guideRect.Width, w - dgv.Margin.Horizontal)), 0))
+                new Point(Padding.Left + dgv.Margin.Left, quickEditRect.Bottom + quickEditGroupPanel.Margin.Bottom + dgv.Margin.Top),
+                dgv.GetPreferredSize(new Size(Math.Max(titleRect.Width, Math.Max(quickEditRect.Width, w - dgv.Margin.Horizontal)), 0))
             );
             dic.Add(dgv, dgvRect);
 

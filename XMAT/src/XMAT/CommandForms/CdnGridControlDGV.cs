@@ -91,9 +91,9 @@ namespace XMAT.CommandForms
 
         private void adjustDataColumnWidth()
         {
-            // Index 2 is the DATA column, matching the order in which the constructor adds the
-            // columns.
-            DataGridViewColumn dataColumn = Columns[2];
+            // The enum value is the column index, matching the order in which the constructor adds
+            // the columns.
+            DataGridViewColumn dataColumn = Columns[(int)ColumnNames.DATA];
             using (Graphics g = CreateGraphics())
             {
                 int headerMinWidth = dataColumn.GetPreferredWidth(DataGridViewAutoSizeColumnMode.ColumnHeader, true);

@@ -89,7 +89,7 @@ namespace XMAT.CommandForms
             }
 
             // Add Event Handler
-            this.CellFormatting += new DataGridViewCellFormattingEventHandler(this.GridControlDGV_CellFormatting);
+            this.CellFormatting += new DataGridViewCellFormattingEventHandler(this.HorizontalGridControlDGV_CellFormatting);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace XMAT.CommandForms
         /// </summary>
         /// <param name="sender">Object that set this event</param>
         /// <param name="e">Event arguments</param>
-        private void GridControlDGV_CellFormatting(Object sender, DataGridViewCellFormattingEventArgs e)
+        private void HorizontalGridControlDGV_CellFormatting(Object sender, DataGridViewCellFormattingEventArgs e)
         {
             // Header cells have a negative index and have no evaluator, so they keep their default
             // formatting.
@@ -683,9 +683,9 @@ namespace XMAT.CommandForms
                 }
                 if (isAllLeftReadonly)
                 {
-                    Boolean isNextCanInput = false;
-                    if (this.CurrentCell.Value == null || String.IsNullOrEmpty(this.CurrentCell.Value.ToString())) isNextCanInput = true;
-                    if (isNextCanInput)
+                    Boolean isEmpty = false;
+                    if (this.CurrentCell.Value == null || String.IsNullOrEmpty(this.CurrentCell.Value.ToString())) isEmpty = true;
+                    if (isEmpty)
                     {
                         SendKeys.SendWait("{TAB}");
                         return true;

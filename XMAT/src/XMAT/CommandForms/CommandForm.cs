@@ -1312,13 +1312,13 @@ namespace XMAT.CommandForms {
                     nextRow++;
                 }
             } else {
-                XmlElement labelingRowsElement = (XmlElement)tableControlNode.SelectSingleNode("repeatingRows");
+                XmlElement repeatingRowsElement = (XmlElement)tableControlNode.SelectSingleNode("repeatingRows");
                 // With no labelingRow elements, repeatingRows must exist with an integer rowCount.
                 // showRowIndex "from0" or "from1" numbers the labels, and any other value leaves
                 // column 0 empty. rowCount 3 with from1 gives [1], [2], [3].
-                rowCountTop = int.Parse(labelingRowsElement.GetAttribute("rowCount"));
+                rowCountTop = int.Parse(repeatingRowsElement.GetAttribute("rowCount"));
                 int firstIndex = -1;
-                switch (labelingRowsElement.GetAttribute("showRowIndex")) {
+                switch (repeatingRowsElement.GetAttribute("showRowIndex")) {
                     case "from0":
                         firstIndex = 0;
                         break;
@@ -1391,11 +1391,11 @@ namespace XMAT.CommandForms {
             AddControlToDictionary(xTabControl);
         }
 
-        private void CreateReadonlyTextAreaControl(XmlNode tableControlNode, XmlNode valueParentNode, XContainerPanel containerPanel) {
-            XmlElement tableElement = (XmlElement)tableControlNode;
-            XmlElement tableValueParentElement = (XmlElement)valueParentNode.SelectSingleNode(tableElement.GetAttribute("id"));
+        private void CreateReadonlyTextAreaControl(XmlNode controlNode, XmlNode valueParentNode, XContainerPanel containerPanel) {
+            XmlElement controlElement = (XmlElement)controlNode;
+            XmlElement valueElement = (XmlElement)valueParentNode.SelectSingleNode(controlElement.GetAttribute("id"));
 
-            ReadonlyTextAreaControl readonlyTextAreaControl = new ReadonlyTextAreaControl(tableElement, tableValueParentElement, this);
+            ReadonlyTextAreaControl readonlyTextAreaControl = new ReadonlyTextAreaControl(controlElement, valueElement, this);
 
             containerPanel.Controls.Add(readonlyTextAreaControl);
             AddControlToDictionary(readonlyTextAreaControl);
@@ -1420,11 +1420,11 @@ namespace XMAT.CommandForms {
 
             // Each "control" child is built into the image panel. The control just added, last in
             // Controls, is moved to the child's x and y attributes and brought to the front.
-            foreach (XmlElement cc in controlNode.SelectNodes("control")) {
-                CreateControls(cc, imagePanelControl.ValueElement, imagePanelControl);
-                Control cn = imagePanelControl.Controls[imagePanelControl.Controls.Count - 1];
-                cn.Location = new Point(int.Parse(cc.GetAttribute("x")), int.Parse(cc.GetAttribute("y")));
-                cn.BringToFront();
+            foreach (XmlElement childControlElement in controlNode.SelectNodes("control")) {
+                CreateControls(childControlElement, imagePanelControl.ValueElement, imagePanelControl);
+                Control placedControl = imagePanelControl.Controls[imagePanelControl.Controls.Count - 1];
+                placedControl.Location = new Point(int.Parse(childControlElement.GetAttribute("x")), int.Parse(childControlElement.GetAttribute("y")));
+                placedControl.BringToFront();
             }
             // Every panel inside the image panel gets a transparent background, nested ones
             // included.
@@ -1980,8 +1980,7 @@ namespace XMAT.CommandForms {
                 }
             }
 
-            string result = builder.ToString().Trim();
-            return result;
+            return builder.ToString().Trim();
         }
 
         #endregion

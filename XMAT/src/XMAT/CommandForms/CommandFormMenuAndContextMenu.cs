@@ -166,26 +166,26 @@ namespace XMAT.CommandForms {
                 StartDateTimeForOpLog = System.DateTime.Now;
             }
 
-            ProcessResult r = new ProcessResult();
+            ProcessResult result = new ProcessResult();
 
             try {
                 // The finally block lowers the count on every exit. The exception types caught
                 // below are shown to the user and turned into an EXCEPTION result; any other
                 // exception propagates after the count is lowered.
                 System.Threading.Interlocked.Increment(ref DoProcessEntryCount);
-                r = this.CommandFormProcessor.DoProcess(processNodeList, currentNode);
+                result = this.CommandFormProcessor.DoProcess(processNodeList, currentNode);
             } catch (ProcessException ex) {
                 ShowExceptionDialog(ex);
-                r = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
+                result = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
             } catch (SignalProcessor.SignalExceptionLackAttribute ex) {
                 ShowMessageBoxInvoke(string.Format("{0}\n{1}", ex.Message, ex.AttributeRecord.ToString()), ex.GetType().Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                r = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
+                result = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
             } catch (SignalProcessor.SignalException ex) {
                 ShowMessageBoxInvoke(ex.Message, ex.GetType().Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                r = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
+                result = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
             } catch (XPathExceptionEx ex) {
                 ShowMessageBoxInvoke(string.Format("{0}\n{1}", ex.Message, ex.XPath), ex.GetType().Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                r = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
+                result = new ProcessResult(ProcessResultType.EXCEPTION, ex.Message);
             } finally {
                 System.Threading.Interlocked.Decrement(ref DoProcessEntryCount);
             }
@@ -208,7 +208,7 @@ namespace XMAT.CommandForms {
                 }
             }
 
-            return r;
+            return result;
         }
 
         /// <summary>

@@ -453,7 +453,7 @@ namespace XMAT.CommandForms
         /// </summary>
         public override void SetEnabled(bool value)
         {
-            if ((CommandForm is AssignCommandForm && ((IControl)this).ControlClass == ControlType.NonKeyCommonButton &&
+            if ((CommandForm is AssignCommandForm && ControlClass == ControlType.NonKeyCommonButton &&
                 ((AssignCommandForm)CommandForm).PreventUnintendedChangeThisDataEnabled) && value)
             {
                 return;

@@ -43,11 +43,11 @@ namespace XMAT.CommandForms {
             foreach (Control item in control.Controls)
             {
                 if (item.ContainsFocus) {
-                    Control control2 = GetDeepActiveControl(item);
+                    Control activeDescendant = GetDeepActiveControl(item);
                     // A container holding focus may have no child that reports it, so the
                     // container itself is returned instead.
-                    if (control2!=null) {
-                        return control2;
+                    if (activeDescendant!=null) {
+                        return activeDescendant;
                     }
                     return item;
                 }

@@ -152,9 +152,9 @@ namespace XMAT.CommandForms
             // The handler already ran from the base constructor while exportRecordCount was still
             // 0. Running it again lets a 0-limit type use the real record count.
             this.fileTypeComboBox_SelectedIndexChanged(this, EventArgs.Empty);
-            // On a failed parse, now is DateTime.MinValue.
-            DateTime.TryParse(listupReportForm.DataXmlDocument.DocumentElement.SelectSingleNode(string.Format("{0}/@{1}", "dateTime", "start")).InnerText, out DateTime now);
-            this.fileNameTextBox.Text = CommandProcessor.GetFileNameFrom(listupReportForm.DataXmlDocument.DocumentElement.SelectSingleNode("loginPbxData").Attributes["accountName"].InnerText, listupReportForm.CommandName, now);
+            // On a failed parse, startDateTime is DateTime.MinValue.
+            DateTime.TryParse(listupReportForm.DataXmlDocument.DocumentElement.SelectSingleNode(string.Format("{0}/@{1}", "dateTime", "start")).InnerText, out DateTime startDateTime);
+            this.fileNameTextBox.Text = CommandProcessor.GetFileNameFrom(listupReportForm.DataXmlDocument.DocumentElement.SelectSingleNode("loginPbxData").Attributes["accountName"].InnerText, listupReportForm.CommandName, startDateTime);
             this.fileNameLabel.Visible = true;
             this.fileNameTextBox.Visible = true;
         }
@@ -270,9 +270,9 @@ namespace XMAT.CommandForms
 
             if(exportFileFullNameList.Any(exportFileFullName => File.Exists(exportFileFullName)))
             {
-                DialogResult eqOfDialogResult = DialogResult.No;
-                ownerForm.Invoke(new MethodInvoker(() => eqOfDialogResult = MessageBox.Show(ownerForm, Resources.MessageFileOverrideConfirmation, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)));
-                if(eqOfDialogResult != DialogResult.Yes)
+                DialogResult overwriteAnswer = DialogResult.No;
+                ownerForm.Invoke(new MethodInvoker(() => overwriteAnswer = MessageBox.Show(ownerForm, Resources.MessageFileOverrideConfirmation, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)));
+                if(overwriteAnswer != DialogResult.Yes)
                 {
                     return false;
                 }

@@ -150,16 +150,16 @@ namespace XMAT.CommandForms
         public void AppendOpLogText(ref List<string> opLogList, string nestString)
         {
             opLogList.Add(nestString + this.LabelText);
-            // The first header entry is the top-left cell and is marked as not a header, so it
-            // lines up with the row-label column of each data row.
-            List<string> header1List = new List<string>() { dgv.TopLeftHeaderCell.Value.ToString() };
-            List<bool> isHeaderList1 = new List<bool>() { false };
+            // The first column is the top-left cell over the row labels. It is left aligned, while
+            // the data columns are right aligned.
+            List<string> headerList = new List<string>() { dgv.TopLeftHeaderCell.Value.ToString() };
+            List<bool> isRightAlignedList = new List<bool>() { false };
             foreach (DataGridViewColumn column in dgv.Columns)
             {
                 if (column.Visible)
                 {
-                    header1List.Add(column.HeaderCell.Value.ToString());
-                    isHeaderList1.Add(true);
+                    headerList.Add(column.HeaderCell.Value.ToString());
+                    isRightAlignedList.Add(true);
                 }
             }
             List<List<string>> dataList = new List<List<string>>();
@@ -180,7 +180,7 @@ namespace XMAT.CommandForms
                     dataList.Add(data);
                 }
             }
-            CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, isHeaderList1, header1List, dataList);
+            CommandProcessor.AppendTableStyleOpLogText(ref opLogList, nestString, isRightAlignedList, headerList, dataList);
         }
 
         public void Initialize()

@@ -36,14 +36,14 @@ namespace XMAT.CommandForms
     public class ListupRecordRow : IComparable
     {
         public readonly string[] SplittedRowTextArray;
-        private readonly List<RecordColumnType> recordColumnValueTypeList;
+        private readonly List<RecordColumnType> recordColumnTypeList;
         private readonly List<RecordColumnValueType> recordColumnValueTypeListWithoutVisibleColumn = new List<RecordColumnValueType>();
         public readonly List<string> ValueList = new List<string>();
         public readonly List<IComparable> ComparableValueList = new List<IComparable>();
 
         public ListupRecordRow(string rowText, List<RecordColumnType> recordColumnTypeList)
         {
-            recordColumnValueTypeList = recordColumnTypeList;
+            this.recordColumnTypeList = recordColumnTypeList;
 
             SplittedRowTextArray = rowText.Split('\t');
             // A line whose field count differs from the column list throws. A line with no tabs
@@ -107,7 +107,7 @@ namespace XMAT.CommandForms
 
             for (int i = 0; i < SplittedRowTextArray.Length; i++)
             {
-                var recordColumnType = this.recordColumnValueTypeList[i];
+                var recordColumnType = this.recordColumnTypeList[i];
                 if (!recordColumnType.IsKey)
                 {
                     break;
@@ -230,27 +230,25 @@ namespace XMAT.CommandForms
             writeFileInfo.MoveTo(recordFileInfo.FullName);
         }
 
-        private static void mergeSort(List<RecordColumnType> recordColumnTypeList, FileInfo tmpFileInfo)
+        private static void mergeSort(List<RecordColumnType> recordColumnTypeList, FileInfo recordFileInfo)
         {
             int runCount;
-            var file1Info = new FileInfo(tmpFileInfo.FullName + "1");
-            var file2Info = new FileInfo(tmpFileInfo.FullName + "2");
+            var file1Info = new FileInfo(recordFileInfo.FullName + "1");
+            var file2Info = new FileInfo(recordFileInfo.FullName + "2");
 
             do
             {
                 // ラン単位で file1, file2 へ交互に分割
                 Application.DoEvents();
 
-                var foldingReader = new RecordRowReader(tmpFileInfo.OpenText(), recordColumnTypeList);
+                var foldingReader = new RecordRowReader(recordFileInfo.OpenText(), recordColumnTypeList);
 
                 var writer1 = file1Info.CreateText();
                 var writer2 = file2Info.CreateText();
 
-                // IsEndOfFile actually returns true while items remain. That is why this loop
-                // breaks when it reports false.
                 while (true)
                 {
-                    if (!foldingReader.IsEndOfFile)
+                    if (!foldingReader.HasCurrentItem)
                     {
                         break;
                     }
@@ -258,7 +256,7 @@ namespace XMAT.CommandForms
                     // into one when the last item of the first is not greater than the first item
                     // of the next.
                     foldingReader.CopyRunItemsToWriter(writer1);
-                    if (!foldingReader.IsEndOfFile)
+                    if (!foldingReader.HasCurrentItem)
                     {
                         break;
                     }
@@ -271,13 +269,13 @@ namespace XMAT.CommandForms
                 var reader1 = new RecordRowReader(file1Info.OpenText(), recordColumnTypeList);
                 var reader2 = new RecordRowReader(file2Info.OpenText(), recordColumnTypeList);
 
-                TextWriter writer = tmpFileInfo.CreateText();
+                TextWriter writer = recordFileInfo.CreateText();
 
                 // file1, file2 のランをマージしながら元のファイルへ書き出す
                 runCount = 0;
                 // One run from each file is merged until one of the files is empty. The rest of
                 // the opposing run is then copied unchanged.
-                while (reader1.IsEndOfFile && reader2.IsEndOfFile)
+                while (reader1.HasCurrentItem && reader2.HasCurrentItem)
                 {
                     RecordRowReader currentReader, opposingReader;
                     do
@@ -294,14 +292,14 @@ namespace XMAT.CommandForms
                     runCount++;
                 }
 
-                while (reader1.IsEndOfFile)
+                while (reader1.HasCurrentItem)
                 {
                     reader1.CopyRunItemsToWriter(writer);
                     runCount++;
                 }
                 reader1.Close();
 
-                while (reader2.IsEndOfFile)
+                while (reader2.HasCurrentItem)
                 {
                     reader2.CopyRunItemsToWriter(writer);
                     runCount++;
@@ -346,7 +344,7 @@ namespace XMAT.CommandForms
             /// <summary>
             /// True while a current item exists, which means the file is not yet exhausted.
             /// </summary>
-            public bool IsEndOfFile
+            public bool HasCurrentItem
             {
                 get
                 {
@@ -372,7 +370,7 @@ namespace XMAT.CommandForms
                 {
                     // A run ends at end of file, or when the next item is smaller than the item
                     // just copied. For example, 3, 5, 2 gives the runs [3, 5] and [2].
-                    return !IsEndOfFile || this.currentItem.CompareTo(this.lastItem) < 0;
+                    return !HasCurrentItem || this.currentItem.CompareTo(this.lastItem) < 0;
                 }
             }
 

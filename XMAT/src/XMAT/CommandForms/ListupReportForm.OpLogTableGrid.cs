@@ -25,14 +25,14 @@ namespace XMAT.CommandForms
                 XmlElement headerRowElement = (XmlElement)columnElement.FirstChild;
                 bool hasShortHeader = headerRowElement.GetAttribute("shortNameLabelText").Length > 0;
                 List<string> headerStringList = new List<string>();
-                List<bool> valueOMTypeList = new List<bool>();
+                List<bool> isRightAlignedList = new List<bool>();
 
                 if (hasShortHeader)
                 {
                     // When short names are present, the first column holds the row labels. That
                     // column takes the top-left cell's short name and is marked true.
                     headerStringList.Add(columnElement.GetAttribute("topLeftHeaderCellShortNameLabelText"));
-                    valueOMTypeList.Add(true);
+                    isRightAlignedList.Add(true);
                 }
                 foreach (XmlElement headerCellElement in headerRowElement)
                 {
@@ -42,7 +42,7 @@ namespace XMAT.CommandForms
                         headerCellElement.GetAttribute("shortNameLabelText")));
                     // Marks which columns hold integer values. The formatted layout receives this
                     // list alongside the header.
-                    valueOMTypeList.Add(
+                    isRightAlignedList.Add(
                         ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(
                             headerCellElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue);
                 }
@@ -54,28 +54,28 @@ namespace XMAT.CommandForms
                     {
                         cells.Add(string.Format("[{0}]", rowElement.GetAttribute("shortNameLabelText")));
                     }
-                    bool hideLine = false;
+                    bool hasValueInRow = false;
                     foreach (XmlElement cellElement in rowElement)
                     {
                         // Each cell reads a flag field from the shared stream first; "T" means the
                         // cell holds a value. The stream must stay in step with the cells across
                         // every table, so no cell may be skipped.
-                        bool isIntValue = valueFieldsEnumerator.Current == "T";
+                        bool hasValue = valueFieldsEnumerator.Current == "T";
                         valueFieldsEnumerator.MoveNext();
                         // A row is kept if at least one of its cells holds a value. Rows with no
                         // values are dropped.
-                        hideLine |= isIntValue;
+                        hasValueInRow |= hasValue;
                         // A cell with a raw field has one extra entry in the stream, which is
                         // passed over here so the shown value is the one that follows.
                         if (HasRawField(cellElement))
                         {
                             valueFieldsEnumerator.MoveNext();
                         }
-                        cells.Add(isIntValue ? valueFieldsEnumerator.Current : string.Empty);
+                        cells.Add(hasValue ? valueFieldsEnumerator.Current : string.Empty);
                         // Leaves the stream on the next cell's flag field.
                         valueFieldsEnumerator.MoveNext();
                     }
-                    if (hideLine)
+                    if (hasValueInRow)
                     {
                         cellStringListList.Add(cells);
                     }
@@ -95,7 +95,7 @@ namespace XMAT.CommandForms
                 else
                 {
                     List<string> styleText = new List<string>();
-                    CommandProcessor.AppendTableStyleOpLogText(ref styleText, string.Empty, valueOMTypeList, headerStringList, cellStringListList);
+                    CommandProcessor.AppendTableStyleOpLogText(ref styleText, string.Empty, isRightAlignedList, headerStringList, cellStringListList);
                     styleText.ForEach(outputString => writeNestedLine(outputString));
                 }
             }

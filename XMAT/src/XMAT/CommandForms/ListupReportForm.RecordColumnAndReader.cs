@@ -673,7 +673,7 @@ namespace XMAT.CommandForms
                 int visibleTreeNodeMaxLevel = getVisibleTreeNodeMaxLevel(visibilityTreeNode.TreeView.Nodes[0].Nodes);
                 // One pixel of the cell height is kept for the top border line; for example, a
                 // height of 61 with 3 levels gives 20-pixel rows.
-                int treeLeaveHeight = (e.CellBounds.Height - 1) / visibleTreeNodeMaxLevel;
+                int levelHeight = (e.CellBounds.Height - 1) / visibleTreeNodeMaxLevel;
                 int spannedCellLeft = e.CellBounds.X - 1;
                 int spannedCellWidth = e.CellBounds.Width;
                 // The first column starts at X 0, so shifting one pixel left would go off the
@@ -688,9 +688,9 @@ namespace XMAT.CommandForms
                 // levels it starts at row 1 and is 3 rows tall.
                 Rectangle spannedCellRectangle = new Rectangle(
                     spannedCellLeft,
-                    e.CellBounds.Y + (ShortNameLabelTextList.Count - 1) * treeLeaveHeight,
+                    e.CellBounds.Y + (ShortNameLabelTextList.Count - 1) * levelHeight,
                     spannedCellWidth,
-                    treeLeaveHeight * (visibleTreeNodeMaxLevel - ShortNameLabelTextList.Count + 1));
+                    levelHeight * (visibleTreeNodeMaxLevel - ShortNameLabelTextList.Count + 1));
 
                 bool isLastVisibleColumn = true;
                 for (int i = Index + 1; i < DataGridView.Columns.Count; i++)
@@ -764,7 +764,7 @@ namespace XMAT.CommandForms
                     // slices are drawn only at the group's first and last visible column so
                     // adjacent cells look like one merged cell.
                     drawColumnHeader(
-                        e.Graphics, new Rectangle(spannedCellLeft, topPosition, spannedCellWidth, treeLeaveHeight),
+                        e.Graphics, new Rectangle(spannedCellLeft, topPosition, spannedCellWidth, levelHeight),
                         string.Empty, isFirstVisibleColumn, isLastVisibleColumnInGroup || isLastVisibleColumn);
 
                     if (!string.IsNullOrEmpty(ancestorOrSelfshortNameLabelText))
@@ -773,11 +773,11 @@ namespace XMAT.CommandForms
                         // appears centered on the whole group, and NoClip lets it be drawn beyond
                         // this cell.
                         drawColumnHeaderText(
-                            e.Graphics, new Rectangle(minLabelLeft, topPosition, minLabelWidth, treeLeaveHeight),
+                            e.Graphics, new Rectangle(minLabelLeft, topPosition, minLabelWidth, levelHeight),
                             ancestorOrSelfshortNameLabelText);
                     }
 
-                    topPosition += treeLeaveHeight;
+                    topPosition += levelHeight;
                 }
             }
 

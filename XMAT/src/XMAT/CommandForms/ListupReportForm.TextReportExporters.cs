@@ -258,9 +258,9 @@ namespace XMAT.CommandForms
                                     {
                                         // Assumes the range has exactly two element children,
                                         // start first and end last.
-                                        XmlElement o1Element = labelElement.FirstChild as XmlElement;
-                                        XmlElement o2Element = labelElement.LastChild as XmlElement;
-                                        stringList.Add(string.Format("{0} - {1}", o1Element.InnerText, o2Element.InnerText));
+                                        XmlElement startElement = labelElement.FirstChild as XmlElement;
+                                        XmlElement endElement = labelElement.LastChild as XmlElement;
+                                        stringList.Add(string.Format("{0} - {1}", startElement.InnerText, endElement.InnerText));
                                         WriteLine(stringList);
                                     }
                                 }

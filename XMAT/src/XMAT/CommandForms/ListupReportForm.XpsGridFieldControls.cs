@@ -52,8 +52,8 @@ namespace XMAT.CommandForms {
 
                 var grid = new Grid() { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
 
-                var cc = 0;
-                var rc = 0;
+                var columnIndex = 0;
+                var rowIndex = 0;
                 // 列データ要素一覧
                 var columnElementList = columnElement.FirstChild.ChildNodes;
                 // 行インデックスを表示する場合は、その値の開始位置
@@ -79,8 +79,8 @@ namespace XMAT.CommandForms {
                     grid.ColumnDefinitions.Add(new ColumnDefinition());
 
                     var label = CreateBasicLabelTextBlock(columnElement.GetAttribute("topLeftHeaderCellShortNameLabelText"), isKey);
-                    Grid.SetColumn(label, cc++);
-                    Grid.SetRow(label, rc);
+                    Grid.SetColumn(label, columnIndex++);
+                    Grid.SetRow(label, rowIndex);
                     grid.Children.Add(label);
                 }
                 // 基準列
@@ -97,23 +97,23 @@ namespace XMAT.CommandForms {
                     var border = new System.Windows.Controls.Border() {
                         // 最初の要素には左枠線を引かない
                         BorderThickness = new Thickness(rowIndexFrom == -1 && childElement == columnElementList[0] ? 0 : 1, 0, 0, 0),
-                        BorderBrush = (Brush)CreateBorderBrush(),
-                        Child = (UIElement)CreateGridLabelTextBlock(labelText, isKey)
+                        BorderBrush = CreateBorderBrush(),
+                        Child = CreateGridLabelTextBlock(labelText, isKey)
                     };
-                    Grid.SetColumn(border, cc++);
-                    Grid.SetRow(border, rc);
+                    Grid.SetColumn(border, columnIndex++);
+                    Grid.SetRow(border, rowIndex);
                     SetDescendantTextBoxMaxWidth(childElement, border);
                     grid.Children.Add(border);
                 }
                 // 段組の区切りを明瞭にするための境界行
-                rc++;
+                rowIndex++;
                 grid.RowDefinitions.Add(new RowDefinition());
                 // The border row spans every column defined so far, so it has to be added after
                 // all header columns exist.
-                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = (Brush)CreateBorderBrush() };
+                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = CreateBorderBrush() };
                 Grid.SetColumn(rowBorder, 0);
                 Grid.SetColumnSpan(rowBorder, grid.ColumnDefinitions.Count);
-                Grid.SetRow(rowBorder, rc++);
+                Grid.SetRow(rowBorder, rowIndex++);
                 grid.Children.Add(rowBorder);
 
                 // ヘッダーの行数のみを取得したい場合、中断する
@@ -127,14 +127,14 @@ namespace XMAT.CommandForms {
                 for (var r = 0; r < numberOfRows; r++) {
                     // 値の行
                     grid.RowDefinitions.Add(new RowDefinition());
-                    cc = 0;
+                    columnIndex = 0;
                     // 行インデックス
                     if (rowIndexFrom != -1) {
 
                         var label = CreateBasicValueTextBlock($"[{(r + rowIndexFrom)}]", isKey);
                         label.TextAlignment = TextAlignment.Right;
-                        Grid.SetColumn(label, cc++);
-                        Grid.SetRow(label, rc);
+                        Grid.SetColumn(label, columnIndex++);
+                        Grid.SetRow(label, rowIndex);
                         grid.Children.Add(label);
                     }
                     // 値の列
@@ -145,11 +145,11 @@ namespace XMAT.CommandForms {
                         var border = new Border() {
                             // 最初の要素には左枠線を引かない
                             BorderThickness = new Thickness(rowIndexFrom == -1 && childElement == columnElementList[0] ? 0 : 1, 0, 0, 0),
-                            BorderBrush = (Brush)CreateBorderBrush(),
+                            BorderBrush = CreateBorderBrush(),
                             Child = wrapPanel
                         };
-                        Grid.SetColumn(border, cc++);
-                        Grid.SetRow(border, rc);
+                        Grid.SetColumn(border, columnIndex++);
+                        Grid.SetRow(border, rowIndex);
                         grid.Children.Add(border);
 
                         if (HasRawField(childElement)) {
@@ -168,7 +168,7 @@ namespace XMAT.CommandForms {
                         // text-align:right の代替え
                         wrapPanel.HorizontalAlignment = value.TextAlignment == TextAlignment.Left ? HorizontalAlignment.Left : HorizontalAlignment.Right;
                     }
-                    rc++;
+                    rowIndex++;
                 }
                 return grid;
             }
@@ -187,10 +187,10 @@ namespace XMAT.CommandForms {
             /// <param name="labelText"> ループ中のコントロールのラベルテキスト </param>
             /// <returns> <see cref="FrameworkElement"/> </returns>
             private FrameworkElement createHorizontalGridFieldControl(XmlElement columnElement, ref int recordFieldIndex, bool isKey, bool currentVisible, string labelText) {
-                var base64PushButton = new WrapPanel();
-                var groupBox = CreateGroupBox(CreateGroupBoxLabelTextBlock(labelText, isKey), base64PushButton, recordFieldIndex++);
+                var wrapPanel = new WrapPanel();
+                var groupBox = CreateGroupBox(CreateGroupBoxLabelTextBlock(labelText, isKey), wrapPanel, recordFieldIndex++);
                 SetElementVisibility(groupBox, currentVisible);
-                base64PushButton.Children.Add(createHorizontalGridFieldControlBodyGrid(columnElement, ref recordFieldIndex, isKey, false));
+                wrapPanel.Children.Add(createHorizontalGridFieldControlBodyGrid(columnElement, ref recordFieldIndex, isKey, false));
 
                 return groupBox;
             }
@@ -211,8 +211,8 @@ namespace XMAT.CommandForms {
 
                 var grid = new Grid() { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
 
-                var cc = 0;
-                var rc = 0;
+                var columnIndex = 0;
+                var rowIndex = 0;
                 // 行データ要素一覧
                 var rowElementList = columnElement.SelectSingleNode("rows").SelectNodes("row");
                 // 行インデックスを表示する有無により、値の開始位置をかえる
@@ -223,8 +223,8 @@ namespace XMAT.CommandForms {
 
                 grid.ColumnDefinitions.Add(new ColumnDefinition());
                 var label = CreateBasicLabelTextBlock(columnElement.GetAttribute("topLeftHeaderCellShortNameLabelText"), isKey);
-                Grid.SetColumn(label, cc++);
-                Grid.SetRow(label, rc);
+                Grid.SetColumn(label, columnIndex++);
+                Grid.SetRow(label, rowIndex);
                 grid.Children.Add(label);
                 // 枠線表示の値の文字列長も合わせたい
                 int numberOfRows = rowElementList.Count;
@@ -239,23 +239,23 @@ namespace XMAT.CommandForms {
                     // 枠線付きのラベル
                     var border = new System.Windows.Controls.Border() {
                         BorderThickness = new Thickness(1, 0, 0, 0),
-                        BorderBrush = (Brush)CreateBorderBrush(),
+                        BorderBrush = CreateBorderBrush(),
                         Child = CreateGridLabelTextBlock(rowIndexFrom.ToString().PadLeft(digit), isKey)
                     };
-                    Grid.SetColumn(border, cc++);
-                    Grid.SetRow(border, rc);
+                    Grid.SetColumn(border, columnIndex++);
+                    Grid.SetRow(border, rowIndex);
                     SetDescendantTextBoxMaxWidth(rowElement, border);
                     grid.Children.Add(border);
                     rowIndexFrom++;
                 }
 
                 // 段組の区切りを明瞭にするための境界行
-                rc++;
+                rowIndex++;
                 grid.RowDefinitions.Add(new RowDefinition());
-                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = (Brush)CreateBorderBrush() };
+                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = CreateBorderBrush() };
                 Grid.SetColumn(rowBorder, 0);
                 Grid.SetColumnSpan(rowBorder, grid.ColumnDefinitions.Count);
-                Grid.SetRow(rowBorder, rc++);
+                Grid.SetRow(rowBorder, rowIndex++);
                 grid.Children.Add(rowBorder);
 
                 // ヘッダーの行数のみを取得したい場合、中断する
@@ -268,12 +268,12 @@ namespace XMAT.CommandForms {
 
                     // 値の行
                     grid.RowDefinitions.Add(new RowDefinition());
-                    cc = 0;
+                    columnIndex = 0;
 
                     label = CreateBasicValueTextBlock(childElement.GetAttribute("shortNameLabelText"), isKey);
                     label.TextAlignment = TextAlignment.Left;
-                    Grid.SetColumn(label, cc++);
-                    Grid.SetRow(label, rc);
+                    Grid.SetColumn(label, columnIndex++);
+                    Grid.SetRow(label, rowIndex);
                     grid.Children.Add(label);
 
                     // 値の列
@@ -283,11 +283,11 @@ namespace XMAT.CommandForms {
                         var wrapPanel = new WrapPanel() { Margin = new Thickness(0), Tag = recordFieldIndex++ };
                         var border = new Border() {
                             BorderThickness = new Thickness(subChildElement == childElement ? 0 : 1, 0, 0, 0),
-                            BorderBrush = (Brush)CreateBorderBrush(),
+                            BorderBrush = CreateBorderBrush(),
                             Child = wrapPanel
                         };
-                        Grid.SetColumn(border, cc++);
-                        Grid.SetRow(border, rc);
+                        Grid.SetColumn(border, columnIndex++);
+                        Grid.SetRow(border, rowIndex);
                         grid.Children.Add(border);
 
                         if (HasRawField(subChildElement)) {
@@ -303,7 +303,7 @@ namespace XMAT.CommandForms {
                         SetDescendantTextBoxMaxWidth(subChildElement, wrapPanel);
                         wrapPanel.HorizontalAlignment = value.TextAlignment == TextAlignment.Left ? HorizontalAlignment.Left : HorizontalAlignment.Right;
                     }
-                    rc++;
+                    rowIndex++;
                 }
                 return grid;
             }
@@ -359,26 +359,26 @@ namespace XMAT.CommandForms {
 
                 var border = new Border() {
                     BorderThickness = new Thickness(1, 0, 0, 0),
-                    BorderBrush = (Brush)CreateBorderBrush(),
+                    BorderBrush = CreateBorderBrush(),
                     Child = CreateGridLabelTextBlock(CdnGridControlDGV.ColumnNames.FUNC.ToString(), isKey)
                 };
                 Grid.SetColumn(border, 1);
                 Grid.SetRow(border, 0);
                 grid.Children.Add(border);
 
-                var abstractLabel = CreateGridLabelTextBlock(CdnGridControlDGV.ColumnNames.DATA.ToString(), isKey);
-                abstractLabel.TextAlignment = TextAlignment.Right;
+                var dataLabel = CreateGridLabelTextBlock(CdnGridControlDGV.ColumnNames.DATA.ToString(), isKey);
+                dataLabel.TextAlignment = TextAlignment.Right;
                 border = new Border() {
                     BorderThickness = new Thickness(1, 0, 0, 0),
-                    BorderBrush = (Brush)CreateBorderBrush(),
-                    Child = abstractLabel
+                    BorderBrush = CreateBorderBrush(),
+                    Child = dataLabel
                 };
                 Grid.SetColumn(border, 2);
                 Grid.SetRow(border, 0);
                 grid.Children.Add(border);
 
                 // 段組の区切りを明瞭にするための境界行
-                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = (Brush)CreateBorderBrush() };
+                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = CreateBorderBrush() };
                 Grid.SetColumn(rowBorder, 0);
                 Grid.SetColumnSpan(rowBorder, grid.ColumnDefinitions.Count);
                 Grid.SetRow(rowBorder, 1);
@@ -408,7 +408,7 @@ namespace XMAT.CommandForms {
                     // 値の機能部分
                     border = new Border() {
                         BorderThickness = new Thickness(1, 0, 0, 0),
-                        BorderBrush = (Brush)CreateBorderBrush(),
+                        BorderBrush = CreateBorderBrush(),
                         Child = new WrapPanel() { Margin = new Thickness(0), Children = { CreateGridValueTextBlock(childElement.GetAttribute("shortNameLabelText"), isKey) } }
                     };
                     Grid.SetColumn(border, 1);
@@ -417,12 +417,12 @@ namespace XMAT.CommandForms {
                     grid.Children.Add(border);
 
                     // データ
-                    abstractLabel = CreateGridValueTextBlock(childElement.InnerText, isKey);
-                    abstractLabel.TextAlignment = TextAlignment.Right;
+                    dataLabel = CreateGridValueTextBlock(childElement.InnerText, isKey);
+                    dataLabel.TextAlignment = TextAlignment.Right;
                     border = new Border() {
                         BorderThickness = new Thickness(1, 0, 0, 0),
-                        BorderBrush = (Brush)CreateBorderBrush(),
-                        Child = new WrapPanel() { HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0), Children = { abstractLabel }, Tag = recordFieldIndex++ }
+                        BorderBrush = CreateBorderBrush(),
+                        Child = new WrapPanel() { HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0), Children = { dataLabel }, Tag = recordFieldIndex++ }
                     };
 
                     // A zero-padded value takes one extra record field, which sits between the
@@ -430,7 +430,7 @@ namespace XMAT.CommandForms {
                     if (childElement.GetAttribute("zeroPadding") == "true") {
                         recordFieldIndex++;
                     }
-                    abstractLabel.Tag = recordFieldIndex++;
+                    dataLabel.Tag = recordFieldIndex++;
                     Grid.SetColumn(border, 2);
                     Grid.SetRow(border, gridRow++);
                     SetDescendantTextBoxMaxWidth(columnElement, (FrameworkElement)border.Child);
@@ -468,8 +468,8 @@ namespace XMAT.CommandForms {
             private Grid createTableGridFieldControlBodyGrid(XmlElement columnElement, ref int recordFieldIndex, bool isKey, bool isHeaderOnly) {
 
                 var grid = new Grid() { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
-                var cc = 0;
-                var rc = 0;
+                var columnIndex = 0;
+                var rowIndex = 0;
 
                 grid.RowDefinitions.Add(new RowDefinition());
 
@@ -480,8 +480,8 @@ namespace XMAT.CommandForms {
 
                     grid.ColumnDefinitions.Add(new ColumnDefinition());
                     var label = CreateBasicLabelTextBlock(columnElement.GetAttribute("topLeftHeaderCellShortNameLabelText"), isKey);
-                    Grid.SetColumn(label, cc++);
-                    Grid.SetRow(label, rc);
+                    Grid.SetColumn(label, columnIndex++);
+                    Grid.SetRow(label, rowIndex);
                     grid.Children.Add(label);
                 }
                 var hasVisibleElement = new Dictionary<string, bool>();
@@ -509,22 +509,22 @@ namespace XMAT.CommandForms {
                     var border = new System.Windows.Controls.Border() {
                         // 表示要素列ができるだけ左にくるよう最初の要素には左枠線を引かない
                         BorderThickness = new Thickness(!hasTopLeftHeaderCell && elementName == visibleElementName ? 0 : 1, 0, 0, 0),
-                        BorderBrush = (Brush)CreateBorderBrush(),
+                        BorderBrush = CreateBorderBrush(),
                         Child = CreateGridLabelTextBlock(childElement.GetAttribute("shortNameLabelText"), isKey)
                     };
-                    Grid.SetColumn(border, cc++);
-                    Grid.SetRow(border, rc);
+                    Grid.SetColumn(border, columnIndex++);
+                    Grid.SetRow(border, rowIndex);
                     SetDescendantTextBoxMaxWidth(childElement, border);
                     grid.Children.Add(border);
                 }
 
                 // 段組の区切りを明瞭にするための境界行
-                rc++;
+                rowIndex++;
                 grid.RowDefinitions.Add(new RowDefinition());
-                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = (Brush)CreateBorderBrush() };
+                var rowBorder = new Border() { BorderThickness = new Thickness(.5), BorderBrush = CreateBorderBrush() };
                 Grid.SetColumn(rowBorder, 0);
                 Grid.SetColumnSpan(rowBorder, grid.ColumnDefinitions.Count);
-                Grid.SetRow(rowBorder, rc++);
+                Grid.SetRow(rowBorder, rowIndex++);
                 grid.Children.Add(rowBorder);
 
                 // ヘッダーの行数のみを取得したい場合、中断する
@@ -539,15 +539,15 @@ namespace XMAT.CommandForms {
 
                     // 値の行
                     grid.RowDefinitions.Add(new RowDefinition() { MaxHeight = visibleRowElement.Count > 0 ? double.PositiveInfinity : 0 });
-                    cc = 0;
+                    columnIndex = 0;
 
                     // 行インデックス
                     if (hasTopLeftHeaderCell) {
 
                         var label = CreateBasicValueTextBlock($"[{rowElement.GetAttribute("shortNameLabelText")}]", isKey);
                         label.TextAlignment = TextAlignment.Right;
-                        Grid.SetColumn(label, cc++);
-                        Grid.SetRow(label, rc);
+                        Grid.SetColumn(label, columnIndex++);
+                        Grid.SetRow(label, rowIndex);
                         grid.Children.Add(label);
                     }
                     // 値の列
@@ -558,11 +558,11 @@ namespace XMAT.CommandForms {
                         var border = new Border() {
                             // 表示要素列ができるだけ左にくるよう最初の要素には左枠線を引かない
                             BorderThickness = new Thickness(!hasTopLeftHeaderCell && columnElm.Name == visibleElementName ? 0 : 1, 0, 0, 0),
-                            BorderBrush = (Brush)CreateBorderBrush(),
+                            BorderBrush = CreateBorderBrush(),
                             Child = wrapPanel
                         };
-                        Grid.SetColumn(border, cc++);
-                        Grid.SetRow(border, rc);
+                        Grid.SetColumn(border, columnIndex++);
+                        Grid.SetRow(border, rowIndex);
                         grid.Children.Add(border);
 
                         if (HasRawField(columnElm)) {
@@ -578,7 +578,7 @@ namespace XMAT.CommandForms {
                         // text-align:right の代替え
                         wrapPanel.HorizontalAlignment = value.TextAlignment == TextAlignment.Left ? HorizontalAlignment.Left : HorizontalAlignment.Right;
                     }
-                    rc++;
+                    rowIndex++;
                 }
                 return grid;
             }

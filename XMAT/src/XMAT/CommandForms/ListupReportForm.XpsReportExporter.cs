@@ -561,7 +561,7 @@ namespace XMAT.CommandForms {
             }
 
             private FrameworkElement createBasicFieldControl(XmlElement columnElement, ref int recordFieldIndex, string controlType, bool isKey, bool currentVisible, string labelText) {
-                var passwordAttribute = false;
+                var hasRawField = false;
 
                 switch (controlType) {
                     case "checkBox":
@@ -570,13 +570,13 @@ namespace XMAT.CommandForms {
                     case "select":
                     case "colorBox":
                     case "maid":
-                        passwordAttribute = true;
+                        hasRawField = true;
                         break;
                     case "text":
-                        passwordAttribute = columnElement.GetAttribute("password") == "true";
+                        hasRawField = columnElement.GetAttribute("password") == "true";
                         break;
                     case "dec":
-                        passwordAttribute = columnElement.GetAttribute("zeroPadding") == "true";
+                        hasRawField = columnElement.GetAttribute("zeroPadding") == "true";
                         break;
                 }
 
@@ -584,10 +584,10 @@ namespace XMAT.CommandForms {
                 // extra attribute field. The value index skips that extra field. For example,
                 // starting at 10, a text field gets tags 10 and 11 and the next field starts at
                 // 12. A password text field gets tags 10 and 12 and the next field starts at 13.
-                var stackPanel = CreateBasicLabelAndValuePanel(labelText, columnElement.InnerText, isKey, recordFieldIndex, recordFieldIndex + (passwordAttribute ? 2 : 1));
+                var stackPanel = CreateBasicLabelAndValuePanel(labelText, columnElement.InnerText, isKey, recordFieldIndex, recordFieldIndex + (hasRawField ? 2 : 1));
                 SetElementVisibility(stackPanel, currentVisible);
                 SetDescendantTextBoxMaxWidth(columnElement, stackPanel);
-                recordFieldIndex += passwordAttribute ? 3 : 2;
+                recordFieldIndex += hasRawField ? 3 : 2;
                 return stackPanel;
             }
 
@@ -604,7 +604,7 @@ namespace XMAT.CommandForms {
                 };
                 stackPanel.Children.Add(rangePanel);
 
-                var passwordAttribute = false;
+                var hasRawField = false;
                 // The first child is taken as the lower bound and the last child as the upper
                 // bound. The attribute type check uses only the lower bound's controlType, but the
                 // password and zeroPadding flags come from the range column itself.
@@ -614,13 +614,13 @@ namespace XMAT.CommandForms {
                     case "select":
                     case "subnetMask":
                     case "maid":
-                        passwordAttribute = true;
+                        hasRawField = true;
                         break;
                     case "text":
-                        passwordAttribute = columnElement.GetAttribute("password") == "true";
+                        hasRawField = columnElement.GetAttribute("password") == "true";
                         break;
                     case "dec":
-                        passwordAttribute = columnElement.GetAttribute("zeroPadding") == "true";
+                        hasRawField = columnElement.GetAttribute("zeroPadding") == "true";
                         break;
                 }
 
@@ -632,8 +632,8 @@ namespace XMAT.CommandForms {
                     Tag = recordFieldIndex + 1
                 };
                 rangePanel.Children.Add(fromBorder);
-                fromBorder.Children.Add(CreateBasicValueTextBlock(fromElement.InnerText, isKey, recordFieldIndex + (passwordAttribute ? 3 : 2)));
-                recordFieldIndex += passwordAttribute ? 4 : 3;
+                fromBorder.Children.Add(CreateBasicValueTextBlock(fromElement.InnerText, isKey, recordFieldIndex + (hasRawField ? 3 : 2)));
+                recordFieldIndex += hasRawField ? 4 : 3;
                 SetDescendantTextBoxMaxWidth(columnElement, fromBorder);
                 // The dash has no tag, so it is never given a record value or highlighted.
                 rangePanel.Children.Add(CreateBasicValueTextBlock("-", isKey));
@@ -642,14 +642,14 @@ namespace XMAT.CommandForms {
                     Tag = recordFieldIndex
                 };
                 rangePanel.Children.Add(toBorder);
-                toBorder.Children.Add(CreateBasicValueTextBlock(toElement.InnerText, isKey, recordFieldIndex + (passwordAttribute ? 2 : 1)));
+                toBorder.Children.Add(CreateBasicValueTextBlock(toElement.InnerText, isKey, recordFieldIndex + (hasRawField ? 2 : 1)));
                 SetDescendantTextBoxMaxWidth(columnElement, toBorder);
 
-                recordFieldIndex += passwordAttribute ? 3 : 2;
+                recordFieldIndex += hasRawField ? 3 : 2;
                 return stackPanel;
             }
 
-            private FrameworkElement createGroupSeriesFieldControl(XmlElement columnElement, ref int recordFieldIndex, Dictionary<XmlElement, System.Windows.FrameworkElement> columnElementAndControlNameDictionary, bool isKey, bool currentVisible, string labelText) {
+            private FrameworkElement createGroupSeriesFieldControl(XmlElement columnElement, ref int recordFieldIndex, Dictionary<XmlElement, System.Windows.FrameworkElement> columnAndFrameworkElementDictionary, bool isKey, bool currentVisible, string labelText) {
                 var childPanel = new WPF::WrapPanel();
                 var groupBox = CreateGroupBox(
                     CreateGroupBoxLabelTextBlock(labelText, isKey), childPanel, recordFieldIndex++);
@@ -660,7 +660,7 @@ namespace XMAT.CommandForms {
                 if (columnElement.GetAttribute("controlType") == "tab" && columnElement.GetAttribute("validateAllPages") != "true") {
                     recordFieldIndex += 2;
                 }
-                this.CreateFieldControls(childPanel, columnElement.ChildNodes, ref recordFieldIndex, columnElementAndControlNameDictionary, isKey, currentVisible);
+                this.CreateFieldControls(childPanel, columnElement.ChildNodes, ref recordFieldIndex, columnAndFrameworkElementDictionary, isKey, currentVisible);
                 return groupBox;
             }
 

@@ -63,7 +63,7 @@ namespace XMAT.CommandForms
                 // 行ごとのUIElementを保持するリストのリスト
                 List<List<UIElement>> rowElementListList = new List<List<UIElement>>();
                 // すべての行を対象に
-                grid.RowDefinitions.ToList<RowDefinition>().ForEach((RowDefinition rowIndex) =>
+                grid.RowDefinitions.ToList<RowDefinition>().ForEach((RowDefinition rowDefinition) =>
                 {
                     // 行ごとにUIElementを保持するリストを行数確保する
                     rowElementListList.Add(new List<UIElement>());
@@ -714,8 +714,8 @@ namespace XMAT.CommandForms
             /// <returns>一覧データファイルのレコードのフィールド表示部のパネルコントロール</returns>
             public Panel CreateRecordPanel()
             {
-                // レコードの序列番号
-                int recordIndex = 0;
+                // レコードのフィールドの序列番号
+                int recordFieldIndex = 0;
 
                 // ディクショナリにUIと内容データを保持する構造を前提とするので都度生成する
                 ColumnElementAndFrameworkElementDictionary.Clear();
@@ -735,14 +735,14 @@ namespace XMAT.CommandForms
                 CreateFieldControls(
                     keyStackPanel,
                     this.ListupDataColumnsElement.SelectNodes(string.Format("{0}/*", "keyColumns")),
-                    ref recordIndex,
+                    ref recordFieldIndex,
                     ColumnElementAndFrameworkElementDictionary, true, true);
 
                 // 内容列定義を設定する
                 CreateFieldControls(
                     valueStackPanel,
                     this.ListupDataColumnsElement.SelectNodes(string.Format("{0}/*", "nonKeyColumns")),
-                    ref recordIndex,
+                    ref recordFieldIndex,
                     ColumnElementAndFrameworkElementDictionary, false, true);
 
                 // コンテンツコントロールを返す

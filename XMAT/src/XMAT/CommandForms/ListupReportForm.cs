@@ -491,7 +491,7 @@ namespace XMAT.CommandForms
             // The row index control is 1-based, so its maximum is the row count.
             this.currentRowIndexNumericUpDown.Maximum = this.recordsDataGridView.RowCount;
 
-            this.findMethodComboBox.SelectedIndex = 1;
+            this.findMethodComboBox.SelectedIndex = (int)FindMethod.PartialMatch;
         }
 
         #endregion

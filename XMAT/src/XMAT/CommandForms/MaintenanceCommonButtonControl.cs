@@ -349,10 +349,10 @@ namespace XMAT.CommandForms
                                     case ProcessResultType.TRANSACTION_ERROR:
                                         // A transaction error without the SendSignal result type
                                         // is logged with an empty footer.
-                                        TransactionErrorProcessResult TEResult = result as TransactionErrorProcessResult;
-                                        if (TEResult != null)
+                                        TransactionErrorProcessResult transactionErrorProcessResult = result as TransactionErrorProcessResult;
+                                        if (transactionErrorProcessResult != null)
                                         {
-                                            footerMessage = LogMaker.MakeOpLogFooter(TEResult.SendSignalResult);
+                                            footerMessage = LogMaker.MakeOpLogFooter(transactionErrorProcessResult.SendSignalResult);
                                         }
                                         break;
                                         // 条件エラーは条件エラーメッセージによって記述
@@ -402,11 +402,11 @@ namespace XMAT.CommandForms
             bool isDynamicValidationErrorOccured = MaintenanceCommandForm.CommandFormProcessor.IsDynamicValidationErrorOccured;
             if (isAbnormallyValidationErrorOccured || isDynamicValidationErrorOccured)
             {
-                string messageTemp = isAbnormallyValidationErrorOccured ?
+                string message = isAbnormallyValidationErrorOccured ?
                                         Properties.Resources.AbnormallyDataWasDetected :
                                         Properties.Resources.InvalidDataWasDetected;
 
-                MaintenanceCommandForm.SetErrnTextBox(messageTemp, true);
+                MaintenanceCommandForm.SetErrnTextBox(message, true);
 
                 // Focus goes only to the first control in the list that reported a validation
                 // error.
@@ -415,7 +415,7 @@ namespace XMAT.CommandForms
                     MaintenanceCommandForm.FocusErrorControl(MaintenanceCommandForm.ControlDictionary[XmlUtil.GetNodeFullPath(MaintenanceCommandForm.CommandFormProcessor.ValidationErrorOccuredControlValueList[0])]);
                 }
 
-                MessageBox.Show(messageTemp,
+                MessageBox.Show(message,
                     Properties.Resources.DialogTitleWarning,
                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 

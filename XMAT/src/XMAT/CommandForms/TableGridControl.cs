@@ -19,7 +19,7 @@ namespace XMAT.CommandForms
             // ControlType åˆæœŸå€¤
             controlClass = CommandProcessor.IsKeyControl(controlElement) ? ControlType.KeyControl : ControlType.NonKeyControl;
 
-            // åˆ—ãƒ˜ãƒƒãƒ€è¡¨ç¤ºæœ‰ç„¡ã‚’åˆ¤å®šï¼ˆãƒªã‚¹ãƒˆã‚¢ãƒƒãƒ—ã‚¿ãƒ–ç”¨ï¼‰
+            // 列ヘッダ表示有無を判定（リストアップタブ用）
             XmlAttribute showRowIndexAttribute = controlElement.SelectSingleNode(string.Format("{0}/@{1}", "repeatingRows", "showRowIndex")) as XmlAttribute;
             // The row index header shows unless the attribute is exactly "false". A missing
             // attribute or any other value leaves it shown.
@@ -88,7 +88,7 @@ namespace XMAT.CommandForms
             // å±æ€§ã‚’å°‚ç”¨å±æ€§é ˜åŸŸã«åæ˜ 
             valueElement.SetAttribute(name, value);
 
-            // æˆ»ã‚Šå€¤ã‚»ãƒ¬ã‚¯ãƒˆ
+            // 戻り値セレクト
             return new ValidateResult();
         }
 
@@ -159,7 +159,7 @@ namespace XMAT.CommandForms
         {
             var controlRectangles = new Dictionary<Control, Rectangle>();
 
-            // ã‚¿ã‚¤ãƒˆãƒ«ãƒ©ãƒ™ãƒ«
+            // タイトルラベル
             var titleLabelRectangle = new Rectangle(titleLabel.Location, titleLabel.GetPreferredSize(new Size(proposedSize.Width - BorderDoubleSize.Width - Padding.Horizontal - titleLabel.Margin.Horizontal, 0)));
             controlRectangles.Add(titleLabel, titleLabelRectangle);
 
@@ -386,7 +386,7 @@ namespace XMAT.CommandForms
                 }
             }
 
-            // ãƒ‡ãƒ¼ã‚¿å€¤ã€‚
+            // データ値。
             var rowValues = new List<List<string>>();
             // Data rows are every group after the header row that passed the visibility test.
             // Within a row, cells follow the dictionary order of the grid.

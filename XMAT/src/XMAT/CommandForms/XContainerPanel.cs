@@ -286,13 +286,13 @@ namespace XMAT.CommandForms
 				{
 					// Measured from the outer edge, including the right margin, of the last placed
 					// control.
-					int lastAssumedControlRectangleRight = lastAssumedControlRectangleKvp.Value.Right + lastAssumedControlRectangleKvp.Key.Margin.Right; // ok
+					int lastAssumedControlRectangleRight = lastAssumedControlRectangleKvp.Value.Right + lastAssumedControlRectangleKvp.Key.Margin.Right;
 					int sisterRemainderWidth = proposedSize.Width -
 						lastAssumedControlRectangleRight - childControl.Margin.Horizontal - this.Padding.Right - this.BorderSize.Width;
 					// Same-row placement uses the unconstrained preferred width, so a control that
 					// wraps its own content is never squeezed.
 					Size childPreferredSize = childControl.GetPreferredSize(
-						new Size(int.MaxValue, childPreferredHeight)); // ok
+						new Size(int.MaxValue, childPreferredHeight));
 					// Example: proposed 300, last right edge 200, margins 6, right padding 3 and
 					// border 1 leave 90. A 90px child fits, a 91px child moves to a new row.
 					if (sisterRemainderWidth >= childPreferredSize.Width)

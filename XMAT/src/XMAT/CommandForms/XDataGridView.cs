@@ -315,7 +315,7 @@ namespace XMAT.CommandForms
             }
 
             // These Control key combinations are swallowed so the grid ignores them.
-            if (keyData == (Keys.ShiftKey | Keys.Space | Keys.Control) || keyData == (Keys.NumPad0 | Keys.Control))
+            if (keyData == (Keys.D0 | Keys.Control) || keyData == (Keys.NumPad0 | Keys.Control))
             {
                 return true;
             }

@@ -18,7 +18,7 @@ namespace XMAT.CommandForms
 		{
 			switch (m.Msg)
 			{
-				case 0x0014: // WM_ERASEBKGND
+				case WindowMessage.ERASEBKGND:
 					Graphics g = Graphics.FromHdc(m.WParam);
 					SolidBrush b = new SolidBrush(this.BackColor);
 					g.FillRectangle(b, this.ClientRectangle);

@@ -45,8 +45,8 @@ namespace XMAT.CommandForms
 			// panel is invalidated so its outline is drawn or removed to match.
 			this.SetStyle(ControlStyles.UserMouse, !this.Enabled);
 			this.TabStop = this.Enabled;
-			ComboBoxBorderPanel cbbp = this.Parent as ComboBoxBorderPanel;
-			if (cbbp != null) cbbp.Invalidate();
+			ComboBoxBorderPanel borderPanel = this.Parent as ComboBoxBorderPanel;
+			if (borderPanel != null) borderPanel.Invalidate();
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -88,9 +88,9 @@ namespace XMAT.CommandForms
 					graphics.MeasureString(s, this.Font).Width);
 			}
 			this.Width = (int)maxItemWidth + WindowsAPI.ComboBoxDropDownButtonWidth;
-			ComboBoxBorderPanel cbbp = this.Parent as ComboBoxBorderPanel;
+			ComboBoxBorderPanel borderPanel = this.Parent as ComboBoxBorderPanel;
 			// The border panel is resized here even if the width is unchanged.
-			if (cbbp != null) cbbp.AdjustSize();
+			if (borderPanel != null) borderPanel.AdjustSize();
 			if (oldWidth != this.Width) this.Invalidate();
 		}
 	}

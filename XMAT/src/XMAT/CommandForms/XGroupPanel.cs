@@ -35,7 +35,7 @@ namespace XMAT.CommandForms
 			this.HeaderPanel = new XContainerPanel { Margin = new Padding(3, 0, 3, 0) };
 			this.HeaderPanel.Location = new Point(
 				this.Padding.Left + this.HeaderPanel.Margin.Left, this.Padding.Top + this.HeaderPanel.Margin.Top);
-			this.HeaderPanel.ControlAdded += this.HeaderFlowLayoutPanel_ControlAdded;
+			this.HeaderPanel.ControlAdded += this.HeaderPanel_ControlAdded;
 			this.BodyPanel = new XContainerPanel();
 			this.BodyPanel.Location = new Point(
 				this.Padding.Left + this.BodyPanel.Margin.Left, 0);
@@ -59,7 +59,7 @@ namespace XMAT.CommandForms
 				"Must be add to HeaderPanel or BodyPanel.");
 		}
 
-		private void HeaderFlowLayoutPanel_ControlAdded(object sender, ControlEventArgs e)
+		private void HeaderPanel_ControlAdded(object sender, ControlEventArgs e)
 		{
 			// Anchor None stops header children from being stretched or pinned when the header
 			// panel is resized.

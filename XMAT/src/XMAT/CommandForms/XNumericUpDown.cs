@@ -36,8 +36,8 @@ namespace XMAT.CommandForms
             switch (keyData)
             {
                 case Keys.Return:
-                // This value is treated like Return and is handled the same way.
-                case Keys.Shift | Keys.Back | Keys.MButton | Keys.LButton:
+                // Shift+Return is handled the same way as Return.
+                case Keys.Shift | Keys.Return:
                     if (EnterKeyDown == null)
                     {
                         // With no handler, a Tab keystroke is sent so focus moves on.

@@ -15,11 +15,11 @@ namespace XMAT.CommandForms
         /// Returned from the LayoutEngine override, so every layout pass of this panel goes through
         /// this engine instead of the default one.
         /// </summary>
-        private readonly XScrollableContainerPanelLayoutEngine scrollableContainerPanelLayoutEngineLayoutEngine;
+        private readonly XScrollableContainerPanelLayoutEngine scrollableContainerPanelLayoutEngine;
 
         public XScrollableContainerPanel()
         {
-            scrollableContainerPanelLayoutEngineLayoutEngine = new XScrollableContainerPanelLayoutEngine();
+            scrollableContainerPanelLayoutEngine = new XScrollableContainerPanelLayoutEngine();
             this.Dock = DockStyle.Fill;
             this.AutoScroll = true;
         }
@@ -28,7 +28,7 @@ namespace XMAT.CommandForms
         {
             get
             {
-                return scrollableContainerPanelLayoutEngineLayoutEngine;
+                return scrollableContainerPanelLayoutEngine;
             }
         }
 

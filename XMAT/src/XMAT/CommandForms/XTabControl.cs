@@ -404,7 +404,7 @@ namespace XMAT.CommandForms
             isUpdatingTabPagesVisible = true;
             var preFocusedControl = ControlUtil.GetDeepActiveControl(this.CommandForm);
             WForms.TabPage preSelectedTabPage = SelectedTab;
-            bool isExchangeSelecteionTabPage = false;
+            bool isPreSelectedTabPageVisible = false;
             SuspendLayout();
 
             // タグページを全削除
@@ -426,7 +426,7 @@ namespace XMAT.CommandForms
                     this.tabControl.TabPages.Add(tabPage);    // UI上に表示するタグページ追加
                     if (tabPage == preSelectedTabPage)
                     {
-                        isExchangeSelecteionTabPage = true;
+                        isPreSelectedTabPageVisible = true;
                     }
                 }
                 else
@@ -438,7 +438,7 @@ namespace XMAT.CommandForms
             // Only when the previously selected page is still visible is its selection restored.
             // Otherwise the current selection, or no selection, is written back to the value
             // element.
-            if (isExchangeSelecteionTabPage)
+            if (isPreSelectedTabPageVisible)
             {
                 // During initialization the page-selected process must still run once so the
                 // initial selection is applied. On later visibility changes it is suppressed

@@ -45,10 +45,10 @@ namespace XMAT.CommandForms
             this.ImeMode = ImeMode.Disable;
             this.Font = CommandForm.GetControlFont(this);
             this.BorderStyle = BorderStyle.FixedSingle;
-            this.GotFocus += FilteredTextBox_GotFocus;
+            this.GotFocus += XTextBox_GotFocus;
         }
         
-        void FilteredTextBox_GotFocus(object sender, EventArgs e)
+        void XTextBox_GotFocus(object sender, EventArgs e)
         {
             SelectAll();
         }
