@@ -43,7 +43,7 @@ namespace XMAT.CommandForms
                     // Marks which columns hold integer values. The formatted layout receives this
                     // list alongside the header.
                     isRightAlignedList.Add(
-                        ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(
+                        ListupCommandFormProcessor.GetRecordColumnValueType(
                             headerCellElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue);
                 }
                 List<List<string>> cellStringListList = new List<List<string>>();   // Row Area

@@ -619,7 +619,7 @@ namespace XMAT.CommandForms
                 ToolTipText = string.Join("\n", regularNameLabelTextList.ToArray());
 
                 DefaultCellStyle.Alignment =
-                    CommandProcessors.ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(
+                    CommandProcessors.ListupCommandFormProcessor.GetRecordColumnValueType(
                             ColumnElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue ?
                     DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleLeft;
 

@@ -679,7 +679,7 @@ namespace XMAT.CommandForms
                     if (columnVisible)
                     {
                         gridHeaderLabelStringList.Add(string.Format("{0}{1}", gridColumn.GetAttribute("isKeyColumn") == "true" ? "*" : string.Empty, gridColumn.GetAttribute("shortNameLabelText")));
-                        rightAlignmentList.Add(ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(gridColumn.GetAttribute("controlType")) == RecordColumnValueType.IntValue);
+                        rightAlignmentList.Add(ListupCommandFormProcessor.GetRecordColumnValueType(gridColumn.GetAttribute("controlType")) == RecordColumnValueType.IntValue);
                     }
                 }
 

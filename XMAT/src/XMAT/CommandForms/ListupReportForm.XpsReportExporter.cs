@@ -145,7 +145,7 @@ namespace XMAT.CommandForms {
             }
 
             protected static System.Windows.TextAlignment GetControlTextAlignment(System.Xml.XmlElement controlElement) {
-                return XMAT.CommandProcessors.ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(controlElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue ?
+                return XMAT.CommandProcessors.ListupCommandFormProcessor.GetRecordColumnValueType(controlElement.GetAttribute("controlType")) == RecordColumnValueType.IntValue ?
                     System.Windows.TextAlignment.Right : System.Windows.TextAlignment.Left;
             }
 

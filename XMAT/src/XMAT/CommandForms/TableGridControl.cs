@@ -380,7 +380,7 @@ namespace XMAT.CommandForms
                     if (validColumnIndexes.Contains(headerItem.Key.X))
                     {
                         var item = childLogicalIndexAndItemlDictionary[new Point(headerItem.Key.X, groups.Last().Key)];
-                        isIntValues.Add(item.AsIControl == null || ListupCommandFormProcessor.GetRecordColumnRecordColumnValueType(item.AsIControl.ControlElement.Name) == RecordColumnValueType.IntValue);
+                        isIntValues.Add(item.AsIControl == null || ListupCommandFormProcessor.GetRecordColumnValueType(item.AsIControl.ControlElement.Name) == RecordColumnValueType.IntValue);
                         columnValues.Add(headerItem.Value.Control.Text);
                     }
                 }

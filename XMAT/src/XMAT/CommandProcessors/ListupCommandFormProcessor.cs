@@ -1833,7 +1833,7 @@ namespace XMAT.CommandProcessors
 
                         case "range":
                             string rangeControlType = ((XmlElement)element.FirstChild).GetAttribute("controlType");
-                            RecordColumnValueType valueType = GetRecordColumnRecordColumnValueType(rangeControlType);
+                            RecordColumnValueType valueType = GetRecordColumnValueType(rangeControlType);
 
                             // This mirrors the range output: visibility, an int type only for
                             // select, then the value type, repeated for start and end.
@@ -1892,7 +1892,7 @@ namespace XMAT.CommandProcessors
                             break;
 
                         default:
-                            typeList.Add(new RecordColumnType(element, isKeyControl, GetRecordColumnRecordColumnValueType(controlType)));
+                            typeList.Add(new RecordColumnType(element, isKeyControl, GetRecordColumnValueType(controlType)));
                             break;
                     }
                 }
@@ -1906,7 +1906,7 @@ namespace XMAT.CommandProcessors
         /// </summary>
         /// <param name="controlType">コントロールタグ</param>
         /// <returns>指定コントロールのRecordColumnValueType</returns>
-        public static RecordColumnValueType GetRecordColumnRecordColumnValueType(string controlType)
+        public static RecordColumnValueType GetRecordColumnValueType(string controlType)
         {
             switch (controlType)
             {
