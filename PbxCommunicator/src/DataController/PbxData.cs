@@ -469,7 +469,7 @@ namespace PbxCommunicator.DataController
         }
 
         // 電話番号が正しいか確認し、エラーメッセージを生成する
-        public string IsValidPnoneNumber
+        public string IsValidPhoneNumber
         {
             get
             {

@@ -534,7 +534,7 @@ namespace XMAT
             }
 
             // PhoneNamber
-            errorMessage = data.IsValidPnoneNumber;
+            errorMessage = data.IsValidPhoneNumber;
             if (!string.IsNullOrEmpty(errorMessage))
             {
                 this.errorProvider1.SetError(this.textBoxPhone, errorMessage);
